@@ -1,0 +1,167 @@
+namespace UniMailProvider.Responces.User
+{
+    using System;
+    using System.Collections.Generic;
+    using UniMail.Core.Dtos.Responces.User;
+
+    /// <summary>
+    /// Full user detail reply. address and the nested metaData and internalData contents are not
+    /// carried into the core object.
+    /// </summary>
+    public class UserInformation
+    {
+        public bool success { get; set; }
+        public string id { get; set; }
+        public string username { get; set; }
+        public string name { get; set; }
+        public string address { get; set; }
+        public string language { get; set; }
+        public bool retention { get; set; }
+        public List<string> enabled2fa { get; set; }
+        public bool autoreply { get; set; }
+        public bool encryptMessages { get; set; }
+        public bool encryptForwarded { get; set; }
+        public string pubKey { get; set; }
+        public int spamLevel { get; set; }
+        public bool keyInfo { get; set; }
+        public MetaData metaData { get; set; }
+        public InternalData internalData { get; set; }
+        public List<string> targets { get; set; }
+        public List<Limits> limits { get; set; }
+        public List<string> tags { get; set; }
+        public List<string> fromWhitelist { get; set; }
+        public List<string> disabledScopes { get; set; }
+        public bool hasPasswordSet { get; set; }
+        public bool activated { get; set; }
+        public bool disabled { get; set; }
+        public bool suspended { get; set; }
+        public string error { get; set; }
+        public string code { get; set; }
+        /// <summary>
+        /// Limits always ends up non-null; a null limits list becomes an empty one.
+        /// </summary>
+        public UniMail.Core.Dtos.Responces.User.UserInformation Convert(UserInformation obj)
+        {
+            UniMail.Core.Dtos.Responces.User.UserInformation userInformation = new UniMail.Core.Dtos.Responces.User.UserInformation();
+            userInformation.success = obj.success;
+            userInformation.id = obj.id;
+            userInformation.username = obj.username;
+            userInformation.name = obj.name;
+            userInformation.language = obj.language;
+            userInformation.retention = obj.retention;
+            userInformation.enabled2fa = obj.enabled2fa;
+            userInformation.autoreply = obj.autoreply;
+            userInformation.encryptMessages = obj.encryptMessages;
+            userInformation.encryptForwarded = obj.encryptForwarded;
+            userInformation.pubKey = obj.pubKey;
+
+            // Always an empty object, whatever the reply contained, so callers never see null
+            // here.
+            UniMail.Core.Dtos.Responces.User.MetaData metaData = new UniMail.Core.Dtos.Responces.User.MetaData()
+            {
+            };
+            userInformation.metaData = metaData;
+            UniMail.Core.Dtos.Responces.User.InternalData internalData = new UniMail.Core.Dtos.Responces.User.InternalData()
+            {
+            };
+            userInformation.internalData = internalData;
+            userInformation.targets = obj.targets;
+
+            List<UniMail.Core.Dtos.Responces.User.Limits> limitsList = new List<UniMail.Core.Dtos.Responces.User.Limits>();
+            if (obj.limits != null)
+            {
+                foreach (var item in obj.limits)
+                {
+                    UniMail.Core.Dtos.Responces.User.Limits limits = new UniMail.Core.Dtos.Responces.User.Limits();
+                    // Each limit's quotas must all be present, because ConvertQuota dereferences
+                    // its argument. received is not mapped.
+                    UniMail.Core.Dtos.Responces.User.Quota quota1 = ConvertQuota(item.quota);
+                    limits.quota = quota1;
+                    UniMail.Core.Dtos.Responces.User.Quota recipients = ConvertQuota(item.recipients);
+                    limits.recipients = recipients;
+                    UniMail.Core.Dtos.Responces.User.Quota forwards = ConvertQuota(item.forwards);
+                    limits.forwards = forwards;
+                    UniMail.Core.Dtos.Responces.User.Quota imapUpload = ConvertQuota(item.imapUpload);
+                    limits.imapUpload = imapUpload;
+                    UniMail.Core.Dtos.Responces.User.Quota imapDownload = ConvertQuota(item.imapDownload);
+                    limits.imapDownload = imapDownload;
+                    UniMail.Core.Dtos.Responces.User.Quota pop3Download = ConvertQuota(item.pop3Download);
+                    limits.pop3Download = pop3Download;
+                    UniMail.Core.Dtos.Responces.User.Quota pop3MaxMessages = ConvertQuota(item.pop3MaxMessages);
+                    limits.pop3MaxMessages = pop3MaxMessages;
+                    UniMail.Core.Dtos.Responces.User.Quota imapMaxConnections = ConvertQuota(item.imapMaxConnections);
+                    limits.imapMaxConnections = imapMaxConnections;
+                    limitsList.Add(limits);
+
+                }
+                userInformation.limits = limitsList;
+            }
+            else
+            {
+                userInformation.limits = limitsList;
+            }
+           
+            // These fields are assigned again below with the same values, so the second assignment
+            // wins without changing anything.
+            userInformation.tags = obj.tags;
+            userInformation.fromWhitelist = obj.fromWhitelist;
+            userInformation.disabledScopes = obj.disabledScopes;
+            userInformation.spamLevel = obj.spamLevel;
+            userInformation.keyInfo = obj.keyInfo;
+           
+            userInformation.targets = obj.targets;
+            userInformation.tags = obj.tags;
+            userInformation.fromWhitelist = obj.fromWhitelist;
+            userInformation.disabledScopes = obj.disabledScopes;
+            userInformation.hasPasswordSet = obj.hasPasswordSet;
+            userInformation.activated = obj.activated;
+            userInformation.disabled = obj.disabled;
+            userInformation.suspended = obj.suspended;
+            userInformation.error = obj.error;
+            userInformation.code = obj.code;
+            return userInformation;
+
+
+        }
+
+        /// <summary>
+        /// Copies one quota. A null argument throws NullReferenceException, so callers must pass a
+        /// non-null quota.
+        /// </summary>
+        internal static UniMail.Core.Dtos.Responces.User.Quota ConvertQuota(Quota quota) {
+  
+            UniMail.Core.Dtos.Responces.User.Quota quota1 = new UniMail.Core.Dtos.Responces.User.Quota();
+            quota1.allowed = quota.allowed;
+            quota1.used = quota.used;
+            quota1.ttl = quota.ttl;
+            return quota1;
+            }
+    }
+
+    /// <summary>
+    /// Has no fields, so any internal data in the reply is dropped when deserialized.
+    /// </summary>
+    public class InternalData
+    {
+    }
+    public class MetaData
+    {
+    }
+
+    /// <summary>
+    /// Per-user limits, each one expressed as a quota of allowed, used and ttl.
+    /// </summary>
+    public class Limits
+    {
+        public Quota quota { get; set; }
+        public Quota recipients { get; set; }
+        public Quota forwards { get; set; }
+        public Quota received { get; set; }
+        public Quota imapUpload { get; set; }
+        public Quota imapDownload { get; set; }
+        public Quota pop3Download { get; set; }
+        public Quota pop3MaxMessages { get; set; }
+        public Quota imapMaxConnections { get; set; }
+
+    }
+}

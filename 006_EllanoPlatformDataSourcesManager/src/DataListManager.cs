@@ -1,0 +1,1462 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Dynamic;
+using System.Linq;
+using Ellano.Core.Helpers;
+using Ellano.Core.Helpers.AutoComplete;
+using Ellano.Data.Expressions;
+using Ellano.Dependency;
+using Ellano.Platform.Analytics.Managers;
+using Ellano.Platform.Data;
+using Ellano.Platform.DataSources.Attributes;
+using Ellano.Platform.DataSources.Entities;
+using Ellano.Platform.DataSources.Enums;
+using Ellano.Platform.DataSources.Infos;
+using Ellano.Platform.DataSources.Managers;
+using Ellano.Platform.DataSources.Providers;
+using Ellano.Platform.Forms.Managers;
+using Ellano.Platform.Keys;
+using Ellano.Platform.Managers;
+using Ellano.Security.Principal;
+using DataList = Ellano.Platform.DataSources.Infos.DataList;
+using DataSourceProvider = Ellano.Platform.DataSources.Infos.DataSourceProvider;
+using Query = Ellano.Platform.DataSources.Infos.Query;
+
+namespace Ellano.Platform.DataSources.Managers
+{
+	internal class DataListManager : BaseManager, IDataListManager
+	{
+		private IReflectionHelper _reflectionhelper = new ReflectionHelper();
+
+		public DataListManager()
+		{
+		}
+
+		[SelectMethod(ApiName = "get datalists", AppName = "platform", Description = "Get the list of all datalists", UniqueName = "ellano_datasources_datalists_get", MethodName = "getall", ModuleName = "datalists", PackageName = "ellano")]
+		public SelectResponse<List<DataList>> GetDataLists(SelectRequest request)
+		{
+			try
+			{
+				return base.GetList<DataList>(request);
+			}
+			catch (Exception exception)
+			{
+				return SelectResponse<List<DataList>>.CreateErrorResponse("417", exception.ToString());
+			}
+		}
+
+		public ActionResponse<DataList> ImportDataList(ActionRequest actionRequest, Providers.DataList dataList)
+		{
+			object result;
+			if (dataList == null)
+			{
+				result = ActionResponse<DataList>.CreateErrorResponse("1", "Data list cannot be null");
+			}
+			else
+			{
+				DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList();
+				List<DataSources.Requests.DataListColumn> dataListColumns = new List<DataSources.Requests.DataListColumn>();
+				if (dataList1.DataListColumns != null)
+				{
+					foreach (DataSources.Requests.DataListColumn dataListColumn in dataList1.DataListColumns)
+					{
+						dataListColumns.Add(dataListColumn);
+					}
+				}
+				dataList1.ContactColumns = dataList.ContactColumns;
+				dataList1.DataListName = dataList.DataListName;
+				dataList1.DataListTypeId = dataList.DataListType;
+				dataList1.UniqueId = dataList.UniqueId.ToString();
+				SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+				dataList1.DataSourceId = dataList.DataSourceId;
+				dataList1.QueryString = dataList.QueryString;
+				dataList1.StartingDate = dataList.StartingDate;
+				dataList1.TenureType = dataList.TenureType;
+				dataList1.TenureValue = Convert.ToInt32(dataList.TenureValue);
+				dataList1.TenureTypeId = dataList.TenureTypeId;
+				dataList1.StoredProcedureName = dataList.StoredProcedureName;
+				dataList1.NextRunDate = dataList.NextRunDate;
+				dataList1.Scheduler = dataList.Scheduler;
+				dataList1.DataListColumns = dataListColumns;
+				SelectResponse<DataList> dataList2 = GetDataList(selectRequest, dataList1.UniqueId);
+				if (dataList2.Result != null)
+				{
+					dataList1.DataListId = dataList2.Result.DataListId;
+				}
+				dataList1.FlatTableName = dataList.FlatTableName;
+				dataList1.QueryTypeId = (int)dataList.QueryType;
+				result = SaveDataList(actionRequest, dataList1);
+			}
+			return (ActionResponse<DataList>)result;
+		}
+
+		public Ellano.Platform.DataSources.Providers.DataList ExportDataList(SelectRequest srequest, long DataListId)
+		{
+			SelectResponse<DataList> dataList = GetDataList(srequest, DataListId);
+			Ellano.Platform.DataSources.Providers.DataList dataList1 = new Ellano.Platform.DataSources.Providers.DataList()
+			{
+				DataListName = dataList.Result.DataListName,
+				DataListType = dataList.Result.DataListTypeId,
+				UniqueId = new UniqueKey(dataList.Result.UniqueId),
+				QueryString = dataList.Result.QueryString,
+				QueryType = dataList.Result.QueryTypeId,
+				SearchColumns = dataList.Result.SearchColumns,
+				ContactColumns = dataList.Result.ContactColumns,
+				Parameters = dataList.Result.Parameters,
+				StartingDate = dataList.Result.StartingDate,
+				TenureType = dataList.Result.TenureType,
+				TenureTypeId = dataList.Result.TenureTypeId,
+				TenureValue = (long)dataList.Result.TenureValue,
+				NextRunDate = new DateTime?(dataList.Result.NextRunDate),
+				StoredProcedureName = dataList.Result.StoredProcedureName,
+				FlatTableName = dataList.Result.FlatTableName,
+				IsFlatTable = dataList.Result.IsFlatTable,
+				Scheduler = dataList.Result.Scheduler,
+				OnEvent = dataList.Result.OnEvent,
+				SortBy = dataList.Result.SortBy,
+				IsStoredProcedure = dataList.Result.IsStoredProcedure,
+				ProviderClass = dataList.Result.ProviderClass
+			};
+			SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(srequest, DataListId);
+			List<DataSources.Requests.DataListColumn> dataListColumns1 = new List<DataSources.Requests.DataListColumn>();
+			if (dataListColumns.Result.Count > 0)
+			{
+				foreach (DataListColumn result in dataListColumns.Result)
+				{
+					dataListColumns1.Add(new DataSources.Requests.DataListColumn()
+					{
+						ColumnName = result.ColumnName,
+						AliasName = result.AliasName,
+						DataTypeId = result.DataTypeId,
+						DataListId = result.DataListId
+					});
+				}
+				dataList1.DataListColumns = dataListColumns1;
+			}
+			return dataList1;
+		}
+
+		[SelectMethod(ApiName = "get datalist by id", AppName = "platform", Description = "Get the datalist info by id", UniqueName = "ellano_datasources_datalists_getbyid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", HasIdValue = true)]
+		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, long Id)
+		{
+			Ellano.Platform.DataSources.Infos.DataList.Property[] property = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.__Id };
+			Exp exp = Exp.Eq(property[0].ToString(), Id);
+			request.Filter(exp);
+			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
+		}
+
+		[SelectMethod(ApiName = "get datalist by uniqueid", AppName = "platform", Description = "uniqueid(string) is required", UniqueName = "ellano_datasources_datalists_getbyuniqueid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", ParamName1 = "uniqueid")]
+		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, string UniqueId)
+		{
+			Ellano.Platform.DataSources.Infos.DataList.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.UniqueId };
+			Exp exp = request.Filter();
+			exp = exp & Exp.Eq(uniqueId[0].ToString(), UniqueId);
+			request.Filter(exp);
+			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
+		}
+
+		[SelectMethod(ApiName = "Get DataLists", AppName = "platform", Description = "To Get DataLists", UniqueName = "ellano_datasources_datalists_getDataLists", MethodName = "getall_autocomplete", ModuleName = "datalists", PackageName = "ellano", ParamName1 = "term", ParamName2 = "authtoken")]
+		public SelectResponse<List<Option>> DataListAutoComplete(SelectRequest srequest, string term, string authtoken)
+		{
+			SelectResponse<List<Option>> selectResponse;
+			try
+			{
+				if (!string.IsNullOrEmpty(term) && term != "undefined")
+				{
+					Ellano.Platform.DataSources.Infos.DataList.Property[] dataListName = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.DataListName };
+					Exp exp = srequest.Filter();
+					exp = exp & Exp.Like(dataListName[0].ToString(), term);
+					srequest.Filter(exp);
+				}
+				srequest.SetPaging(0, 10);
+				SelectResponse<List<DataList>> dataLists = GetDataLists(srequest);
+				List<Option> options = new List<Option>();
+				if (dataLists.Result.Count > 0)
+				{
+					options = dataLists.Result.Select<DataList, Option>(obj => new Option(obj.DataListName, obj.DataListId.ToString())).ToList<Option>();
+				}
+				else
+				{
+					options.Add(new Option("No Data found", "0"));
+				}
+				SelectResponse<List<Option>> selectResponse1 = new SelectResponse<List<Option>>()
+				{
+					Result = options,
+					TotalRecords = (long)options.Count
+				};
+				selectResponse = selectResponse1;
+			}
+			catch (Exception exception)
+			{
+				selectResponse = null;
+			}
+			return selectResponse;
+		}
+
+		[SelectMethod(ApiName = "get datasourceprovider by uniqueid", AppName = "platform", Description = "uniqueid(string) is required", UniqueName = "ellano_datasources_datasourceproviders_getbyuniqueid", MethodName = "providers", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "uniqueId")]
+		public SelectResponse<DataSourceProvider> GetDataSourceProvider(SelectRequest request, string UniqueId)
+		{
+			SelectResponse<DataSourceProvider> selectResponse;
+			try
+			{
+				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] property = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.UniqueId };
+				Exp exp = request.Filter();
+				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				request.Filter(exp);
+				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
+			}
+			catch (Exception exception)
+			{
+				selectResponse = SelectResponse<DataSourceProvider>.CreateErrorResponse("417", exception.ToString());
+			}
+			return selectResponse;
+		}
+
+		[SelectMethod(ApiName = "get datasource provider by id", AppName = "platform", Description = "Get the datasourceprovider by id", UniqueName = "ellano_datasources_datasourceproviders_getbyid", MethodName = "providers", ModuleName = "datasources", PackageName = "ellano")]
+		public SelectResponse<DataSourceProvider> GetDataSourceProvider(SelectRequest request, long DataSourceProviderId)
+		{
+			SelectResponse<DataSourceProvider> selectResponse;
+			try
+			{
+				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] dataSourceProviderId = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.__Id };
+				Exp exp = request.Filter();
+				exp = exp & Exp.Eq(dataSourceProviderId[0].ToString(), DataSourceProviderId);
+				request.Filter(exp);
+				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
+			}
+			catch (Exception exception)
+			{
+				selectResponse = SelectResponse<DataSourceProvider>.CreateErrorResponse("417", exception.ToString());
+			}
+			return selectResponse;
+		}
+
+		[SelectMethod(ApiName = "get setting option by uniqueid and providerid", AppName = "platform", Description = "uniqueid(string) and providerid is required", UniqueName = "ellano_datasources_settingoptions_getbyuniqueidandProviderId", MethodName = "settingoptions", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "uniqueid", ParamName2 = "providerid")]
+		public SelectResponse<SourceSettingOption> GetSourceSettingOptions(SelectRequest request, string UniqueId, long DataSourceProviderId)
+		{
+			Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] { Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId, Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId };
+			Exp exp = Exp.Eq(uniqueId[0].ToString(), UniqueId) & Exp.Eq(uniqueId[1].ToString(), DataSourceProviderId);
+			Exp exp1 = request.Filter();
+			exp = (exp1 == null ? exp : exp & exp1);
+			request.Filter(exp);
+			return base.GetSingle<SourceSettingOption>(request);
+		}
+
+		[SelectMethod(ApiName = "get datasource by uniqueid", AppName = "platform", Description = "Get the datasource by uniqueid", UniqueName = "ellano_datasources_getbyuniqueid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "uniqueid")]
+		public SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> GetDataSource(SelectRequest request, string UniqueId)
+		{
+			SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> selectResponse;
+			try
+			{
+				Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.UniqueId };
+				Exp exp = request.Filter();
+				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				request.Filter(exp);
+				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
+			}
+			catch (Exception exception)
+			{
+				selectResponse = SelectResponse<Ellano.Platform.DataSources.Infos.DataSource>.CreateErrorResponse("417", exception.ToString());
+			}
+			return selectResponse;
+		}
+
+		[SelectMethod(ApiName = "get datasource by id", AppName = "platform", Description = "Get the datasource by id", UniqueName = "ellano_datasources_getbyid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano")]
+		public SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> GetDataSource(SelectRequest request, long DataSourceId)
+		{
+			Ellano.Platform.DataSources.Infos.DataSource.Property[] dataSourceId = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.__Id };
+			Exp exp = request.Filter();
+			exp = exp & Exp.Eq(dataSourceId[0].ToString(), DataSourceId);
+			request.Filter(exp);
+			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
+		}
+
+		[SelectMethod(ApiName = "get datasource provider", AppName = "platform", Description = "Get the datasourceproviders", UniqueName = "ellano_datasources_datasourceproviders_getall", MethodName = "providers", ModuleName = "datasources", PackageName = "ellano")]
+		public SelectResponse<List<DataSourceProvider>> GetDataSourceProviders(SelectRequest request)
+		{
+			return base.GetList<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
+		}
+
+		[SelectMethod(ApiName = "get datasources by providerid", AppName = "platform", Description = "providerid is required", UniqueName = "ellano_datasources_datasources_getbyproviderid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "providerid")]
+		public SelectResponse<List<Ellano.Platform.DataSources.Infos.DataSource>> GetDataSourcesByProviderId(SelectRequest request, long dataSourceProviderId)
+		{
+			Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.DataSourceProviderId };
+			Exp exp = request.Filter();
+			exp = exp & Exp.Eq(property[0].ToString(), dataSourceProviderId);
+			request.Filter(exp);
+			return base.GetList<Ellano.Platform.DataSources.Infos.DataSource>(request);
+		}
+
+		[ActionMethod(ApiName = "refresh datalists", AppName = "platform", Description = "Refresh DataList Providers", UniqueName = "ellano_datasources_datalists_refresh", MethodName = "refreshdatalists", ModuleName = "datasources", PackageName = "ellano")]
+		public ActionResponse RefreshDataLists(ActionRequest request)
+		{
+			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type type1 in type)
+			{
+				using (RequestTransaction requestTransaction = request.BeginTransaction())
+				{
+					SelectRequest selectRequest = SelectRequest.FromRequest(request);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
+					long dataListId = (long)0;
+					if (dataList.Result != null)
+					{
+						dataListId = dataList.Result.DataListId;
+					}
+					DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList()
+					{
+						DataListId = dataListId,
+						UniqueId = instance.UniqueKey.ToString(),
+						DataListName = instance.DataListName,
+						DataListTypeId = (int)instance.DataListType,
+						QueryTypeId = (int)instance.QueryType,
+						SearchColumns = instance.SearchColumns,
+						ContactColumns = instance.ContactColumns,
+						Parameters = instance.Parameters,
+						QueryString = instance.QueryString,
+						SortBy = instance.SortBy,
+						IsStoredProcedure = instance.IsStoredProcedure,
+						ProviderClass = instance.ClassPackage.ToString(),
+						NextRunDate = new DateTime?(new DateTime()),
+						StartingDate = new DateTime(),
+						DataSourceId = (long)(int)instance.DataSource
+					};
+					ActionResponse<DataList> actionResponse = SaveDataList(request, dataList1);
+					if (requestTransaction.StartedLocal)
+					{
+						request.CommitTransaction(false);
+					}
+				}
+			}
+			return ActionResponse.CreateSuccessResponse("DataLists Refreshed Successfully", null);
+		}
+
+		public ActionResponse RefreshDataLists_old(ActionRequest request)
+		{
+			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type type1 in type)
+			{
+				using (RequestTransaction requestTransaction = request.BeginTransaction())
+				{
+					SelectRequest selectRequest = SelectRequest.FromRequest(request);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
+					DataListEntity dataListEntity = null;
+					if (dataList.Result == null)
+					{
+						AppIdentity identity = request.Identity;
+						dataListEntity = new DataListEntity()
+						{
+							__IsNewEntity = true,
+							UniqueId = instance.UniqueKey.ToString(),
+							createdby = identity.UserId,
+							createddate = DateTime.UtcNow,
+							statusid = (byte)1
+						};
+					}
+					else
+					{
+						dataListEntity = BaseManager._repository.Get<DataListEntity>(selectRequest, dataList.Result.DataListId);
+					}
+					dataListEntity.UniqueId = instance.UniqueKey.ToString();
+					dataListEntity.DataListName = instance.DataListName;
+					dataListEntity.DataListTypeId = (int)instance.DataListType;
+					dataListEntity.QueryTypeId = (int)instance.QueryType;
+					dataListEntity.SearchColumns = instance.SearchColumns;
+					dataListEntity.ContactColumns = instance.ContactColumns;
+					dataListEntity.Parameters = instance.Parameters;
+					dataListEntity.QueryString = instance.QueryString;
+					dataListEntity.SortBy = instance.SortBy;
+					dataListEntity.IsStoredProcedure = instance.IsStoredProcedure;
+					dataListEntity.ProviderClass = instance.ClassPackage.ToString();
+					dataListEntity.NextRunDate = new DateTime?(default(DateTime));
+					dataListEntity.StartingDate = new DateTime?(default(DateTime));
+					dataListEntity.DataSourceId = (int)instance.DataSource;
+					ActionResponse<DataListEntity> actionResponse = BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						request.CommitTransaction(false);
+					}
+				}
+			}
+			return ActionResponse.CreateSuccessResponse("DataLists Refreshed successfully", null);
+		}
+
+		[SelectMethod(ApiName = "refresh datasourceproviders", AppName = "platform", Description = "Refresh Datasource Providers", UniqueName = "ellano_datasources_datasourceproviders_refresh", MethodName = "refreshdatasourceprovider", ModuleName = "datasourceproviders", PackageName = "ellano")]
+		public ActionResponse<DataSourceProvider> RefreshDataSourceProviders(ActionRequest request)
+		{
+			ActionResponse<DataSourceProvider> actionResponse;
+			try
+			{
+				IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataSourceProvider>(true);
+				DataSourceProviderEntity sourceProviderEntity = new DataSourceProviderEntity();
+				ActionResponse<DataSourceProviderEntity> actionResponse1 = new ActionResponse<DataSourceProviderEntity>();
+				using (RequestTransaction requestTransaction = request.BeginTransaction())
+				{
+					SelectRequest selectRequest = SelectRequest.FromRequest(request);
+					foreach (Type type1 in type)
+					{
+						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(type1, true);
+						SelectResponse<DataSourceProvider> dataSourceProvider = GetDataSourceProvider(selectRequest, instance.UniqueId.ToString());
+						if (dataSourceProvider.Result == null)
+						{
+							AppIdentity identity = selectRequest.Identity;
+							sourceProviderEntity = new DataSourceProviderEntity()
+							{
+								UniqueId = instance.UniqueId.ToString(),
+								createdby = identity.UserId,
+								createddate = DateTime.UtcNow,
+								statusid = (byte)1
+							};
+							sourceProviderEntity.__IsNewEntity = true;
+						}
+						else
+						{
+							sourceProviderEntity = BaseManager._repository.Get<DataSourceProviderEntity>(selectRequest, dataSourceProvider.Result.DataSourceProviderId);
+							sourceProviderEntity.__IsNewEntity = false;
+						}
+						sourceProviderEntity.UniqueId = instance.UniqueId.ToString();
+						sourceProviderEntity.ProviderClass = instance.ClassPackage.ToString();
+						sourceProviderEntity.ProviderType = instance.ProviderType.ToString();
+						sourceProviderEntity.DataSourceProviderName = instance.DataSourceProviderName;
+						actionResponse1 = BaseManager._repository.Save<DataSourceProviderEntity>(request, sourceProviderEntity);
+						if (instance.Options != null)
+						{
+							SourceSettingOptionsEntity sourceSettingOptionsEntity = new SourceSettingOptionsEntity();
+							foreach (SettingOption option in instance.Options)
+							{
+								foreach (SettingValue value in option.Values)
+								{
+									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(selectRequest, value.ToString(), actionResponse1.Result.__Id);
+									if (selectResponse.Result == null)
+									{
+										AppIdentity appIdentity = selectRequest.Identity;
+										sourceSettingOptionsEntity = new SourceSettingOptionsEntity()
+										{
+											__IsNewEntity = true,
+											UniqueId = option.UniqueId.ToString(),
+											createdby = appIdentity.UserId,
+											createddate = DateTime.UtcNow,
+											statusid = (byte)1
+										};
+									}
+									else
+									{
+										sourceSettingOptionsEntity = BaseManager._repository.Get<SourceSettingOptionsEntity>(selectRequest, selectResponse.Result.SourceSettingOptionId);
+										sourceSettingOptionsEntity.__IsNewEntity = false;
+									}
+									sourceSettingOptionsEntity.UniqueId = option.UniqueId.ToString();
+									sourceSettingOptionsEntity.Value = value.ToString();
+									sourceSettingOptionsEntity.SettingName = option.SettingName;
+									sourceSettingOptionsEntity.DataSourceProviderId = actionResponse1.Result.__Id;
+									ActionResponse<SourceSettingOptionsEntity> actionResponse2 = BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
+								}
+							}
+						}
+					}
+					if (actionResponse1.Status == ResponseStatus.Success)
+					{
+						sourceProviderEntity = actionResponse1.Result;
+						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
+						if (requestTransaction.StartedLocal)
+						{
+							request.CommitTransaction();
+						}
+						actionResponse = ActionResponse<DataSourceProvider>.CreateSuccessResponse("DataSourceProviders Refreshed Successfuly", dataSourceProvider1.Result);
+					}
+					else
+					{
+						if (requestTransaction.StartedLocal)
+						{
+							request.RollbackTransaction();
+						}
+						actionResponse = ActionResponse<DataSourceProvider>.CreateErrorResponse("417", "DataSourceProviders Refresh failed");
+					}
+				}
+			}
+			catch (Exception exception)
+			{
+				actionResponse = ActionResponse<DataSourceProvider>.CreateErrorResponse("417", exception.Message.ToString());
+			}
+			return actionResponse;
+		}
+
+		[ActionMethod(ApiName = "save datalist", AppName = "platform", Description = "Save DataList", UniqueName = "ellano_datasources_datalist_save", MethodName = "savedatalist", ModuleName = "datalists", PackageName = "ellano")]
+		public ActionResponse<DataList> SaveDataList(ActionRequest actionRequest, DataSources.Requests.DataList dataList)
+		{
+			ActionResponse<DataList> actionResponse;
+			try
+			{
+				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
+				SelectResponse<DataList> dataList1 = new SelectResponse<DataList>();
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListEntity dataListEntity = new DataListEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (dataList.IsFlatTable)
+					{
+						_SaveFlatTable(actionRequest, dataList.DataListName, dataList.QueryString);
+					}
+					if (dataList.DataListId == (long)0)
+					{
+						dataListEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListEntity = BaseManager._repository.Get<DataListEntity>(selectRequest, dataList.DataListId);
+						dataListEntity.__IsNewEntity = false;
+						dataListEntity.__Id = dataListEntity.__Id;
+					}
+					string str = "";
+					string str1 = "";
+					string lower = dataList.QueryString?.ToLower();
+					if (!string.IsNullOrEmpty(lower))
+					{
+						string str2 = "select";
+						string str3 = "from ";
+						int length = lower.IndexOf(str2) + str2.Length;
+						int num = lower.IndexOf(str3);
+						if (num <= -1)
+						{
+							ActionResponse<DataList> actionResponse1 = ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
+							return actionResponse1;
+						}
+						string str4 = lower.Substring(num + str3.Length);
+						str = lower.Substring(length, num - length);
+						str1 = string.Concat(str2, " {{columns}} ", str3, str4);
+					}
+					dataList.UniqueId = string.Concat("ellano_", dataList.DataListName);
+					dataListEntity.DataListName = dataList.DataListName;
+					dataListEntity.DataListTypeId = dataList.DataListTypeId;
+					dataListEntity.UniqueId = dataList.UniqueId;
+					dataListEntity.DataSourceId = dataList.DataSourceId;
+					dataListEntity.QueryString = dataList.QueryString;
+					dataListEntity.ColumnString = str;
+					dataListEntity.ReplaceQueryString = str1;
+					dataListEntity.QueryTypeId = dataList.QueryTypeId;
+					if (dataList.ContactColumns != null)
+					{
+						dataListEntity.ContactColumns = dataList.ContactColumns.Replace(",", "|");
+					}
+					DataListEntity dataListEntity1 = dataListEntity;
+					DateTime? nullable = dataList.StartingDate;
+					dataListEntity1.StartingDate = new DateTime?(nullable.GetValueOrDefault());
+					dataListEntity.TenureTypeId = dataList.TenureTypeId;
+					dataListEntity.TenureValue = dataList.TenureValue;
+					dataListEntity.TenureType = dataList.TenureType;
+					dataListEntity.NextRunDate = (!dataList.NextRunDate.HasValue ? new DateTime?(default(DateTime)) : dataList.NextRunDate);
+					dataListEntity.FlatTableName = dataList.FlatTableName;
+					dataListEntity.IsFlatTable = dataList.IsFlatTable;
+					ActionResponse<DataListEntity> actionResponse2 = BaseManager._repository.Save<DataListEntity>(actionRequest, dataListEntity);
+					if (!string.IsNullOrEmpty(str))
+					{
+						UpdateDataListColumns(actionRequest, actionResponse2.Result.__Id, dataList.QueryString, str);
+					}
+					if (dataList.QueryTypeId == 1)
+					{
+						if (dataList.QueryRequest.DocTables.Count > 0)
+						{
+							foreach (DataListTable docTable in dataList.QueryRequest.DocTables)
+							{
+								SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable> selectResponse = new SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable>();
+								DataSources.Requests.DataListTable dataListTable = new DataSources.Requests.DataListTable()
+								{
+									DocTypeId = docTable.DocTypeId,
+									AliasName = docTable.AliasName,
+									DataListId = actionResponse2.Result.__Id
+								};
+								ActionResponse<DataListColumn> actionResponse3 = _SaveDataListTable(actionRequest, dataListTable);
+							}
+						}
+						if (dataList.QueryRequest.DocProperties.Count > 0)
+						{
+							foreach (DataListColumn docProperty in dataList.QueryRequest.DocProperties)
+							{
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> property = dependency.GetProperty(selectRequest, docProperty.DocPropertyId);
+								DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
+								{
+									DocPropertyId = property.Result.DocPropertyId,
+									DocTypeId = property.Result.DocTypeId,
+									DataListId = actionResponse2.Result.__Id
+								};
+								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, actionResponse2.Result.__Id, dataListColumn);
+							}
+						}
+						if (dataList.QueryRequest.DataListJoins.Count > 0)
+						{
+							foreach (DataListJoin dataListJoin in dataList.QueryRequest.DataListJoins)
+							{
+								DataSources.Requests.DataListJoin dataListJoin1 = new DataSources.Requests.DataListJoin()
+								{
+									DataListJoinId = dataListJoin.DataListJoinId,
+									LeftDocPropertyId = dataListJoin.LeftDocPropertyId,
+									RightDocPropertyId = dataListJoin.RightDocPropertyId,
+									JoinTypeId = dataListJoin.JoinTypeId,
+									DataListId = actionResponse2.Result.__Id
+								};
+								ActionResponse<Ellano.Platform.DataSources.Infos.DataListJoin> actionResponse5 = _SaveDataListJoins(actionRequest, dataListJoin1);
+							}
+						}
+						if (dataList.QueryRequest.ConditionGroups.Count > 0)
+						{
+							foreach (DataListConditionGroup conditionGroup in dataList.QueryRequest.ConditionGroups)
+							{
+								List<Ellano.Platform.DataSources.Infos.DataListCondition> dataListConditions = new List<Ellano.Platform.DataSources.Infos.DataListCondition>();
+								foreach (Ellano.Platform.DataSources.Infos.DataListCondition condition in conditionGroup.Conditions)
+								{
+									Ellano.Platform.DataSources.Infos.DataListCondition dataListCondition = new Ellano.Platform.DataSources.Infos.DataListCondition()
+									{
+										DataListConditionId = condition.DataListConditionId,
+										DocPropertyId = condition.DocPropertyId,
+										ConditionType = condition.ConditionType,
+										ConditionValue = condition.ConditionValue,
+										RelationalOperatorType = condition.RelationalOperatorType,
+										DataListId = actionResponse2.Result.__Id
+									};
+									dataListConditions.Add(dataListCondition);
+								}
+								DataSources.Requests.DataListsConditionGroup dataListsConditionGroup = new DataSources.Requests.DataListsConditionGroup()
+								{
+									DataListConditionGroupId = conditionGroup.DataListConditionGroupId,
+									LogicalOperatorType = conditionGroup.LogicalOperatorType,
+									GroupId = conditionGroup.GroupId,
+									Conditions = dataListConditions
+								};
+								ActionResponse<Ellano.Platform.DataSources.Infos.DataListConditionGroup> actionResponse6 = _SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
+							}
+						}
+					}
+					if (dataList.DataListTypeId == 4)
+					{
+						IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
+						SelectRequest selectRequest1 = SelectRequest.FromRequest(actionRequest);
+						long reportId = (long)0;
+						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(selectRequest1, dataList.DataListName);
+						if (reportsByReportName.Result != null)
+						{
+							reportId = reportsByReportName.Result.ReportId;
+						}
+						Ellano.Platform.Analytics.Requests.Report report = new Ellano.Platform.Analytics.Requests.Report()
+						{
+							ReportId = reportId,
+							ReportName = dataList.DataListName,
+							ReportTypeId = 1,
+							DataListId = dataListEntity.__Id,
+							ReportGroupId = (long)0,
+							ReportColumns = null,
+							ChartColumns = null,
+							ReportQuery = dataList.QueryString,
+							UniqueId = string.Concat("Galmelio_Platform_Analytics_Reports_", dataList.DataListName.Replace(' ', '_')),
+							SortColumns = "[{\"Name\":\"1\",\"Order\":\"Asc\"}]"
+						};
+						ActionResponse<Ellano.Platform.Analytics.Infos.Report> report1 = reportManager.SaveReport(actionRequest, report);
+					}
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+					dataList1 = GetDataList(selectRequest, actionResponse2.Result.__Id);
+				}
+				actionResponse = ActionResponse<DataList>.CreateSuccessResponse("DataList Saved Successfully", dataList1.Result);
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+			return actionResponse;
+		}
+
+		[ActionMethod(ApiName = "save datasource", AppName = "platform", Description = "Save DataSource", UniqueName = "ellano_datasources_datasource_save", MethodName = "savedatasource", ModuleName = "datasources", PackageName = "ellano")]
+		public ActionResponse<Ellano.Platform.DataSources.Infos.DataSource> SaveDataSource(ActionRequest actionRequest, Ellano.Platform.DataSources.Requests.DataSource dataSource)
+		{
+			ActionResponse<Ellano.Platform.DataSources.Infos.DataSource> actionEmptyResponse;
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataSourceEntity dataSourceEntity = new DataSourceEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (dataSource.DataSourceId == (long)0)
+					{
+						dataSourceEntity.__IsNewEntity = true;
+						dataSourceEntity.UniqueId = string.Concat("EllanoDataSources_", dataSource.DataSourceName);
+					}
+					else
+					{
+						dataSourceEntity = BaseManager._repository.Get<DataSourceEntity>(selectRequest, dataSource.DataSourceId);
+					}
+					dataSourceEntity.DataSourceName = dataSource.DataSourceName;
+					dataSourceEntity.DataSourceProviderId = dataSource.DataSourceProviderId;
+					dataSourceEntity.UserId = dataSource.UserId;
+					dataSourceEntity.Password = dataSource.Password;
+					dataSourceEntity.UserDeviceId = dataSource.UserDeviceId;
+					ActionResponse<DataSourceEntity> actionResponse = BaseManager._repository.Save<DataSourceEntity>(actionRequest, dataSourceEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+					actionEmptyResponse = ActionResponse<Ellano.Platform.DataSources.Infos.DataSource>.CreateSuccessResponse("DataSource Saved Successfully", null);
+				}
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+			return actionEmptyResponse;
+		}
+
+		[ActionMethod(ApiName = "save datasource setting", AppName = "platform", Description = "Save DataSource Setting", UniqueName = "ellano_datasources_datasourcesetting_save", MethodName = "savedatasourcesetting", ModuleName = "datasources", PackageName = "ellano")]
+		public ActionResponse<DataSourceSetting> SaveDataSourceSetting(ActionRequest actionRequest, DataSources.Requests.DataSourceSetting dataSourceSetting)
+		{
+			ActionResponse<DataSourceSetting> actionEmptyResponse;
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataSourceSettingEntity dataSourceSettingEntity = new DataSourceSettingEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (dataSourceSetting.SettingId == (long)0)
+					{
+						dataSourceSettingEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataSourceSettingEntity = BaseManager._repository.Get<DataSourceSettingEntity>(selectRequest, dataSourceSetting.SettingId);
+					}
+					dataSourceSettingEntity.SettingName = dataSourceSetting.SettingName;
+					dataSourceSettingEntity.SettingValue = dataSourceSetting.SettingValue;
+					dataSourceSettingEntity.DataSourceProviderId = dataSourceSetting.DataSourceProviderId;
+					ActionResponse<DataSourceSettingEntity> actionResponse = BaseManager._repository.Save<DataSourceSettingEntity>(actionRequest, dataSourceSettingEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+					actionEmptyResponse = ActionResponse<DataSourceSetting>.CreateSuccessResponse("DataSourceSetting Saved Successfully", null);
+				}
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+			return actionEmptyResponse;
+		}
+
+		public ActionResponse<DataListColumn> _SaveDataListColumns(ActionRequest actionRequest, long DataListId, DataSources.Requests.DataListColumn column)
+		{
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListColumnEntity dataListColumnEntity = new DataListColumnEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					SelectResponse<DataListColumn> existingColumn = _GetDataListColumn(selectRequest, DataListId, column.ColumnName);
+					if (existingColumn.Result != null)
+					{
+						if (existingColumn.Result.DataListColumnId != 0)
+						{
+							dataListColumnEntity = BaseManager._repository.Get<DataListColumnEntity>(selectRequest, existingColumn.Result.DataListColumnId);
+						}
+						column.DataListColumnId = existingColumn.Result.DataListColumnId;
+					}
+					if (column.DataListColumnId == 0)
+					{
+						dataListColumnEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListColumnEntity = BaseManager._repository.Get<DataListColumnEntity>(selectRequest, column.DataListColumnId);
+					}
+					dataListColumnEntity.DataListId = column.DataListId;
+					dataListColumnEntity.DocPropertyId = column.DocPropertyId;
+					dataListColumnEntity.DocTypeId = column.DocTypeId;
+					dataListColumnEntity.ColumnName = column.ColumnName;
+					dataListColumnEntity.AliasName = column.AliasName;
+					dataListColumnEntity.DataTypeId = column.DataTypeId;
+					ActionResponse<DataListColumnEntity> actionResponse = BaseManager._repository.Save<DataListColumnEntity>(actionRequest, dataListColumnEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+				}
+				return ActionResponse<DataListColumn>.CreateSuccessResponse("DataList Column Saved Successfully", null);
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+		}
+
+		public ActionResponse<DataListColumn> _SaveDataListTable(ActionRequest actionRequest, DataSources.Requests.DataListTable dataListTable)
+		{
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListTableEntity dataListTableEntity = new DataListTableEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (dataListTable.DataListTableId == 0)
+					{
+						dataListTableEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListTableEntity = BaseManager._repository.Get<DataListTableEntity>(selectRequest, dataListTable.DataListTableId);
+					}
+					dataListTableEntity.DataListId = dataListTable.DataListId;
+					dataListTableEntity.AliasName = dataListTable.AliasName;
+					dataListTableEntity.DocTypeId = dataListTable.DocTypeId;
+					ActionResponse<DataListTableEntity> actionResponse = BaseManager._repository.Save<DataListTableEntity>(actionRequest, dataListTableEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+				}
+				return ActionResponse<DataListColumn>.CreateSuccessResponse("DataList Table Saved Successfully", null);
+			}
+			catch (Exception)
+			{
+				return ActionResponse<DataListColumn>.CreateErrorResponse("417", "Error in Saving DataList Table");
+			}
+		}
+
+		public ActionResponse<DataListJoin> _SaveDataListJoins(ActionRequest actionRequest, DataSources.Requests.DataListJoin join)
+		{
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListJoinEntity dataListJoinEntity = new DataListJoinEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (join.DataListJoinId == 0)
+					{
+						dataListJoinEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListJoinEntity = BaseManager._repository.Get<DataListJoinEntity>(selectRequest, join.DataListJoinId);
+					}
+					dataListJoinEntity.DataListId = join.DataListId;
+					dataListJoinEntity.LeftDocPropertyId = join.LeftDocPropertyId;
+					dataListJoinEntity.RightDocPropertyId = join.RightDocPropertyId;
+					dataListJoinEntity.JoinTypeId = join.JoinTypeId;
+					dataListJoinEntity.LeftDocTableAliasName = join.LeftDocTableAliasName;
+					dataListJoinEntity.RightDocTableAliasName = join.RightDocTableAliasName;
+					ActionResponse<DataListJoinEntity> actionResponse = BaseManager._repository.Save<DataListJoinEntity>(actionRequest, dataListJoinEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+				}
+				return ActionResponse<DataListJoin>.CreateSuccessResponse("DataList Joins Saved Successfully", null);
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+		}
+
+		public ActionResponse<DataListCondition> _SaveDataListConditions(ActionRequest actionRequest, DataSources.Requests.DataListsCondition condition)
+		{
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListConditionsEntity dataListConditionsEntity = new DataListConditionsEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (condition.DataListConditionId == 0)
+					{
+						dataListConditionsEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListConditionsEntity = BaseManager._repository.Get<DataListConditionsEntity>(selectRequest, condition.DataListConditionId);
+					}
+					dataListConditionsEntity.DataListId = condition.DataListId;
+					dataListConditionsEntity.DocPropertyId = condition.DocPropertyId;
+					dataListConditionsEntity.DataListConditionGroupId = condition.DataListConditionGroupId;
+					dataListConditionsEntity.ConditionType = condition.ConditionType;
+					dataListConditionsEntity.ConditionValue = condition.ConditionValue;
+					dataListConditionsEntity.RelationalOperatorType = condition.RelationalOperatorType;
+					ActionResponse<DataListConditionsEntity> actionResponse = BaseManager._repository.Save<DataListConditionsEntity>(actionRequest, dataListConditionsEntity);
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+				}
+				return ActionResponse<DataListCondition>.CreateSuccessResponse("DataList Conditions Saved Successfully", null);
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+		}
+
+		public ActionResponse<DataListConditionGroup> _SaveDataListConditionGroups(ActionRequest actionRequest, DataSources.Requests.DataListsConditionGroup conditiongroups)
+		{
+			try
+			{
+				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
+				{
+					DataListConditionGroupEntity dataListConditionGroupEntity = new DataListConditionGroupEntity();
+					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
+					if (conditiongroups.DataListConditionGroupId == 0)
+					{
+						dataListConditionGroupEntity.__IsNewEntity = true;
+					}
+					else
+					{
+						dataListConditionGroupEntity = BaseManager._repository.Get<DataListConditionGroupEntity>(selectRequest, conditiongroups.DataListConditionGroupId);
+					}
+					dataListConditionGroupEntity.GroupId = conditiongroups.GroupId;
+					dataListConditionGroupEntity.LogicalOperatorType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), conditiongroups.LogicalOperatorType, true);
+					ActionResponse<DataListConditionGroupEntity> actionResponse = BaseManager._repository.Save<DataListConditionGroupEntity>(actionRequest, dataListConditionGroupEntity);
+					if (conditiongroups.Conditions != null)
+					{
+						foreach (DataListCondition condition in conditiongroups.Conditions)
+						{
+							DataSources.Requests.DataListsCondition dataListsCondition = new DataSources.Requests.DataListsCondition();
+							dataListsCondition.DataListConditionId = condition.DataListConditionId;
+							dataListsCondition.DataListId = condition.DataListId;
+							dataListsCondition.DataListConditionGroupId = actionResponse.Result.__Id;
+							dataListsCondition.ConditionType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true);
+							dataListsCondition.ConditionValue = condition.ConditionValue;
+							dataListsCondition.RelationalOperatorType = (int)(RelationalOperatorType)Enum.Parse(typeof(RelationalOperatorType), condition.RelationalOperatorType, true);
+							ActionResponse<DataListCondition> actionResponse1 = _SaveDataListConditions(actionRequest, dataListsCondition);
+						}
+					}
+					if (requestTransaction.StartedLocal)
+					{
+						actionRequest.CommitTransaction();
+					}
+				}
+				return ActionResponse<DataListConditionGroup>.CreateSuccessResponse("DataList Condition Groups Saved Successfully", null);
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+		}
+
+		public ActionResponse _SaveFlatTable(ActionRequest actionRequest, string datalistName, string queryString)
+		{
+			try
+			{
+				if (queryString != null && datalistName != null)
+				{
+					List<Ellano.Data.Parameter> parameters = new List<Ellano.Data.Parameter>();
+					parameters.Add(new Ellano.Data.Parameter("p_TableName", datalistName));
+					parameters.Add(new Ellano.Data.Parameter("p_QueryString", queryString));
+					ActionResponse actionResponse = BaseManager._repository.ExecuteProcedure(actionRequest, "sp_Create_Refresh_FlatTable", parameters);
+				}
+				return null;
+			}
+			catch (Exception exception)
+			{
+				throw exception;
+			}
+		}
+
+		[ActionMethod(ApiName = "build query", AppName = "platform", Description = "build datalist query", UniqueName = "ellano_datasources_datalist_buildquery", MethodName = "buildquery", ModuleName = "datalist", PackageName = "ellano")]
+		public ActionResponse<Query> BuildQuery(ActionRequest request, DataSources.Requests.Query obj)
+		{
+			try
+			{
+				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
+				SelectRequest selectRequest = SelectRequest.FromRequest(request);
+				string selectString = "select ";
+				string fromString = " from ";
+				string whereString = " where ";
+				string joinString = " ";
+				string queryString;
+				if (obj.DocProperties != null)
+				{
+					foreach (DataListColumn docProperty in obj.DocProperties)
+					{
+						selectString = selectString + docProperty.DocTypeTableName + "." + docProperty.DocPropertyName + ",";
+					}
+				}
+				if (obj.DocTables != null)
+				{
+					if (obj.DocTables.Count > 1 && obj.DataListJoins.Count > 1)
+					{
+						foreach (DataListTable docTable in obj.DocTables)
+						{
+							fromString += docTable.DocTypeTableName;
+							if (docTable.AliasName != null)
+							{
+								fromString += docTable.AliasName;
+							}
+							fromString += ",";
+						}
+						fromString = fromString.Remove(fromString.Length - 1, 1);
+					}
+					else
+					{
+						fromString += obj.DocTables[0].DocTypeTableName;
+						if (obj.DocTables[0].AliasName != null)
+						{
+							fromString = fromString + "as" + obj.DocTables[0].AliasName;
+						}
+					}
+				}
+				if (obj.ConditionGroups.Count != 0)
+				{
+					foreach (DataListConditionGroup conditionGroup in obj.ConditionGroups)
+					{
+						if (conditionGroup.Conditions != null)
+						{
+							int conditionCount = 0;
+							foreach (DataListCondition condition in conditionGroup.Conditions)
+							{
+								string conditionType = "";
+								conditionCount++;
+								if (condition.RelationalOperatorType == "equal")
+								{
+									condition.RelationalOperatorType = " = ";
+								}
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = dependency.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
+								if (conditionCount > 1)
+								{
+									conditionType = " " + condition.ConditionType + " ";
+								}
+								whereString = whereString + conditionType + docProperty.Result.PropTableName + "." + docProperty.Result.DocPropertyName + condition.RelationalOperatorType + condition.ConditionValue;
+							}
+						}
+						if (obj.ConditionGroups.IndexOf(conditionGroup) != obj.ConditionGroups.Count - 1)
+						{
+							whereString = whereString + " " + conditionGroup.LogicalOperatorType + " ";
+						}
+					}
+				}
+				if (obj.DataListJoins.Count != 0)
+				{
+					foreach (DataListJoin dataListJoin in obj.DataListJoins)
+					{
+						string joinType = "";
+						if (dataListJoin.JoinTypeId == 1)
+						{
+							joinType = " " + Enum.GetName(typeof(JoinType), dataListJoin.JoinTypeId) + " join ";
+						}
+						joinString = joinString + joinType + dataListJoin.RightDocTableName + " on " + dataListJoin.LeftDocTableName + "." + dataListJoin.LeftDocPropertyName + " = " + dataListJoin.RightDocTableName + "." + dataListJoin.RightDocPropertyName;
+					}
+				}
+				selectString = selectString.Remove(selectString.Length - 1, 1);
+				if (obj.DataListJoins.Count != 0 && obj.ConditionGroups.Count != 0)
+				{
+					queryString = selectString + fromString + joinString + whereString;
+				}
+				else if (obj.DataListJoins.Count != 0 && obj.ConditionGroups.Count == 0)
+				{
+					queryString = selectString + fromString + joinString;
+				}
+				else if (obj.DataListJoins.Count == 0 && obj.ConditionGroups.Count != 0)
+				{
+					queryString = selectString + fromString + whereString;
+				}
+				else
+				{
+					queryString = selectString + fromString;
+				}
+				SelectRequest dataRequest = SelectRequest.FromRequest(request);
+				SelectResponse<ExpandoObject> data = GetData(dataRequest, queryString);
+				Query query = new Query()
+				{
+					QueryString = queryString,
+					QueryData = data.Result
+				};
+				if (data == null)
+				{
+					return ActionResponse<Query>.CreateErrorResponse("417", "No data found");
+				}
+				return new ActionResponse<Query>()
+				{
+					Result = query,
+					Status = ResponseStatus.Success
+				};
+			}
+			catch (Exception exception)
+			{
+				return ActionResponse<Query>.CreateErrorResponse("417", exception.ToString());
+			}
+		}
+
+		[SelectMethod(ApiName = "get data", AppName = "platform", Description = "get data", UniqueName = "ellano_datasources_datalist_getdata", MethodName = "getdata", ModuleName = "datalist", PackageName = "ellano", ParamName1 = "querystring")]
+		public SelectResponse<ExpandoObject> GetData(SelectRequest request, string querystring)
+		{
+			List<Ellano.Data.Parameter> parameters = new List<Ellano.Data.Parameter>();
+			dynamic data = new ExpandoObject();
+			DataTable dataTable = base.GetDataTable(request, querystring, parameters);
+			if (dataTable != null)
+			{
+				List<string[]> rows = new List<string[]>();
+				foreach (DataRow dataRow in dataTable.Rows)
+				{
+					int index = 0;
+					string[] values = new string[dataTable.Columns.Count];
+					foreach (object item in dataRow.ItemArray)
+					{
+						values[index] = item.ToString();
+						index++;
+					}
+					rows.Add(values);
+				}
+				List<string> columns = new List<string>();
+				foreach (DataColumn dataColumn in dataTable.Columns)
+				{
+					columns.Add(dataColumn.ColumnName);
+				}
+				data.columns = columns;
+				data.rows = rows;
+				data.error = null;
+				return SelectResponse<ExpandoObject>.CreateSuccessResponse("Success", data, dataTable.Rows.Count);
+			}
+			return SelectResponse<ExpandoObject>.CreateErrorResponse("1", "No data found");
+		}
+
+		[SelectMethod(ApiName = "get datalist by id", AppName = "", Description = "get datalist by id", UniqueName = "ellano_datasources_datalist_getbyid", MethodName = "getdatalist", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "datalistid")]
+		public SelectResponse<DataList> GetDataListById(SelectRequest selectRequest, long dataListId)
+		{
+			string queryString = "";
+			SelectResponse<DataList> dataList = GetDataList(selectRequest, dataListId);
+			if (dataList.Result != null)
+			{
+				if (dataList.Result.QueryTypeId == 1)
+				{
+					DataSources.Requests.Query query = new DataSources.Requests.Query();
+					List<long> docTypeIds = new List<long>();
+					SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(selectRequest, dataListId);
+					SelectResponse<List<DataListConditionGroup>> conditionGroups = _GetDataListConditionGroups(selectRequest, dataListId);
+					SelectResponse<List<DataListJoin>> dataListJoins = _GetDataListJoins(selectRequest, dataListId);
+					SelectResponse<List<DataListTable>> dataListTables = _GetDataListTables(selectRequest, dataListId);
+					query.DocProperties = dataListColumns.Result;
+					query.DocTables = dataListTables.Result;
+					query.DocTypeIds = docTypeIds;
+					query.ConditionGroups = conditionGroups.Result;
+					query.DataListJoins = dataListJoins.Result;
+					ActionRequest actionRequest = ActionRequest.FromRequest(selectRequest);
+					ActionResponse<Query> queryResponse = BuildQuery(actionRequest, query);
+					if (queryResponse.Result != null)
+					{
+						queryString = queryResponse.Result.QueryString;
+					}
+					dataList.Result.QueryString = queryString;
+				}
+			}
+			return dataList;
+		}
+
+		public SelectResponse<List<DataListColumn>> _GetDataListColumns(SelectRequest selectRequest, long dataListId)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListColumn.Property.DataListId.ToString(), dataListId);
+			selectRequest.Filter(exp);
+			return base.GetList<DataListColumn>(selectRequest);
+		}
+
+		public SelectResponse<DataListColumn> _GetDataListColumn(SelectRequest selectRequest, long dataListId, string ColumnName)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListColumn.Property.DataListId.ToString(), dataListId);
+			exp = exp & Exp.Eq(DataListColumn.Property.ColumnName.ToString(), ColumnName);
+			selectRequest.Filter(exp);
+			return base.GetSingle<DataListColumn>(selectRequest);
+		}
+
+		public SelectResponse<List<DataListConditionGroup>> _GetDataListConditionGroups(SelectRequest selectRequest, long dataListId)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListConditionGroup.Property.DataListId.ToString(), dataListId);
+			selectRequest.Filter(exp);
+			SelectResponse<List<DataListConditionGroup>> conditionGroups = base.GetList<DataListConditionGroup>(selectRequest);
+			foreach (DataListConditionGroup conditionGroup in conditionGroups.Result)
+			{
+				conditionGroup.Conditions = _GetDataListConditions(selectRequest, conditionGroup.DataListConditionGroupId).Result;
+			}
+			return conditionGroups;
+		}
+
+		public SelectResponse<List<DataListCondition>> _GetDataListConditions(SelectRequest selectRequest, long conditionGroupId)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListCondition.Property.DataListConditionGroupId.ToString(), conditionGroupId);
+			selectRequest.Filter(exp);
+			return base.GetList<DataListCondition>(selectRequest);
+		}
+
+		public SelectResponse<List<DataListJoin>> _GetDataListJoins(SelectRequest selectRequest, long dataListId)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListJoin.Property.DataListId.ToString(), dataListId);
+			selectRequest.Filter(exp);
+			return base.GetList<DataListJoin>(selectRequest);
+		}
+
+		public SelectResponse<List<DataListTable>> _GetDataListTables(SelectRequest selectRequest, long dataListId)
+		{
+			Exp exp = selectRequest.Filter();
+			exp = exp & Exp.Eq(DataListTable.Property.DataListId.ToString(), dataListId);
+			selectRequest.Filter(exp);
+			return base.GetList<DataListTable>(selectRequest);
+		}
+
+		public int GetDataTypeId(string DataType)
+		{
+			int dataTypeId = 0;
+			switch (DataType)
+			{
+				case "String":
+					dataTypeId = 1;
+					break;
+				case "Text":
+					dataTypeId = 2;
+					break;
+				case "Int":
+					dataTypeId = 3;
+					break;
+				case "Int64":
+					dataTypeId = 4;
+					break;
+				case "Decimal":
+					dataTypeId = 5;
+					break;
+				case "Date":
+					dataTypeId = 6;
+					break;
+				case "DateTime":
+					dataTypeId = 7;
+					break;
+				case "Byte":
+					dataTypeId = 8;
+					break;
+				case "Boolean":
+					dataTypeId = 9;
+					break;
+				case "Object":
+					dataTypeId = 10;
+					break;
+			}
+			return dataTypeId;
+		}
+
+		public string GetColumnName(string ColumnString, string ReportColumnName)
+		{
+			List<string> columns = Parse(ColumnString);
+			bool isMatch = false;
+			string columnName = "";
+			for (int i = 0; i < columns.Count; i++)
+			{
+				string aliasKeyword = "as ";
+				int aliasIndex = columns[i].LastIndexOf(aliasKeyword);
+				string alias = "";
+				if (aliasIndex > -1)
+				{
+					alias = columns[i].Substring(aliasIndex + aliasKeyword.Length);
+				}
+				if (!string.IsNullOrEmpty(alias))
+				{
+					isMatch = alias.Contains(ReportColumnName);
+					if (isMatch)
+					{
+						columnName = columns[i];
+						break;
+					}
+				}
+				else
+				{
+					bool hasTable = columns[i].Contains(".");
+					if (hasTable)
+					{
+						string[] parts = columns[i].Split(".", StringSplitOptions.None);
+						string name = parts[1].Trim();
+						isMatch = name.Equals(ReportColumnName);
+						if (isMatch)
+						{
+							columnName = columns[i];
+							break;
+						}
+					}
+					else
+					{
+						isMatch = columns[i].Trim().Equals(ReportColumnName);
+						if (isMatch)
+						{
+							columnName = columns[i];
+							break;
+						}
+					}
+				}
+			}
+			return columnName;
+		}
+
+		public List<string> Parse(string columnString)
+		{
+			List<string> columns = new List<string>();
+			string[] parts = columnString.Split(',', StringSplitOptions.None);
+			for (int index = 0; index < parts.Length; index++)
+			{
+				string column = parts[index];
+				if (IsPredefinedFunction(column))
+				{
+					if (!IsPerfectPredefinedFunction(column))
+					{
+						column = MakeItPerfect(ref index, parts, parts[index]);
+					}
+					columns.Add(column);
+				}
+				else
+				{
+					columns.Add(column);
+				}
+			}
+			return columns;
+		}
+
+		private bool IsPredefinedFunction(string name)
+		{
+			string lowerName = name.ToLower();
+			bool isFunction = false;
+			foreach (string function in PredefinedFunctions())
+			{
+				if (lowerName.Contains(function.ToLower()))
+				{
+					isFunction = true;
+					break;
+				}
+			}
+			return isFunction;
+		}
+
+		private string[] PredefinedFunctions()
+		{
+			return new string[] { "coalesce", "concat", "select", "string_agg", "string_to_array", "replace", "substring", "split_part", "cast", "encode", "replace", "dateadd_hour", "to_char", "getdatediff" };
+		}
+
+		private bool IsPerfectPredefinedFunction(string name)
+		{
+			int openCount = name.Count(c => c == '(');
+			int closeCount = name.Count(c => c == ')');
+			return openCount == closeCount;
+		}
+
+		private string MakeItPerfect(ref int index, string[] colArray, string columnName)
+		{
+			string column = columnName;
+			if (index < colArray.Length - 1)
+			{
+				index = index + 1;
+				column = columnName + "," + colArray[index];
+				if (!IsPerfectPredefinedFunction(column))
+				{
+					column = MakeItPerfect(ref index, colArray, column);
+				}
+			}
+			return column;
+		}
+
+		public SelectResponse<List<DataList>> GetDataListByDataSources(SelectRequest request, long Id)
+		{
+			Exp exp = request.Filter();
+			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			request.Filter(exp);
+			return base.GetList<DataList>(request);
+		}
+
+		public SelectResponse<List<DataList>> GetDataListByDataSource(SelectRequest request, long Id, long DataListId)
+		{
+			Exp exp = request.Filter();
+			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
+			exp = exp & Exp.Eq(DataList.Property.__Id.ToString(), DataListId);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			request.Filter(exp);
+			return base.GetList<DataList>(request);
+		}
+
+		public ActionResponse UpdateDatalistString(ActionRequest request, long DatalistId, string ColumnString, string ReplaceQueryString)
+		{
+			ActionResponse actionResponse;
+			using (RequestTransaction requestTransaction = request.BeginTransaction())
+			{
+				try
+				{
+					SelectRequest selectRequest = new SelectRequest(request.Transaction)
+					{
+						Identity = request.Identity
+					};
+					DataListEntity dataListEntity = BaseManager._repository.Get<DataListEntity>(selectRequest, DatalistId);
+					if (dataListEntity != null)
+					{
+						dataListEntity.ColumnString = ColumnString;
+						dataListEntity.ReplaceQueryString = ReplaceQueryString;
+						BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
+					}
+					if (requestTransaction.StartedLocal)
+					{
+						request.CommitTransaction();
+					}
+					actionResponse = ActionResponse.CreateSuccessResponse("Updated successfully");
+				}
+				catch (Exception exception)
+				{
+					if (requestTransaction.StartedLocal)
+					{
+						request.RollbackTransaction();
+					}
+					actionResponse = ActionResponse.CreateErrorResponse("1", string.Concat("Error in update.", exception.Message));
+				}
+			}
+			return actionResponse;
+		}
+
+		public ActionResponse UpdateDataListColumns(ActionRequest areuqest, long DataListId, string Querystring, string ColumnString)
+		{
+			SelectRequest selectRequest = new SelectRequest(areuqest.Transaction)
+			{
+				Identity = areuqest.Identity
+			};
+			SelectRequest selectRequest1 = selectRequest;
+			string str = string.Concat(Querystring, " limit 0");
+			DataTable dataTable = GetDataTable(selectRequest1, str, null);
+			if (dataTable != null)
+			{
+				DataColumnCollection columns = dataTable.Columns;
+				for (int i = 0; i < columns.Count; i++)
+				{
+					string str1 = "";
+					string str2 = "as ";
+					if (ColumnString.Contains("*"))
+					{
+						str1 = columns[i].ColumnName;
+					}
+					else
+					{
+						string columnName = GetColumnName(ColumnString.ToLower(), columns[i].ColumnName);
+						if (columnName.LastIndexOf(str2) <= -1)
+						{
+							str1 = columnName;
+						}
+						else
+						{
+							str1 = columnName.Substring(0, columnName.LastIndexOf(str2)).Trim();
+						}
+					}
+					if (!string.IsNullOrEmpty(str1))
+					{
+						int dataTypeId = GetDataTypeId(columns[i].DataType.Name.ToString());
+						DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
+						{
+							DataListId = DataListId,
+							ColumnName = str1.Trim(),
+							AliasName = columns[i].ColumnName,
+							DataTypeId = dataTypeId
+						};
+						_SaveDataListColumns(areuqest, DataListId, dataListColumn);
+					}
+				}
+			}
+			return null;
+		}
+	}
+}
