@@ -14,6 +14,8 @@ using UniMail.Core.Dtos.Responces.User;
 using UniMail.Data;
 using UniMail.Security;
 using Ellano.Dependency;
+using Authentication = UniMail.Core.Dtos.Requests.Authentication.Authentication;
+using ListMailBoxes = UniMail.Core.Dtos.Responces.MailBox.ListMailBoxes;
 
 namespace UniMail.Providers
 {

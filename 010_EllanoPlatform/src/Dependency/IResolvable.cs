@@ -1,0 +1,9 @@
+namespace Ellano.Dependency
+{
+    /// <summary>
+    /// Marks a class that the platform's container resolves.
+    /// </summary>
+    public interface IResolvable
+    {
+    }
+}
