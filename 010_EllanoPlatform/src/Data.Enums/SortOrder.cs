@@ -1,0 +1,8 @@
+namespace Ellano.Data.Enums
+{
+    public enum SortOrder
+    {
+        Ascending,
+        Descending
+    }
+}

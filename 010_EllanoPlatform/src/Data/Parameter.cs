@@ -1,0 +1,17 @@
+namespace Ellano.Data
+{
+    /// <summary>
+    /// A named SQL parameter (referred to as @Name in the SQL text).
+    /// </summary>
+    public class Parameter
+    {
+        public Parameter(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; set; }
+        public object Value { get; set; }
+    }
+}

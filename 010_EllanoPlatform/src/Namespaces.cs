@@ -1,0 +1,32 @@
+// One marker type for each namespace that a part names in a using but from which it uses nothing:
+// a namespace exists in another assembly only if it holds a type.
+namespace Ellano.Collections.Queues { internal static class NamespaceMarker { } }
+namespace Ellano.Core.Collections { internal static class NamespaceMarker { } }
+namespace Ellano.Core.Enums { internal static class NamespaceMarker { } }
+namespace Ellano.Core.Helpers.Infos { internal static class NamespaceMarker { } }
+namespace Ellano.Core.Schemas { internal static class NamespaceMarker { } }
+namespace Ellano.Core.Types { internal static class NamespaceMarker { } }
+namespace Ellano.Data.Expressions.Enums { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Analytics.Objects { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Common.Enums { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Common.Helpers { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Configuration { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Core.Configurations { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Core.Data { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Core.Data.DomainWriter { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Exports.Managers { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Exports.Requests { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.FileHandling.Requests { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Forms.Requests { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Infos { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Integrations.Infos { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Objects { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Replication.Requests { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Selectors.Requests { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Types { internal static class NamespaceMarker { } }
+namespace Ellano.Platform.Utilities { internal static class NamespaceMarker { } }
+namespace Ellano.Resources { internal static class NamespaceMarker { } }
+namespace Ellano.Security.Cryptography { internal static class NamespaceMarker { } }
+namespace Ellano.Security.Cryptography.Entities { internal static class NamespaceMarker { } }
+namespace Ellano.Updates.Managers { internal static class NamespaceMarker { } }
+namespace Ellano.Updates.Requests { internal static class NamespaceMarker { } }

@@ -1,0 +1,11 @@
+namespace Ellano.Platform.Analytics.Requests
+{
+    /// <summary>
+    /// Which report to run, with an extra filter.
+    /// </summary>
+    public class ReportViewer
+    {
+        public long ReportId { get; set; }
+        public string StaticFilter { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ellano.Platform.Forms.Infos
+{
+    /// <summary>
+    /// A property (column) of a document type (table).
+    /// </summary>
+    public class DocProperty
+    {
+        public long DocPropertyId { get; set; }
+        public long DocTypeId { get; set; }
+        public string PropTableName { get; set; }
+        public string DocPropertyName { get; set; }
+    }
+}

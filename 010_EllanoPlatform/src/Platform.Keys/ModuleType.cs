@@ -1,0 +1,8 @@
+namespace Ellano.Platform.Keys
+{
+    public enum ModuleType
+    {
+        Platform,
+        Apps
+    }
+}

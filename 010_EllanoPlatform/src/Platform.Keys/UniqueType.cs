@@ -1,0 +1,9 @@
+namespace Ellano.Platform.Keys
+{
+    public enum UniqueType
+    {
+        Form,
+        Report,
+        ActionProvider
+    }
+}

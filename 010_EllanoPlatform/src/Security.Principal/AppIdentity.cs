@@ -1,0 +1,44 @@
+using System;
+using System.Text;
+using Ellano.Platform.Data.Enums;
+using Newtonsoft.Json;
+
+namespace Ellano.Security.Principal
+{
+    /// <summary>
+    /// Who makes a request: the user, the tenant whose database the request reaches, the session.
+    /// </summary>
+    public class AppIdentity
+    {
+        public AppIdentity()
+        {
+        }
+
+        public AppIdentity(string name, int tenantId)
+        {
+            Name = name;
+            TenantId = tenantId;
+        }
+
+        public string Name { get; set; }
+        public int TenantId { get; set; }
+        public long UserId { get; set; }
+        public string SessionId { get; set; }
+        public long SourceId { get; set; }
+        public PermissionLevel PermissionLevel { get; set; }
+
+        /// <summary>
+        /// The identity as a token (a reversible encoding, not a secret);
+        /// IdentityRegistry.GetIdentityByAuthToken reads it back.
+        /// </summary>
+        public string Encrypt()
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(this)));
+        }
+
+        public static AppIdentity Decrypt(string token)
+        {
+            return JsonConvert.DeserializeObject<AppIdentity>(Encoding.UTF8.GetString(Convert.FromBase64String(token)));
+        }
+    }
+}
