@@ -146,6 +146,12 @@ namespace Tests
         }
 
         [Fact]
+        public void Register_finds_an_internal_manager_by_its_interface()
+        {
+            Assert.Equal("ProbeManager", DependencyConfig.Resolve<Ellano.PlatformTests.IProbeManager>().GetType().Name);
+        }
+
+        [Fact]
         public void An_encrypted_identity_is_read_back_from_its_auth_token()
         {
             var identity = IdentityRegistry.GetIdentityByAuthToken(_identity.Encrypt());

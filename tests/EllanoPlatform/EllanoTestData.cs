@@ -83,3 +83,18 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
         }
     }
 }
+
+namespace Ellano.PlatformTests
+{
+    /// <summary>
+    /// A manager as the parts declare them (an internal class behind an Ellano I*Manager interface),
+    /// for the test of DependencyConfig.Register().
+    /// </summary>
+    public interface IProbeManager
+    {
+    }
+
+    internal class ProbeManager : Ellano.Platform.Managers.BaseManager, IProbeManager
+    {
+    }
+}
