@@ -22,6 +22,8 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
 
         private static readonly Lazy<bool> _written = new Lazy<bool>(() =>
         {
+            // The platform's DbContext sets Npgsql's timestamp behaviour; it must do so before Npgsql is first used.
+            new Ellano.Data.DbContext();
             foreach (var database in new[] { "common_410", "tenant_410" })
             {
                 using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))

@@ -122,6 +122,7 @@ namespace Ellano.Data.ORM
                 case "numeric": return Convert.ToDecimal(value);
                 case "double precision": return Convert.ToDouble(value);
                 case "boolean": return Convert.ToBoolean(value);
+                case "timestamp without time zone": return value is DateTime date ? DateTime.SpecifyKind(date, DateTimeKind.Unspecified) : value;
                 default: return value;
             }
         }

@@ -25,16 +25,19 @@ namespace Ellano.Dependency
         /// </summary>
         public static void Register()
         {
-            _container.RegisterType<IReflectionHelper, ReflectionHelper>();
-            _container.RegisterType<IRepository, Ellano.Platform.Data.Repository>();
-            _container.RegisterType<IRepository, NsDbRepository>("NsDbRepository");
-            _container.RegisterType<IDbContext, DbContext>();
-            foreach (var type in new ReflectionHelper().FindClassesOfType<object>(true).Where(t => !t.ContainsGenericParameters && t.Namespace != null && t.Namespace.StartsWith("Ellano")))
+            lock (_container)
             {
-                foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IManager) && i.Namespace != null && i.Namespace.StartsWith("Ellano.")
-                    && ((i.Name.StartsWith("I") && i.Name.EndsWith("Manager")) || typeof(IManager).IsAssignableFrom(i))))
+                _container.RegisterType<IReflectionHelper, ReflectionHelper>();
+                _container.RegisterType<IRepository, Ellano.Platform.Data.Repository>();
+                _container.RegisterType<IRepository, NsDbRepository>("NsDbRepository");
+                _container.RegisterType<IDbContext, DbContext>();
+                foreach (var type in new ReflectionHelper().FindClassesOfType<object>(true).Where(t => !t.ContainsGenericParameters && t.Namespace != null && t.Namespace.StartsWith("Ellano")))
                 {
-                    _container.RegisterType(contract, type);
+                    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IManager) && i.Namespace != null && i.Namespace.StartsWith("Ellano.")
+                        && ((i.Name.StartsWith("I") && i.Name.EndsWith("Manager")) || typeof(IManager).IsAssignableFrom(i))))
+                    {
+                        _container.RegisterType(contract, type);
+                    }
                 }
             }
         }
