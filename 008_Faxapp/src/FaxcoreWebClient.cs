@@ -152,11 +152,10 @@ namespace Faxapp
             ////Make sure it return 200 code
             response.EnsureSuccessStatusCode();
 
-            // The reply body is inserted unquoted into the printed JSON, so a text message gives
-            // output that is not valid JSON.
+            // The reply message is printed as a quoted JSON string.
             string message = JsonConvert.DeserializeObject<MessageResponse>(new StreamReader(response.Content.ReadAsStream()).ReadToEnd()).message;
 
-            Console.WriteLine("[\n{\n\"success\": true,\n\"result\": \"\",\n\"message\": " + message + " \n}\n]");
+            Console.WriteLine("[\n{\n\"success\": true,\n\"result\": \"\",\n\"message\": " + JsonConvert.ToString(message) + " \n}\n]");
 
         }
         //Call to search user
