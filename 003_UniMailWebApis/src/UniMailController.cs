@@ -18,6 +18,8 @@ using UniMail.Data;
 using UniMail.Providers;
 using UniMail.Security;
 using Ellano.Dependency;
+using Authentication = UniMail.Core.Dtos.Requests.Authentication.Authentication;
+using ListMailBoxes = UniMail.Core.Dtos.Responces.MailBox.ListMailBoxes;
 using System.Net.Mail;
 
 namespace UniMail.WebApis
@@ -41,6 +43,7 @@ namespace UniMail.WebApis
 
 
         #region User Management
+        [HttpPost, Route("UniMail/CreateUser")]
         public ActionResponce CreateUser(UserDetails users)
         {
             return _mailProvider.CreateUser(users);

@@ -1,5 +1,4 @@
 using UniMail.Core.Dtos;
-using UniMail.Helpers.ApiHelper;
 using System;
 using System.Collections.Generic;
 

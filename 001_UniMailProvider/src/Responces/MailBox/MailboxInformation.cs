@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using UniMail.Core.Dtos;
-using UniMail.Helpers.ApiHelper;
 using System;
 
 namespace UniMailProvider.Responces.MailBox
