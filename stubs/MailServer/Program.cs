@@ -158,7 +158,6 @@ namespace MailServer
                 u["deleted"] = true;
                 u["deleteAfter"] = DateTime.UtcNow.ToString("o");
                 u["task"] = NewId();
-                foreach (var t in Tokens.Where(t => t.Value == id).ToList()) Tokens.Remove(t.Key);
                 var deleted = Addresses.Values.Count(a => S(a, "user") == id);
                 return Ok(new JsonObject { ["user"] = id, ["addresses"] = new JsonObject { ["deleted"] = deleted }, ["deleteAfter"] = S(u, "deleteAfter"), ["task"] = S(u, "task") });
             }));
@@ -635,7 +634,7 @@ namespace MailServer
 
         static long N(JsonNode n, string k)
         {
-            return (n as JsonObject)?[k] is JsonValue v && v.TryGetValue<long>(out var l) ? l : 0;
+            return (n as JsonObject)?[k] is JsonValue v && long.TryParse(v.ToJsonString(), out var l) ? l : 0;
         }
 
         static JsonNode C(JsonNode n, string k)
