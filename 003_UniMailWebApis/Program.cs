@@ -8,7 +8,8 @@ using Unity;
 DependencyConfig.GetContainer().RegisterType<IMailProvider, UniMail.Providers.MailProviders.UniMailProvider>("UniMail");
 
 var builder = WebApplication.CreateBuilder(args);
-builder.Services.AddControllers();
+// Newtonsoft binding, so that object-typed metadata reaches the mail server as the client sent it.
+builder.Services.AddControllers().AddNewtonsoftJson();
 var app = builder.Build();
 app.MapControllers();
 app.Run();

@@ -161,5 +161,95 @@ namespace Tests
             Assert.Equal(1, (int)renamed["modifiedUsers"]);
             Assert.NotNull(Find(await m.Call("GET", "ListAddressesOfUser?userId=" + u.Id, u), "address", $"{u.Name}@new-{domain}"));
         }
+
+        // Issue 12: one test per slip.
+
+        [Fact]
+        public async Task Address_register_lookup_is_sent_as_a_query()
+        {
+            var u = await m.NewUser();
+            await m.Call("POST", "UploadMessage2?mailBoxName=INBOX", u, Message("Hi"));
+            var found = await m.Call("GET", $"CommunicationRegistredAddresses?userId={u.Id}&query=bob&limit=5", u);
+            Assert.Equal("bob@example.test", (string)found["results"].Single()["address"]);
+        }
+
+        [Fact]
+        public async Task Logout_leaves_no_revoked_token_in_use()
+        {
+            var admin = await m.NewUser();
+            var u = await m.NewUser();
+            await m.Call("GET", "GetRegistredUser2", body: u.Body);
+            Assert.True((bool)(await m.Call("PUT", "LogoutUser?userId=" + u.Id, admin))["success"]);
+            Assert.True((bool)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["success"]);
+            Assert.True((bool)(await m.Call("GET", "GetRegistredUser2", body: admin.Body))["success"]);
+        }
+
+        [Fact]
+        public async Task Password_reset_sends_its_request()
+        {
+            var u = await m.NewUser();
+            var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { validAfter = "2030-01-01T00:00:00Z" });
+            Assert.Equal("2030-01-01T00:00:00Z", (string)reset["validAfter"]);
+        }
+
+        [Fact]
+        public async Task Forward_autoreply_and_disabling_are_sent()
+        {
+            var u = await m.NewUser();
+            var autoreply = new { status = true, subject = "Away", text = "Back soon" };
+            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address = $"auto-{u.Name}@example.test", autoreply }))["id"];
+            Assert.True((bool)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["autoreply"]["status"]);
+            await m.Call("PUT", "UpdateForwardAddress?addressId=" + id, u, new { autoreply, forwardedDisabled = true });
+            Assert.True((bool)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["autoreply"]["status"]);
+            Assert.True((bool)Find(await m.Call("GET", "ListAddresses", u), "id", id)["forwardedDisabled"]);
+        }
+
+        [Fact]
+        public async Task User_is_created_with_its_retention()
+        {
+            var u = await m.NewUser(new { retention = 86400 });
+            Assert.True((bool)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["retention"]);
+        }
+
+        [Fact]
+        public async Task Message_reads_as_draft_with_its_mailbox_and_expiry()
+        {
+            var u = await m.NewUser();
+            var uploaded = (await m.Call("POST", "UploadMessage2?mailBoxName=Drafts", u, Message("Draft", draft: true)))["message"];
+            var mailbox = (string)uploaded["mailbox"];
+            await m.Call("PUT", "UpdateMessage2?mailBoxName=Drafts", u, new { message = $"{uploaded["id"]}", draft = true, expires = "2030-01-01T00:00:00Z" });
+            var message = await m.Call("GET", $"GetMessage?userId={u.Id}&mailBoxId={mailbox}&messageId={uploaded["id"]}", u);
+            Assert.True((bool)message["draft"]);
+            Assert.Equal(mailbox, (string)message["mailbox"]);
+            Assert.Equal("2030-01-01T00:00:00Z", (string)message["expires"]);
+        }
+
+        [Fact]
+        public async Task Failed_mailbox_list_keeps_the_server_error()
+        {
+            var u = await m.NewUser();
+            Assert.Equal("This user does not exist", (string)(await m.Call("GET", "ListOfMailBoxes?userId=nobody", u))["error"]);
+            await m.Call("DELETE", "DeleteUser2", body: u.Body);
+            Assert.Equal("This user does not exist", (string)(await m.Call("GET", "GetMailbox2?mailBoxName=INBOX", body: u.Body))["error"]);
+        }
+
+        [Fact]
+        public async Task Address_user_and_forward_address_are_kept()
+        {
+            var u = await m.NewUser();
+            var address = $"{u.Name}@example.test";
+            Assert.Equal(address, (string)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["address"]);
+            Assert.Equal(u.Id, (string)(await m.Call("GET", "AddressInformation?addressId=" + address, u))["user"]);
+            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address = "fwd-" + address }))["id"];
+            Assert.Equal("fwd-" + address, (string)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["address"]);
+        }
+
+        [Fact]
+        public async Task Client_metadata_reaches_the_server_as_sent()
+        {
+            var u = await m.NewUser();
+            var id = (string)(await m.Call("POST", "CreateAddress?userId=" + u.Id, u, new { address = $"meta-{u.Name}@example.test", metaData = new { team = "blue" } }))["id"];
+            Assert.Equal("blue", (string)(await m.Call("GET", $"GetAddress?userId={u.Id}&addressId={id}", u))["metaData"]["team"]);
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace Tests
             var response = await _http.SendAsync(request);
             var text = await response.Content.ReadAsStringAsync();
             Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {text}");
-            return JObject.Parse(text);
+            return JsonConvert.DeserializeObject<JObject>(text, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
         }
 
         /// <summary>Creates a user with a unique name and the address name@domain.</summary>

@@ -35,8 +35,7 @@ namespace UniMailProvider.Requests.Address
             // empty string.
             if(obj.autoreply != null)
             {
-                // Status is not copied, so it stays false even when the source has auto-reply
-                // content.
+                autoreply1.status = obj.autoreply.status;
                 autoreply1.start = obj.autoreply.start;
                 autoreply1.end = obj.autoreply.end;
                 autoreply1.name = obj.autoreply.name;

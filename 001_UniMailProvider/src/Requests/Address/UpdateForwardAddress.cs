@@ -23,6 +23,7 @@ namespace UniMailProvider.Requests.Address
             this.name = obj.name;
             this.forwards = obj.forwards;
             this.tags = obj.tags;
+            this.forwardedDisabled = obj.forwardedDisabled;
             metaDataFA metaData1 = new metaDataFA();
             this.metaData = metaData1;
             internalFAData internalData1 = new internalFAData();
@@ -32,6 +33,7 @@ namespace UniMailProvider.Requests.Address
             AutoReplay autoreply1 = new AutoReplay();
             if(obj.autoreply != null)
             {
+                autoreply1.status = obj.autoreply.status;
                 autoreply1.start = obj.autoreply.start;
                 autoreply1.end = obj.autoreply.end;
                 autoreply1.name = obj.autoreply.name;

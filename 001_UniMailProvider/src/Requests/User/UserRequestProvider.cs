@@ -72,10 +72,6 @@ namespace UniMailProvider.Requests.User
         public string sess { get; set; }
         public string ip { get; set; }
 
-        /// <summary>
-        /// retention is not copied here, so it stays at its current value, which is 0 on a fresh
-        /// instance.
-        /// </summary>
         public UserDetails Convert(UniMail.Core.Dtos.Requests.User.UserDetails obj)
         {
             username = obj.username;
@@ -87,6 +83,7 @@ namespace UniMailProvider.Requests.User
             requirePasswordChange = obj.requirePasswordChange;
             tags = obj.tags;
             addTagsToAddress = obj.addTagsToAddress;
+            retention = obj.retention;
             uploadSentMessages = obj.uploadSentMessages;
             encryptMessages = obj.encryptMessages;
             encryptForwarded = obj.encryptForwarded;
@@ -193,7 +190,7 @@ namespace UniMailProvider.Requests.User
         public string ip { get; set; }
 
         /// <summary>
-        /// Unlike UserDetails.Convert, this one copies retention. There are no mailboxes to map.
+        /// There are no mailboxes to map.
         /// </summary>
         public UserUpdate Convert(UniMail.Core.Dtos.Requests.User.UserUpdate obj)
         {

@@ -92,15 +92,13 @@ namespace UniMailProvider.Responces.Address
 		public string code { get; set; }
 		public string message { get; set; }
 
-		/// <summary>
-		/// user is not copied to the core model.
-		/// </summary>
 		public UniMail.Core.Dtos.Responces.Address.AddressInfo Convert(UniMailProvider.Responces.Address.AddressInfo obj)
         {
 			UniMail.Core.Dtos.Responces.Address.AddressInfo model = new UniMail.Core.Dtos.Responces.Address.AddressInfo();
 			model.success = obj.success;
 			model.id = obj.id;
 			model.address = obj.address;
+			model.user = obj.user;
 			model.tags = obj.tags;
 			model.created = obj.created;
 			model.error = obj.error;
@@ -245,14 +243,12 @@ namespace UniMailProvider.Responces.Address
 		public string code { get; set; }
 		public string error { get; set; }
 
-		/// <summary>
-		/// address is not copied to the core model.
-		/// </summary>
 		public UniMail.Core.Dtos.Responces.Address.ForwardAddressInformation Convert(UniMailProvider.Responces.Address.ForwardAddressInformation obj)
         {
 			UniMail.Core.Dtos.Responces.Address.ForwardAddressInformation model = new UniMail.Core.Dtos.Responces.Address.ForwardAddressInformation();
 			model.success = obj.success;
 			model.id = obj.id;
+			model.address = obj.address;
 			model.name = obj.name;
 			model.targets = obj.targets;
 
@@ -278,6 +274,7 @@ namespace UniMailProvider.Responces.Address
             {
 				UniMail.Core.Dtos.Requests.Address.AutoReplay autorep = new UniMail.Core.Dtos.Requests.Address.AutoReplay();
 
+				autorep.status = obj.autoreply.status;
 				autorep.start = obj.autoreply.start;
 				autorep.end = obj.autoreply.end;
 				autorep.name = obj.autoreply.name;

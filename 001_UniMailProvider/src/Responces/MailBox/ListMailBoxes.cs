@@ -15,13 +15,14 @@ namespace UniMailProvider.Responces.MailBox
         public string message { get; set; }
 
         /// <summary>
-        /// A null or empty result leaves results null, and error and message are dropped too, so a
-        /// failed call loses its error text.
+        /// A null or empty result leaves results null; error and message are always kept.
         /// </summary>
         public UniMail.Core.Dtos.Responces.MailBox.ListMailBoxes Convert(ListMailBoxes obj)
         {
             UniMail.Core.Dtos.Responces.MailBox.ListMailBoxes listMailBoxes = new UniMail.Core.Dtos.Responces.MailBox.ListMailBoxes();
             listMailBoxes.success = obj.success;
+            listMailBoxes.error = obj.error;
+            listMailBoxes.message = obj.message;
             if (obj.results != null && obj.results.Count != 0)
             {
                 List<UniMail.Core.Dtos.Responces.MailBox.MailBoxes> mailBoxResultList = new List<UniMail.Core.Dtos.Responces.MailBox.MailBoxes>();
@@ -42,8 +43,6 @@ namespace UniMailProvider.Responces.MailBox
 
                 }
                 listMailBoxes.results = mailBoxResultList;
-                listMailBoxes.error = obj.error;
-                listMailBoxes.message = obj.message;
 
 
             }

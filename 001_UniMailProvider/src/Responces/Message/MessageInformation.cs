@@ -43,10 +43,6 @@ namespace UniMailProvider.Responces.Message
         public string code { get; set; }
         public string error { get; set; }
 
-        /// <summary>
-        /// mailbox, expires and draft are never copied, so they keep their defaults on the core
-        /// object.
-        /// </summary>
         public UniMail.Core.Dtos.Responces.Message.MessageInformation Convert(MessageInformation obj)
         {
             UniMail.Core.Dtos.Responces.Message.MessageInformation messageInformation = new UniMail.Core.Dtos.Responces.Message.MessageInformation();
@@ -193,12 +189,11 @@ namespace UniMailProvider.Responces.Message
             messageInformation.flagged = obj.flagged;
             messageInformation.answered = obj.answered;
             messageInformation.forwarded = obj.forwarded;
-            // seen and deleted are set again just below with the same values, so the second pair
-            // changes nothing.
             messageInformation.html = obj.html;
             messageInformation.text = obj.text;
-            messageInformation.seen = obj.seen;
-            messageInformation.deleted = obj.deleted;
+            messageInformation.draft = obj.draft;
+            messageInformation.mailbox = obj.mailbox;
+            messageInformation.expires = obj.expires;
             messageInformation.code = obj.code;
             messageInformation.error = obj.error;
             return messageInformation;

@@ -28,9 +28,9 @@ namespace UniMailProvider.Responces.User
             listUsers.page = obj.page;
             listUsers.previousCursor = obj.previousCursor;
             listUsers.nextCursor = obj.nextCursor;
+            listUsers.error = obj.error;
             List<UniMail.Core.Dtos.Responces.User.UserResults> usersResultsList = new List<UniMail.Core.Dtos.Responces.User.UserResults>();
-            // A null or empty result list both give an empty, non-null results list, but then
-            // error is not copied, so it stays unset on the core object.
+            // A null or empty result list both give an empty, non-null results list.
             if (obj.results != null && obj.results.Count != 0)
             {
                 foreach (var item in obj.results)
@@ -59,10 +59,7 @@ namespace UniMailProvider.Responces.User
                     usersResultsList.Add(userResults);
 
                 }
-                // Error is copied only on this branch, so it survives only when at least one user
-                // came back.
                 listUsers.results = usersResultsList;
-                listUsers.error = obj.error;
             }
             else
             {

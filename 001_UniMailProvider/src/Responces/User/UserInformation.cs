@@ -5,8 +5,8 @@ namespace UniMailProvider.Responces.User
     using UniMail.Core.Dtos.Responces.User;
 
     /// <summary>
-    /// Full user detail reply. address and the nested metaData and internalData contents are not
-    /// carried into the core object.
+    /// Full user detail reply. The nested metaData and internalData contents are not carried into
+    /// the core object.
     /// </summary>
     public class UserInformation
     {
@@ -47,6 +47,7 @@ namespace UniMailProvider.Responces.User
             userInformation.id = obj.id;
             userInformation.username = obj.username;
             userInformation.name = obj.name;
+            userInformation.address = obj.address;
             userInformation.language = obj.language;
             userInformation.retention = obj.retention;
             userInformation.enabled2fa = obj.enabled2fa;

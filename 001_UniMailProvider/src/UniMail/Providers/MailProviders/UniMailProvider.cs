@@ -315,7 +315,7 @@ namespace UniMail.Providers.MailProviders
                         url = $"users/{userId}/addressregister?query={query}";
                     }
 
-                    var req = BuildRequest(requestObj, url, MethodType.PUT);
+                    var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.CRAddressesResp>(req);
                     var addeessISJson = new global::UniMailProvider.Responces.Address.CRAddressesResp();
                     var jsonResponce = addeessISJson.Convert(responce);
@@ -345,6 +345,7 @@ namespace UniMail.Providers.MailProviders
             var url = "/authenticate";
             var req = BuildRequest(requestObj, url, MethodType.DELETE);
             var responce = ApiHelper.Execute<Responce>(req);
+            this._logoutUser(user);
             var jsonResponce = Responce.Convert(responce);
             return jsonResponce;
         }
@@ -405,6 +406,8 @@ namespace UniMail.Providers.MailProviders
                 {
                     //Check if the Mail Box Exist
                     var mailBoxes = ListOfMailBoxes(user, requestObj.Identity.UserId);
+                    if (!mailBoxes.success)
+                        return new UniMail.Core.Dtos.Responces.MailBox.MailboxInformation { success = false, error = mailBoxes.error };
                     var mailBox = mailBoxes.results.Where(m => m.name.ToLower() == mailBoxName.ToLower()).FirstOrDefault();
                     if (mailBox != null)
                     {
@@ -1181,7 +1184,11 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/logout";
                     var req = BuildRequest(requestObj, url, MethodType.PUT);
                     var responce = ApiHelper.Execute<Responce>(req);
-                    this._logoutUser(user);
+                    foreach (var loggedOut in _userCache.Where(m => m.UserId == userId).ToList())
+                    {
+                        _userCache.Remove(loggedOut);
+                        _userCredentials.Remove(loggedOut);
+                    }
                     var jsonResponce = Responce.Convert(responce);
                     return jsonResponce;
                 }
@@ -1280,7 +1287,7 @@ namespace UniMail.Providers.MailProviders
                 if (userId != null)
                 {
                     var url = $"users/{userId}/password/reset";
-                    var req = BuildRequest(requestObj, url, MethodType.POST);
+                    var req = BuildRequest(requestObj, url, MethodType.POST, new global::UniMailProvider.Requests.User.ResetPassword().Convert(resetPassword));
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.User.ResetPassword>(req);
                     var convResetPassword = new global::UniMailProvider.Responces.User.ResetPassword();
                     var jsonResponce = convResetPassword.Convert(responce);
