@@ -117,7 +117,7 @@ namespace Ellano.Platform.DataSources.Managers
                 {
                     var parameters = options.Parameters;
 
-                    SelectResponse<DataApi> dataApi = new SelectResponse<DataApi>();
+                    SelectResponse<Infos.DataApi> dataApi = new SelectResponse<Infos.DataApi>();
 
                     if (options.DataApiId != 0)
                         dataApi = GetDataApi(incomingRequest, options.DataApiId);

@@ -26,7 +26,7 @@ using Ellano.Platform.Managers;
 
 namespace Ellano.Platform.DataSources.Managers
 {
-    internal class DataApiManager : BaseManager, IDataApiManager
+    internal partial class DataApiManager : BaseManager, IDataApiManager
     {
         public ActionResponse Set(ActionRequest request, SetApiOptions options)
         {
@@ -129,7 +129,7 @@ namespace Ellano.Platform.DataSources.Managers
                     }
                     else
                     {
-                        var dataApiResponse = new SelectResponse<DataApi>();
+                        var dataApiResponse = new SelectResponse<Infos.DataApi>();
 
                         if (options.DataApiId != 0)
                             dataApiResponse = GetDataApi(sreq, options.DataApiId);

@@ -28,7 +28,7 @@ namespace Ellano.Platform.DataSources.Managers
             // combined filter is then set back on the request that GetSingle reads.
             Exp exp = request.Filter();
             exp = exp & Exp.EqString(DataApi.Property.PackageName.ToString(), PackageName);
-            exp = exp & Exp.EqString(DataApi.Property.ApplicationName.ToString(), AppName);
+            exp = exp & Exp.EqString(DataApi.Property.AppName.ToString(), AppName);
             exp = exp & Exp.EqString(DataApi.Property.ModuleName.ToString(), ModuleName);
             exp = exp & Exp.EqString(DataApi.Property.MethodName.ToString(), MethodName);
             exp = exp & Exp.Eq(DataApi.Property.RequestTypeId.ToString(), RequestTypeId);
