@@ -1,6 +1,7 @@
 -- Tables and views of the data sources part (006): the data-API catalogue, its logs and queue,
 -- data lists and data sources. Idempotent: run on every database at every start.
 
+set client_min_messages = warning;
 -- Data-API catalogue
 create table if not exists ellanodatasources_methodproviders (
     methodproviderid bigserial primary key,
