@@ -1,3 +1,5 @@
+using Ellano.Data.Extensions.Attributes;
+
 namespace Ellano.Platform.Analytics.Infos
 {
     public class Report
@@ -7,5 +9,15 @@ namespace Ellano.Platform.Analytics.Infos
         public string UniqueId { get; set; }
         public long DataSourceId { get; set; }
         public long InstalledAppId { get; set; }
+        public int ReportTypeId { get; set; }
+        public long DataListId { get; set; }
+        public long ReportGroupId { get; set; }
+        public string ReportColumns { get; set; }
+        public string ChartColumns { get; set; }
+        public string ReportQuery { get; set; }
+        public string SortColumns { get; set; }
+
+        [TableName]
+        public string __TableName { get { return "ellanoanalytics_reports"; } }
     }
 }

@@ -1,3 +1,5 @@
+using Ellano.Data.Extensions.Attributes;
+
 namespace Ellano.Platform.Analytics.Requests
 {
     public class Report
@@ -12,5 +14,8 @@ namespace Ellano.Platform.Analytics.Requests
         public string ReportQuery { get; set; }
         public string UniqueId { get; set; }
         public string SortColumns { get; set; }
+
+        [TableName]
+        public string __TableName { get { return "ellanoanalytics_reports"; } }
     }
 }

@@ -1,3 +1,5 @@
+using Ellano.Data.Extensions.Attributes;
+
 namespace Ellano.Platform.Apps.Infos
 {
     /// <summary>
@@ -7,5 +9,8 @@ namespace Ellano.Platform.Apps.Infos
     {
         public long StageId { get; set; }
         public int StageStatusId { get; set; }
+
+        [TableName]
+        public string __TableName { get { return "ellanoapps_stages"; } }
     }
 }

@@ -1,3 +1,5 @@
+using Ellano.Data.Extensions.Attributes;
+
 namespace Ellano.Platform.Forms.Infos
 {
     /// <summary>
@@ -9,5 +11,8 @@ namespace Ellano.Platform.Forms.Infos
         public long DocTypeId { get; set; }
         public string PropTableName { get; set; }
         public string DocPropertyName { get; set; }
+
+        [TableName]
+        public string __TableName { get { return "ellanoforms_docproperties"; } }
     }
 }

@@ -5,5 +5,10 @@ namespace Ellano.Platform.Forms.Providers
     /// </summary>
     public class FormExport
     {
+        public string FormName { get; set; }
+        public string FormUniqueId { get; set; }
+        public string TableName { get; set; }
+        public string PrimaryKeyColumn { get; set; }
+        public string InstalledAppUniqueId { get; set; }
     }
 }
