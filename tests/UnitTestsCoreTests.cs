@@ -1,4 +1,7 @@
+using System;
+using System.Dynamic;
 using Ellano.Data;
+using Ellano.Data.Expressions;
 using Ellano.Dependency;
 using Ellano.Platform.Data;
 using Ellano.Platform.Data.Enums;
@@ -13,7 +16,7 @@ namespace Tests
     {
         public UnitTestsCoreTests()
         {
-            EllanoTestData.Ensure();
+            ModulesTestData.Ensure();
         }
 
         [Fact]
@@ -48,6 +51,24 @@ namespace Tests
             Assert.Equal(PermissionLevel.Admin, admin);
             Assert.Equal(PermissionLevel.None, unknown);
             Assert.Equal(PermissionLevel.None, none);
+        }
+
+        [Fact]
+        public void Set_saves_the_values_as_a_row_through_the_form_of_the_unique_id()
+        {
+            var request = new ActionRequest { Identity = GetAdminIdentity(null) };
+            var form = ModulesTestData.SaveForm(request);
+            dynamic values = new ExpandoObject();
+            values.title = Guid.NewGuid().ToString();
+            values.amount = 4;
+
+            var response = Set(request, form.FormUniqueId, values);
+            var select = SelectRequest.FromRequest(request);
+            select.Filter(Exp.Eq("Title", (string)values.title));
+            var row = DependencyConfig.Resolve<IRepository>().GetList<TestFormRecord>(select);
+
+            Assert.Equal(ResponseStatus.Success, response.Status);
+            Assert.Equal(4, Assert.Single(row).Amount);
         }
     }
 }
