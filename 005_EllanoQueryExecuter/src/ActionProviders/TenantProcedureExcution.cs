@@ -131,7 +131,7 @@ namespace Ellano.QueryExecuter.ActionProviders
         public DataTable ExecuteScalar(string db)
         {
             // Settings are reread from the JSON file on every call.
-            var builder = new ConfigurationBuilder().AddJsonFile(@"D:\newdevelopment\interface.web\Web.Server\appsettings.json");
+            var builder = new ConfigurationBuilder().AddJsonFile(@"appsettings.json");
             var config = builder.Build();
             Connectionstring = config.GetSection("ConnectionString").Get<string>();
             // The placeholder {{DB}} in the configured connection string is swapped for the
@@ -220,9 +220,9 @@ namespace Ellano.QueryExecuter.ActionProviders
                         srequest.IsCommonRequest = true;
                         Exp filter = srequest.Filter();
 
-                        // Without a '|', for example a single id "4", no tenant filter is added
-                        // and all connected tenants returned are used.
-                        if(TenantInfo.ChildTenantIds.Contains('|'))
+                        // One id ("4") or several separated by '|' ("4|9") filter the connected
+                        // tenants; only an empty value adds no tenant filter.
+                        if(TenantInfo.ChildTenantIds.Length > 0)
                         {
                             string[] strIds = TenantInfo.ChildTenantIds.Split('|');
                             // long.Parse throws on an empty or non-numeric part such as "4||9".
