@@ -1,0 +1,57 @@
+using System;
+using Npgsql;
+
+namespace Tests.EllanoQueryExecuter
+{
+    /// <summary>
+    /// The rows the query executer's tests need: a stored script (ellano_tenantprocedure, on the tenant's database)
+    /// and what each script leaves behind (a row in ellanotest_items tagged by the test, on the database it ran on).
+    /// </summary>
+    public static class QueryExecuterTestData
+    {
+        public static object Scalar(string database, string sql, params object[] values)
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))
+            {
+                connection.Open();
+                using (var command = new NpgsqlCommand(sql, connection))
+                {
+                    for (var i = 0; i < values.Length; i++)
+                    {
+                        command.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
+                    }
+                    return command.ExecuteScalar();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores a script for tenant 1 and gives its version guid and procedureappid.
+        /// </summary>
+        public static (string VersionGuid, long ProcedureAppId) AddProcedure(int executionType, string childTenantIds, string query)
+        {
+            var versionGuid = Guid.NewGuid().ToString();
+            var id = Scalar("tenant_410", "insert into ellano_tenantprocedure (name, executiontype, childtenantids, query, versionguid) values ('test', @p0, @p1, @p2, @p3) returning procedureappid",
+                executionType, childTenantIds, query, versionGuid);
+            return (versionGuid, Convert.ToInt64(id));
+        }
+
+        /// <summary>
+        /// A script that leaves a row tagged <paramref name="tag"/> on the database it runs on, and fails on
+        /// <paramref name="failOn"/>.
+        /// </summary>
+        public static string Script(string tag, string failOn = "")
+        {
+            return "do $$ begin if current_database() = '" + failOn + "' then raise exception 'script failed on %', current_database(); end if; "
+                + "insert into ellanotest_items (tag, name) values ('" + tag + "', current_database()); end $$";
+        }
+
+        /// <summary>
+        /// Whether the script tagged <paramref name="tag"/> ran on the database.
+        /// </summary>
+        public static bool Ran(string database, string tag)
+        {
+            return Convert.ToInt64(Scalar(database, "select count(*) from ellanotest_items where tag = @p0", tag)) > 0;
+        }
+    }
+}
