@@ -11,3 +11,13 @@ create table if not exists ellano_tenantprocedure (
     versionguid text,
     createddate timestamp default now()
 );
+
+-- A database where a script failed, saved through the form
+-- Ellano_Platform_Apps_TenantProcedure_App_TenantProcedure_CreateQueryExecutionForm.
+create table if not exists ellano_queryexecution (
+    queryexecutionid bigserial primary key,
+    errormessage text,
+    dbname text,
+    procedureappid bigint,
+    createddate timestamp default now()
+);

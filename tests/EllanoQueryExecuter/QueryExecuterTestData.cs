@@ -25,6 +25,47 @@ namespace Tests.EllanoQueryExecuter
             }
         }
 
+        private const string ErrorForm = "Ellano_Platform_Apps_TenantProcedure_App_TenantProcedure_CreateQueryExecutionForm";
+
+        private static readonly Lazy<bool> _formWritten = new Lazy<bool>(() =>
+        {
+            Scalar("tenant_410", "insert into ellanoforms_forms (formname, formuniqueid, tablename, primarykeycolumn) select 'query execution', @p0, 'ellano_queryexecution', 'queryexecutionid' "
+                + "where not exists (select 1 from ellanoforms_forms where formuniqueid = @p0)", ErrorForm);
+            return true;
+        });
+
+        /// <summary>
+        /// The form the provider saves a failed database through, on tenant 1's database.
+        /// </summary>
+        public static void EnsureErrorForm()
+        {
+            var written = _formWritten.Value;
+        }
+
+        /// <summary>
+        /// A workflow stage of tenant 1 with the status; gives its id.
+        /// </summary>
+        public static long AddStage(int stageStatusId)
+        {
+            return Convert.ToInt64(Scalar("tenant_410", "insert into ellanoapps_stages (stagestatusid) values (@p0) returning stageid", stageStatusId));
+        }
+
+        /// <summary>
+        /// A tenant connected to the common store (connection type 3) whose database is <paramref name="database"/>; gives its id.
+        /// </summary>
+        public static long AddConnectedTenant(string database)
+        {
+            return Convert.ToInt64(Scalar("common_410", "insert into ellanocommon_connectedtenants (connectiontypeid, nsdbconstr) values (3, @p0) returning connectedtenantid", database));
+        }
+
+        /// <summary>
+        /// The databases and messages saved through the error form for a procedure ("db: message", one a line).
+        /// </summary>
+        public static string Errors(long procedureAppId)
+        {
+            return Convert.ToString(Scalar("tenant_410", "select string_agg(dbname || ': ' || errormessage, E'\\n') from ellano_queryexecution where procedureappid = @p0", procedureAppId));
+        }
+
         /// <summary>
         /// Stores a script for tenant 1 and gives its version guid and procedureappid.
         /// </summary>
