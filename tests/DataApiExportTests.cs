@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ellano.Data.Expressions;
+using Ellano.Dependency;
+using Ellano.Platform.Data;
+using Ellano.Platform.DataSources.Managers;
+using Ellano.Platform.DataSources.Requests;
+using Tests.DataApiManager;
+using Tests.EllanoPlatform;
+using UnitTests.Core;
+using Xunit;
+using Infos = Ellano.Platform.DataSources.Infos;
+using Requests = Ellano.Platform.DataSources.Requests;
+
+namespace Tests
+{
+    public class DataApiExportTests : BaseUnitTest
+    {
+        private static bool _refreshed;
+        private readonly IDataApiManager _manager;
+        private readonly ActionRequest _request;
+
+        public DataApiExportTests()
+        {
+            EllanoTestData.Ensure();
+            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
+            _manager = DependencyConfig.Resolve<IDataApiManager>();
+        }
+
+        /// <summary>
+        /// The method provider of GetProperties (a type's properties as JSON), registered once by RefreshDataApis.
+        /// </summary>
+        private Infos.MethodProvider Provider()
+        {
+            if (!_refreshed) Assert.Equal(ResponseStatus.Success, _manager.RefreshDataApis(_request).Status);
+            _refreshed = true;
+            return _manager.GetMethodProvider(Select(), "ellano_platform_dataapis_getproperties").Result;
+        }
+
+        private SelectRequest Select(Exp filter = null)
+        {
+            var request = SelectRequest.FromRequest(_request);
+            request.Filter(filter);
+            return request;
+        }
+
+        private Infos.DataApi SaveApi(int executionTypeId, string idValue, long methodProviderId = 0, long installedAppId = 0)
+        {
+            var key = Guid.NewGuid().ToString("N");
+            var saved = _manager.SaveDataApi(_request, new Requests.DataApi
+            {
+                UniqueId = "test_export_" + key, PackageName = "test", AppName = "test", ModuleName = "export", MethodName = key, ApiName = "Export test",
+                RequestTypeId = 2, ExecutionTypeId = executionTypeId, ApiTypeId = 1, MethodProviderId = methodProviderId, IdValue = idValue,
+                ParamName1 = executionTypeId == 1 ? "paramtype" : "", InstalledAppId = installedAppId
+            });
+            Assert.Equal(ResponseStatus.Success, saved.Status);
+            return saved.Result;
+        }
+
+        /// <summary>
+        /// Exports the API to an XML file, removes it (and with removeRunner the report or form it runs)
+        /// from the catalogue, imports the file and returns the API found by its unique id.
+        /// </summary>
+        private Infos.DataApi ExportAndImport(Infos.DataApi api, Action removeRunner = null)
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, _manager.Export(Select(), api.DataApiId).Result);
+            Assert.Equal(ResponseStatus.Success, _manager.Delete(_request, api.DataApiId).Status);
+            removeRunner?.Invoke();
+
+            _manager.Import(_request, new FileInfo(file));
+            _manager.ResetStaticVariable(_request);
+
+            var imported = _manager.GetDataApi(Select(), api.UniqueId).Result;
+            Assert.NotNull(imported);
+            Assert.NotEqual(api.DataApiId, imported.DataApiId);
+            return imported;
+        }
+
+        private SelectResponse Get(Infos.DataApi api, IDictionary<string, object> parameters = null)
+        {
+            return _manager.Get(Select(), new GetApiOptions { DataApiId = api.DataApiId, RequestTypeId = 2, Parameters = parameters });
+        }
+
+        [Fact]
+        public void A_method_api_imported_from_its_export_runs_the_same_method_of_the_same_app()
+        {
+            var provider = Provider();
+            var app = ExportTestData.InstallApp();
+            var api = SaveApi(1, null, provider.MethodProviderId, app.InstalledAppId);
+            var parameters = new Dictionary<string, object> { { "paramtype", typeof(Ellano.Platform.Keys.UniqueKey).AssemblyQualifiedName } };
+            var expected = Get(api, parameters);
+            Assert.True(expected.Status == ResponseStatus.Success, expected.Message);
+
+            var imported = ExportAndImport(api);
+
+            Assert.Equal(app.InstalledAppId, imported.InstalledAppId);
+            Assert.Equal(expected.Result, Get(imported, parameters).Result);
+        }
+
+        [Fact]
+        public void An_import_of_an_api_that_exists_updates_it_instead_of_adding_a_second()
+        {
+            var provider = Provider();
+            var api = SaveApi(1, null, provider.MethodProviderId);
+            var export = _manager.ExportDataApi(Select(), api.DataApiId);
+            export.Description = "imported again";
+
+            var imported = _manager.Import(_request, false, export);
+
+            Assert.Equal(ResponseStatus.Success, imported.Status);
+            var stored = Assert.Single(_manager.GetDataApis(Select(Exp.Eq("UniqueId", api.UniqueId))).Result);
+            Assert.Equal(api.DataApiId, stored.DataApiId);
+            Assert.Equal("imported again", stored.Description);
+        }
+    }
+}
