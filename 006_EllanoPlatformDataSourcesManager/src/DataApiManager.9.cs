@@ -90,7 +90,7 @@ namespace Ellano.Platform.DataSources.Managers
                 else if (obj.ExecutionType == ExecutionType.Method)
                 {
                     // Only the method provider id is recorded for this type; IdValue stays empty.
-                    var MethodProv = GetMethodProvider(sreq, obj.MethodProviderUniqueId.ToString()).Result;
+                    var MethodProv = GetMethodProvider(SelectRequest.FromRequest(request), obj.MethodProviderUniqueId.ToString()).Result;
                     MethodProviderId = MethodProv.MethodProviderId;
                 }
 
@@ -126,7 +126,7 @@ namespace Ellano.Platform.DataSources.Managers
 
                 // Looks up by the incoming unique id, not the "_duplicate" one. A match turns the
                 // save into an update of that existing row.
-                var dataApiresp = GetDataApi(sreq, obj.DataApiUniqueId.ToString());
+                var dataApiresp = GetDataApi(SelectRequest.FromRequest(request), obj.DataApiUniqueId.ToString());
                 if (dataApiresp.Result != null)
                 {
                     objReq.DataApiId = dataApiresp.Result.DataApiId;
