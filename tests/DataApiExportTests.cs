@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.IO;
 using System.Linq;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
+using Ellano.Platform.Analytics.Managers;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
+using Ellano.Platform.Forms.Managers;
 using Tests.DataApiManager;
 using Tests.EllanoPlatform;
 using UnitTests.Core;
@@ -46,14 +49,14 @@ namespace Tests
             return request;
         }
 
-        private Infos.DataApi SaveApi(int executionTypeId, string idValue, long methodProviderId = 0, long installedAppId = 0)
+        private Infos.DataApi SaveApi(int executionTypeId, string idValue, long methodProviderId = 0, long installedAppId = 0, string mappingJson = null)
         {
             var key = Guid.NewGuid().ToString("N");
             var saved = _manager.SaveDataApi(_request, new Requests.DataApi
             {
                 UniqueId = "test_export_" + key, PackageName = "test", AppName = "test", ModuleName = "export", MethodName = key, ApiName = "Export test",
                 RequestTypeId = 2, ExecutionTypeId = executionTypeId, ApiTypeId = 1, MethodProviderId = methodProviderId, IdValue = idValue,
-                ParamName1 = executionTypeId == 1 ? "paramtype" : "", InstalledAppId = installedAppId
+                ParamName1 = executionTypeId == 1 ? "paramtype" : "", InstalledAppId = installedAppId, MappingJson = mappingJson
             });
             Assert.Equal(ResponseStatus.Success, saved.Status);
             return saved.Result;
@@ -98,6 +101,42 @@ namespace Tests
 
             Assert.Equal(app.InstalledAppId, imported.InstalledAppId);
             Assert.Equal(expected.Result, Get(imported, parameters).Result);
+        }
+
+        [Fact]
+        public void A_report_api_imported_with_its_report_into_a_catalogue_without_them_gets_the_same_rows()
+        {
+            var key = Guid.NewGuid().ToString("N");
+            var report = DependencyConfig.Resolve<IReportManager>().SaveReport(_request, new Ellano.Platform.Analytics.Requests.Report
+            {
+                ReportName = "Export test", UniqueId = "test_report_" + key, ReportQuery = "select '" + key + "' as name"
+            }).Result;
+            var api = SaveApi(2, report.ReportId.ToString());
+            var expected = Get(api);
+            Assert.Contains(key, expected.Result);
+
+            var imported = ExportAndImport(api, () => ExportTestData.DeleteReport(report.ReportId));
+
+            Assert.NotEqual(report.ReportId.ToString(), imported.IdValue);
+            Assert.Equal(expected.Result, Get(imported).Result);
+        }
+
+        [Fact]
+        public void A_form_api_imported_with_its_form_into_a_catalogue_without_them_saves_through_the_form()
+        {
+            var key = Guid.NewGuid().ToString("N");
+            var formId = ExportTestData.CreateForm("test_form_" + key);
+            var api = SaveApi(3, formId.ToString(), mappingJson: "{\"name\":\"title\"}");
+
+            var imported = ExportAndImport(api, () => ExportTestData.DeleteForm(formId));
+
+            var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), "test_form_" + key).Result;
+            Assert.Equal(form.FormId.ToString(), imported.IdValue);
+            IDictionary<string, object> data = new ExpandoObject();
+            data["title"] = key;
+            var saved = _manager.Set(_request, new SetApiOptions { DataApiId = imported.DataApiId, RequestTypeId = 3, Data = (ExpandoObject)data });
+            Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
+            Assert.Equal(1, ExportTestData.ItemCount(key));
         }
 
         [Fact]
