@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.IO;
-using System.Linq;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
 using Ellano.Platform.Analytics.Managers;
@@ -21,7 +20,6 @@ namespace Tests
 {
     public class DataApiExportTests : BaseUnitTest
     {
-        private static bool _refreshed;
         private readonly IDataApiManager _manager;
         private readonly ActionRequest _request;
 
@@ -33,13 +31,15 @@ namespace Tests
         }
 
         /// <summary>
-        /// The method provider of GetProperties (a type's properties as JSON), registered once by RefreshDataApis.
+        /// A method provider of the manager's GetProperties (a type's properties as JSON).
         /// </summary>
         private Infos.MethodProvider Provider()
         {
-            if (!_refreshed) Assert.Equal(ResponseStatus.Success, _manager.RefreshDataApis(_request).Status);
-            _refreshed = true;
-            return _manager.GetMethodProvider(Select(), "ellano_platform_dataapis_getproperties").Result;
+            return _manager.SaveMethodProvider(_request, new Requests.MethodProvider
+            {
+                UniqueId = "test_export_getproperties", MethodName = "GetProperties", RequestTypeId = 2, SystemName = _manager.GetType().AssemblyQualifiedName,
+                ParamTypes = "{\"paramType\":\"" + typeof(string).AssemblyQualifiedName + "\"}"
+            }).Result;
         }
 
         private SelectRequest Select(Exp filter = null)
@@ -55,7 +55,7 @@ namespace Tests
             var saved = _manager.SaveDataApi(_request, new Requests.DataApi
             {
                 UniqueId = "test_export_" + key, PackageName = "test", AppName = "test", ModuleName = "export", MethodName = key, ApiName = "Export test",
-                RequestTypeId = 2, ExecutionTypeId = executionTypeId, ApiTypeId = 1, MethodProviderId = methodProviderId, IdValue = idValue,
+                RequestTypeId = executionTypeId == 3 ? 3 : 2, ExecutionTypeId = executionTypeId, ApiTypeId = 1, MethodProviderId = methodProviderId, IdValue = idValue,
                 ParamName1 = executionTypeId == 1 ? "paramtype" : "", InstalledAppId = installedAppId, MappingJson = mappingJson
             });
             Assert.Equal(ResponseStatus.Success, saved.Status);
@@ -74,6 +74,7 @@ namespace Tests
             removeRunner?.Invoke();
 
             _manager.Import(_request, new FileInfo(file));
+            File.Delete(file);
             _manager.ResetStaticVariable(_request);
 
             var imported = _manager.GetDataApi(Select(), api.UniqueId).Result;
