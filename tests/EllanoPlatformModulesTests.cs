@@ -12,6 +12,8 @@ using Ellano.Platform.Apps.Managers;
 using Ellano.Platform.Common.Infos;
 using Ellano.Platform.Common.Managers;
 using Ellano.Platform.Data;
+using Ellano.Platform.DataSources.Managers;
+using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.Forms.Managers;
 using Ellano.Platform.Replication.Managers;
 using Ellano.Security.Principal;
@@ -77,6 +79,25 @@ namespace Tests
             Assert.Equal(new[] { "a", "b", "c" }, JArray.Parse(all.Result).Select(r => (string)r["name"]));
             Assert.Equal(new[] { "b", "c" }, JArray.Parse(filtered.Result).Select(r => (string)r["name"]));
             Assert.Equal(filtered.Result, table.Result.Data);
+        }
+
+        [Fact]
+        public void The_integrator_runs_an_integration_data_api_once_and_answers_its_result()
+        {
+            var tag = Guid.NewGuid().ToString();
+            DependencyConfig.Resolve<IRepository>().Save(Action(), new TestItem { Tag = tag, Name = "integrated", Quantity = 1 });
+            var report = DependencyConfig.Resolve<IReportManager>().SaveReport(Action(), new Report { ReportName = tag, UniqueId = tag, ReportQuery = "select name from ellanotest_items where tag = '" + tag + "'" }).Result;
+            var dataApis = DependencyConfig.Resolve<IDataApiManager>();
+            var api = dataApis.SaveDataApi(Action(), new Ellano.Platform.DataSources.Requests.DataApi
+            {
+                UniqueId = "test_integration_" + tag, PackageName = "test", AppName = "test", ModuleName = "integration", MethodName = tag,
+                RequestTypeId = 2, ApiTypeId = 2, ExecutionTypeId = 2, IdValue = report.ReportId.ToString()
+            }).Result;
+
+            var response = dataApis.Get(SelectRequest.FromRequest(Action()), new GetApiOptions { DataApiId = api.DataApiId, RequestTypeId = 2 });
+
+            Assert.Equal(ResponseStatus.Success, response.Status);
+            Assert.Equal("integrated", (string)Assert.Single(JArray.Parse(response.Result))["name"]);
         }
 
         [Fact]
