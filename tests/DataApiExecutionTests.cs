@@ -101,7 +101,7 @@ namespace Tests
             string id = Guid.NewGuid().ToString("N");
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = ApiId("test_exec_notes_save"), RequestTypeId = 3, Data = Data(id, "hello"),
                 Parameters = new Dictionary<string, object> { { "id", id } }, FormCollection = new List<object> { new UploadedFile("note.txt", "from a file") } });
-            Assert.Equal(ResponseStatus.Success, saved.Status);
+            Assert.True(saved.Status == ResponseStatus.Success, saved.Message + saved.Code);
             Assert.Equal(id + ":hello:from a file", NoteBody(id));
 
             Assert.Equal(ResponseStatus.Success, _manager.Set(_other, Touch(id)).Status);
@@ -113,7 +113,7 @@ namespace Tests
         [InlineData(true, true, "test_exec_notes_touch", "417", "User Authentication Failed")]
         [InlineData(true, false, "test_exec_notes_none", "DataApiManager.Get", "DataApi Not Found")]
         [InlineData(false, false, "test_exec_notes_none", "DataApiManager.Set", "DataApi Not Found")]
-        [InlineData(false, false, "test_exec_notes_touch", "DataApiManager.Set", "Object reference not set to an instance of an object.")]
+        [InlineData(false, false, "test_exec_notes_touch", "DataApiManager.Set", "Cannot perform runtime binding on a null reference")]
         public void Get_and_Set_refuse_a_missing_identity_an_unknown_api_and_missing_parameters(bool read, bool anonymous, string uniqueId, string code, string message)
         {
             var identity = anonymous ? null : _request.Identity;

@@ -66,6 +66,7 @@ namespace Ellano.Platform.DataSources.Managers
                 var incomingRequest = SelectRequest.FromRequest(request);
 
                  Infos.DataApiOptions option = DataApiList.Where(a => a.GetOptions != null && a.RequestTypeId == 2 && a.TenantId == request.Identity.TenantId).ToList().Where(a =>
+                a.GetOptions.DataApiId == options.DataApiId &&
                 a.GetOptions.PackageName == options.PackageName &&
                 a.GetOptions.AppName == options.AppName &&
                 a.GetOptions.ModuleName == options.ModuleName &&

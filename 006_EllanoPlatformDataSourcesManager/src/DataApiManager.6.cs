@@ -90,7 +90,7 @@ namespace Ellano.Platform.DataSources.Managers
                         }
 
                     }
-                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (((IDictionary<string, object>)a.SetOptions.Parameters).Keys.SequenceEqual(((IDictionary<string, object>)options.Parameters).Keys)) : ((IDictionary<string, object>)a.SetOptions.Parameters == (IDictionary<string, object>)options.Parameters)))))).FirstOrDefault();
+                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.DataApiId == options.DataApiId) && (a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (((IDictionary<string, object>)a.SetOptions.Parameters).Keys.SequenceEqual(((IDictionary<string, object>)options.Parameters).Keys)) : ((IDictionary<string, object>)a.SetOptions.Parameters == (IDictionary<string, object>)options.Parameters)))))).FirstOrDefault();
                     //Check data api options are not null.
                     if (api != null)
                     {

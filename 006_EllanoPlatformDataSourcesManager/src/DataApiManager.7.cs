@@ -74,7 +74,7 @@ namespace Ellano.Platform.DataSources.Managers
                             _return.SetOptions.Data = dictSetParams;
                         }
 
-                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(setOptionsData, typeof(ExpandoObject));
+                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(_return.SetOptions?.Data, typeof(ExpandoObject));
                         var baseRequest = System.Text.Json.JsonSerializer.Deserialize(dataJsonExp, dataType, new System.Text.Json.JsonSerializerOptions
                         {
                             PropertyNameCaseInsensitive = true

@@ -439,6 +439,7 @@ namespace Ellano.Platform.DataSources.Managers
                             RefId = apiLog.RefId
                         };
                         var response = Set(request, setOptions);
+                        if (transaction.StartedLocal) request.CommitTransaction();
                         if (response.Status == ResponseStatus.Error)
                         {
                           

@@ -273,8 +273,8 @@ namespace Ellano.Platform.DataSources.Managers
                 {
                     Parallel.ForEach(sr.Result, (item) =>
                     {
-                        // Each item gets its own request built from the caller's identity, so the
-                        // parallel bodies do not share a SelectRequest.
+                        // Each item gets its own request, so the parallel bodies do not share a
+                        // request; Set runs it as the identity the item was queued with.
                         var areq = new ActionRequest() { Identity = request.Identity };
                         var sReq = SelectRequest.FromRequest(areq);
                         // Starts with an empty entity so the catch block has an object to mark
@@ -292,7 +292,7 @@ namespace Ellano.Platform.DataSources.Managers
                             if (res.Status == ResponseStatus.Success)
                             {
                                 var id = IdentityRegistry.GetIdentityByAuthToken(item.Identity);
-                                request.Identity = id;
+                                areq.Identity = id;
                                 var e = JsonSerializer.Deserialize<SetApiOptions>(item.RequestObject);
                                 // Tells Set that the call is coming from the queue.
                                 e.IsQueue = true;
