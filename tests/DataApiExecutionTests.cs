@@ -6,6 +6,8 @@ using System.Text.Json;
 using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
+using Ellano.Platform.Analytics.Infos;
+using Ellano.Platform.Replication.Infos;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Entities;
 using Ellano.Platform.DataSources.Enums;
@@ -15,6 +17,7 @@ using Ellano.Security.Principal;
 using Tests.DataApiExecution;
 using Tests.EllanoPlatform;
 using UnitTests.Core;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -74,6 +77,13 @@ namespace Tests
             return (ExpandoObject)data;
         }
 
+        private long SaveApi(int executionTypeId, string idValue, string staticFilter = null, string mappingJson = null, int apiTypeId = 1, long methodProviderId = 0)
+        {
+            return _manager.SaveDataApi(_request, new DataApi { UniqueId = "test_exec_" + Guid.NewGuid().ToString("N"), PackageName = "test", AppName = "exec", ModuleName = "apis",
+                MethodName = "run", RequestTypeId = 2, ExecutionTypeId = executionTypeId, ApiTypeId = apiTypeId, IdValue = idValue, StaticFilter = staticFilter,
+                MappingJson = mappingJson, MethodProviderId = methodProviderId }).Result.DataApiId;
+        }
+
         private SetApiOptions Touch(string id, long refId = 0)
         {
             return new SetApiOptions { DataApiId = ApiId("test_exec_notes_touch"), RequestTypeId = 3, Data = Data(id), RefId = refId };
@@ -104,23 +114,82 @@ namespace Tests
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message + saved.Code);
             Assert.Equal(id + ":hello:from a file", NoteBody(id));
 
-            Assert.Equal(ResponseStatus.Success, _manager.Set(_other, Touch(id)).Status);
+            var source = Repository.Save(_request, new Source { SourceName = "source " + id }).Result;
+            var touch = Touch(id);
+            touch.SourceName = source.SourceName;
+            Assert.Equal(ResponseStatus.Success, _manager.Set(_other, touch).Status);
             Assert.Equal("other", NoteBody(id));
+            Assert.Equal(source.SourceId, _other.Identity.SourceId);
         }
 
         [Theory]
-        [InlineData(false, true, "test_exec_notes_touch", "417", "User Authentication Failed")]
-        [InlineData(true, true, "test_exec_notes_touch", "417", "User Authentication Failed")]
-        [InlineData(true, false, "test_exec_notes_none", "DataApiManager.Get", "DataApi Not Found")]
-        [InlineData(false, false, "test_exec_notes_none", "DataApiManager.Set", "DataApi Not Found")]
-        [InlineData(false, false, "test_exec_notes_touch", "DataApiManager.Set", "Cannot perform runtime binding on a null reference")]
-        public void Get_and_Set_refuse_a_missing_identity_an_unknown_api_and_missing_parameters(bool read, bool anonymous, string uniqueId, string code, string message)
+        [InlineData(false, 0, null, "b,c")]
+        [InlineData(false, 2, null, "b,c")]
+        [InlineData(false, 0, "name = 'a'", "a")]
+        [InlineData(true, 0, null, "b,c")]
+        public void A_report_api_answers_the_rows_its_static_filter_keeps_with_the_call_values_in_its_placeholders(bool set, long dataSourceId, string staticFilter, string names)
+        {
+            string tag = Guid.NewGuid().ToString();
+            foreach (var (name, quantity) in new[] { ("a", 1), ("b", 2), ("c", 3) })
+            {
+                Repository.Save(_request, new TestItem { Tag = tag, Name = name, Quantity = quantity });
+            }
+            var report = Repository.Save(_request, new Report { ReportName = tag, UniqueId = tag, DataSourceId = dataSourceId,
+                ReportQuery = "select name, quantity from ellanotest_items where tag = '" + tag + "' order by name" }).Result;
+            long apiId = SaveApi(2, report.ReportId.ToString(), "quantity > {min}");
+            var parameters = new Dictionary<string, object> { { "min", 1 } };
+
+            string rows = set
+                ? (string)_manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = parameters }).Result
+                : _manager.Get(Select(), new GetApiOptions { DataApiId = apiId, RequestTypeId = 2, Parameters = parameters, StaticFilter = staticFilter }).Result;
+
+            Assert.Equal(names, string.Join(",", JArray.Parse(rows).Select(r => (string)r["name"])));
+        }
+
+        [Fact]
+        public void Set_of_a_form_api_saves_the_aliased_data_through_the_form_and_logs_the_new_key()
+        {
+            ModulesTestData.Ensure();
+            var form = ModulesTestData.SaveForm(_request);
+            long apiId = SaveApi(3, form.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
+            IDictionary<string, object> data = new ExpandoObject();
+            data["name"] = "orm";
+            data["amount"] = 5;
+
+            var saved = _manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Data = (ExpandoObject)data });
+
+            long key = long.Parse((string)saved.Result);
+            var row = Repository.Get<TestFormRecord>(Select(), key);
+            Assert.Equal(("orm", 5), (row.Title, row.Amount));
+            Assert.Equal(1, _manager.GetDataApiLogCount(Select(Exp.Eq("PkId", key) & Exp.Eq("DataApiId", apiId))).TotalRecords);
+        }
+
+        [Fact]
+        public void An_integration_api_runs_its_method_through_the_integrator()
+        {
+            string note = Note("integrated " + Guid.NewGuid());
+            long apiId = SaveApi(1, null, apiTypeId: 2, methodProviderId: _manager.GetMethodProvider(Select(), "test_exec_notes_get").Result.MethodProviderId);
+
+            var response = _manager.Get(Select(), new GetApiOptions { DataApiId = apiId, RequestTypeId = 2, HasIdValue = true, IdValue = note });
+
+            Assert.Contains(NoteBody(note), response.Result);
+        }
+
+        [Theory]
+        [InlineData(false, true, "test_exec_notes_touch", null, "417", "User Authentication Failed")]
+        [InlineData(true, true, "test_exec_notes_touch", null, "417", "User Authentication Failed")]
+        [InlineData(true, false, "test_exec_notes_none", null, "DataApiManager.Get", "DataApi Not Found")]
+        [InlineData(false, false, "test_exec_notes_none", null, "DataApiManager.Set", "DataApi Not Found")]
+        [InlineData(false, false, "test_exec_notes_touch", "test no such source", "417", "Source not found")]
+        [InlineData(false, false, "test_exec_notes_touch", null, "DataApiManager.Set", "Cannot perform runtime binding on a null reference")]
+        public void Get_and_Set_refuse_a_missing_identity_an_unknown_api_or_source_and_missing_parameters(bool read, bool anonymous, string uniqueId, string source, string code, string message)
         {
             var identity = anonymous ? null : _request.Identity;
             var apiId = _manager.GetDataApi(Select(), uniqueId).Result?.DataApiId ?? -1;
             var response = read
                 ? (dynamic)_manager.Get(new SelectRequest { Identity = identity }, new GetApiOptions { DataApiId = apiId, RequestTypeId = 2 })
-                : _manager.Set(new ActionRequest { Identity = identity }, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = new Dictionary<string, object> { { "x", 1 } } });
+                : _manager.Set(new ActionRequest { Identity = identity }, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, SourceName = source,
+                    Parameters = new Dictionary<string, object> { { "x", 1 } } });
 
             Assert.Equal(ResponseStatus.Error, (ResponseStatus)response.Status);
             Assert.Equal(code, (string)response.Code);
