@@ -109,17 +109,15 @@ namespace Tests
         public void Set_binds_the_id_an_aliased_body_and_a_file_and_an_api_called_next_by_id_runs_its_own_method()
         {
             string id = Guid.NewGuid().ToString("N");
-            var saved = _manager.Set(_request, new SetApiOptions { DataApiId = ApiId("test_exec_notes_save"), RequestTypeId = 3, Data = Data(id, "hello"),
-                Parameters = new Dictionary<string, object> { { "id", id } }, FormCollection = new List<object> { new UploadedFile("note.txt", "from a file") } });
-            Assert.True(saved.Status == ResponseStatus.Success, saved.Message + saved.Code);
-            Assert.Equal(id + ":hello:from a file", NoteBody(id));
-
             var source = Repository.Save(_request, new Source { SourceName = "source " + id }).Result;
-            var touch = Touch(id);
-            touch.SourceName = source.SourceName;
-            Assert.Equal(ResponseStatus.Success, _manager.Set(_other, touch).Status);
+            var saved = _manager.Set(_request, new SetApiOptions { DataApiId = ApiId("test_exec_notes_save"), RequestTypeId = 3, Data = Data(id, "hello"), SourceName = source.SourceName,
+                Parameters = new Dictionary<string, object> { { "id", id } }, FormCollection = new List<object> { new UploadedFile("note.txt", "from a file") } });
+            Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
+            Assert.Equal(id + ":hello:from a file", NoteBody(id));
+            Assert.Equal(source.SourceId, _request.Identity.SourceId);
+
+            Assert.Equal(ResponseStatus.Success, _manager.Set(_other, Touch(id)).Status);
             Assert.Equal("other", NoteBody(id));
-            Assert.Equal(source.SourceId, _other.Identity.SourceId);
         }
 
         [Theory]

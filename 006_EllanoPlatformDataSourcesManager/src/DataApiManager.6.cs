@@ -59,7 +59,7 @@ namespace Ellano.Platform.DataSources.Managers
                     if (!String.IsNullOrEmpty(options.SourceName))
                     {
                         var sourceManager = DependencyConfig.Resolve<ISourceManager>();
-                        var sourceResult = sourceManager.GetSource(sreq, options.SourceName);
+                        var sourceResult = sourceManager.GetSource(SelectRequest.FromRequest(request), options.SourceName);
                         if (sourceResult.Result == null)
                         {
                             return ActionResponse.CreateErrorResponse("417", "Source not found");
@@ -74,7 +74,7 @@ namespace Ellano.Platform.DataSources.Managers
                         {
                             return ActionResponse.CreateErrorResponse("417", "Form Not Found !");
                         }
-                        var form = formManager.GetForm(sreq, formId).Result;
+                        var form = formManager.GetForm(SelectRequest.FromRequest(request), formId).Result;
                         if (form == null)
                         {
                             return ActionResponse.CreateErrorResponse("417", "Form Not Found !");
