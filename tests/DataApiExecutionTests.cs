@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void An_integration_api_runs_its_method_through_the_integrator()
+        public void An_integration_api_runs_its_method_through_the_integrator_and_logs_the_call()
         {
             string note = Note("integrated " + Guid.NewGuid());
             long apiId = SaveApi(1, null, apiTypeId: 2, methodProviderId: _manager.GetMethodProvider(Select(), "test_exec_notes_get").Result.MethodProviderId);
@@ -171,6 +171,7 @@ namespace Tests
             var response = _manager.Get(Select(), new GetApiOptions { DataApiId = apiId, RequestTypeId = 2, HasIdValue = true, IdValue = note });
 
             Assert.Contains(NoteBody(note), response.Result);
+            Assert.Equal(1, _manager.GetDataApiLogCount(Select(Exp.Eq("DataApiId", apiId))).TotalRecords);
         }
 
         [Theory]
