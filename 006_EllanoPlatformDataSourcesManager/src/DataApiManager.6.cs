@@ -59,7 +59,7 @@ namespace Ellano.Platform.DataSources.Managers
                     if (!String.IsNullOrEmpty(options.SourceName))
                     {
                         var sourceManager = DependencyConfig.Resolve<ISourceManager>();
-                        var sourceResult = sourceManager.GetSource(sreq, options.SourceName);
+                        var sourceResult = sourceManager.GetSource(SelectRequest.FromRequest(request), options.SourceName);
                         if (sourceResult.Result == null)
                         {
                             return ActionResponse.CreateErrorResponse("417", "Source not found");
@@ -74,7 +74,7 @@ namespace Ellano.Platform.DataSources.Managers
                         {
                             return ActionResponse.CreateErrorResponse("417", "Form Not Found !");
                         }
-                        var form = formManager.GetForm(sreq, formId).Result;
+                        var form = formManager.GetForm(SelectRequest.FromRequest(request), formId).Result;
                         if (form == null)
                         {
                             return ActionResponse.CreateErrorResponse("417", "Form Not Found !");
@@ -90,7 +90,7 @@ namespace Ellano.Platform.DataSources.Managers
                         }
 
                     }
-                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (((IDictionary<string, object>)a.SetOptions.Parameters).Keys.SequenceEqual(((IDictionary<string, object>)options.Parameters).Keys)) : ((IDictionary<string, object>)a.SetOptions.Parameters == (IDictionary<string, object>)options.Parameters)))))).FirstOrDefault();
+                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.DataApiId == options.DataApiId) && (a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (((IDictionary<string, object>)a.SetOptions.Parameters).Keys.SequenceEqual(((IDictionary<string, object>)options.Parameters).Keys)) : ((IDictionary<string, object>)a.SetOptions.Parameters == (IDictionary<string, object>)options.Parameters)))))).FirstOrDefault();
                     //Check data api options are not null.
                     if (api != null)
                     {
