@@ -57,9 +57,9 @@ namespace Ellano.Platform.DataSources.Managers
 			{
 				DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList();
 				List<DataSources.Requests.DataListColumn> dataListColumns = new List<DataSources.Requests.DataListColumn>();
-				if (dataList1.DataListColumns != null)
+				if (dataList.DataListColumns != null)
 				{
-					foreach (DataSources.Requests.DataListColumn dataListColumn in dataList1.DataListColumns)
+					foreach (DataSources.Requests.DataListColumn dataListColumn in dataList.DataListColumns)
 					{
 						dataListColumns.Add(dataListColumn);
 					}
@@ -118,7 +118,7 @@ namespace Ellano.Platform.DataSources.Managers
 				IsStoredProcedure = dataList.Result.IsStoredProcedure,
 				ProviderClass = dataList.Result.ProviderClass
 			};
-			SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(srequest, DataListId);
+			SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(SelectRequest.FromRequest(srequest), DataListId);
 			List<DataSources.Requests.DataListColumn> dataListColumns1 = new List<DataSources.Requests.DataListColumn>();
 			if (dataListColumns.Result.Count > 0)
 			{
@@ -398,7 +398,7 @@ namespace Ellano.Platform.DataSources.Managers
 					foreach (Type type1 in type)
 					{
 						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(type1, true);
-						SelectResponse<DataSourceProvider> dataSourceProvider = GetDataSourceProvider(selectRequest, instance.UniqueId.ToString());
+						SelectResponse<DataSourceProvider> dataSourceProvider = GetDataSourceProvider(SelectRequest.FromRequest(selectRequest), instance.UniqueId.ToString());
 						if (dataSourceProvider.Result == null)
 						{
 							AppIdentity identity = selectRequest.Identity;
@@ -428,7 +428,9 @@ namespace Ellano.Platform.DataSources.Managers
 							{
 								foreach (SettingValue value in option.Values)
 								{
-									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(selectRequest, value.ToString(), actionResponse1.Result.__Id);
+									SelectRequest optionRequest = SelectRequest.FromRequest(selectRequest);
+									optionRequest.Filter(Exp.Eq(SourceSettingOption.Property.Value.ToString(), value.ToString()));
+									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(optionRequest, option.UniqueId.ToString(), actionResponse1.Result.__Id);
 									if (selectResponse.Result == null)
 									{
 										AppIdentity appIdentity = selectRequest.Identity;
@@ -458,7 +460,7 @@ namespace Ellano.Platform.DataSources.Managers
 					if (actionResponse1.Status == ResponseStatus.Success)
 					{
 						sourceProviderEntity = actionResponse1.Result;
-						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
+						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(SelectRequest.FromRequest(selectRequest), sourceProviderEntity.__Id);
 						if (requestTransaction.StartedLocal)
 						{
 							request.CommitTransaction();
@@ -526,7 +528,7 @@ namespace Ellano.Platform.DataSources.Managers
 						str = lower.Substring(length, num - length);
 						str1 = string.Concat(str2, " {{columns}} ", str3, str4);
 					}
-					dataList.UniqueId = string.Concat("ellano_", dataList.DataListName);
+					dataList.UniqueId = string.IsNullOrEmpty(dataList.UniqueId) ? string.Concat("ellano_", dataList.DataListName) : dataList.UniqueId;
 					dataListEntity.DataListName = dataList.DataListName;
 					dataListEntity.DataListTypeId = dataList.DataListTypeId;
 					dataListEntity.UniqueId = dataList.UniqueId;
@@ -578,6 +580,8 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									DocPropertyId = property.Result.DocPropertyId,
 									DocTypeId = property.Result.DocTypeId,
+									ColumnName = property.Result.PropTableName + "." + property.Result.DocPropertyName,
+									AliasName = property.Result.DocPropertyName,
 									DataListId = actionResponse2.Result.__Id
 								};
 								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, actionResponse2.Result.__Id, dataListColumn);
@@ -621,6 +625,7 @@ namespace Ellano.Platform.DataSources.Managers
 									DataListConditionGroupId = conditionGroup.DataListConditionGroupId,
 									LogicalOperatorType = conditionGroup.LogicalOperatorType,
 									GroupId = conditionGroup.GroupId,
+									DataListId = actionResponse2.Result.__Id,
 									Conditions = dataListConditions
 								};
 								ActionResponse<Ellano.Platform.DataSources.Infos.DataListConditionGroup> actionResponse6 = _SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
@@ -909,6 +914,7 @@ namespace Ellano.Platform.DataSources.Managers
 						dataListConditionGroupEntity = BaseManager._repository.Get<DataListConditionGroupEntity>(selectRequest, conditiongroups.DataListConditionGroupId);
 					}
 					dataListConditionGroupEntity.GroupId = conditiongroups.GroupId;
+					dataListConditionGroupEntity.DataListId = conditiongroups.DataListId;
 					dataListConditionGroupEntity.LogicalOperatorType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), conditiongroups.LogicalOperatorType, true);
 					ActionResponse<DataListConditionGroupEntity> actionResponse = BaseManager._repository.Save<DataListConditionGroupEntity>(actionRequest, dataListConditionGroupEntity);
 					if (conditiongroups.Conditions != null)
@@ -918,6 +924,7 @@ namespace Ellano.Platform.DataSources.Managers
 							DataSources.Requests.DataListsCondition dataListsCondition = new DataSources.Requests.DataListsCondition();
 							dataListsCondition.DataListConditionId = condition.DataListConditionId;
 							dataListsCondition.DataListId = condition.DataListId;
+							dataListsCondition.DocPropertyId = condition.DocPropertyId;
 							dataListsCondition.DataListConditionGroupId = actionResponse.Result.__Id;
 							dataListsCondition.ConditionType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true);
 							dataListsCondition.ConditionValue = condition.ConditionValue;
@@ -985,7 +992,7 @@ namespace Ellano.Platform.DataSources.Managers
 							fromString += docTable.DocTypeTableName;
 							if (docTable.AliasName != null)
 							{
-								fromString += docTable.AliasName;
+								fromString += " " + docTable.AliasName;
 							}
 							fromString += ",";
 						}
@@ -996,7 +1003,7 @@ namespace Ellano.Platform.DataSources.Managers
 						fromString += obj.DocTables[0].DocTypeTableName;
 						if (obj.DocTables[0].AliasName != null)
 						{
-							fromString = fromString + "as" + obj.DocTables[0].AliasName;
+							fromString = fromString + " as " + obj.DocTables[0].AliasName;
 						}
 					}
 				}
@@ -1125,10 +1132,10 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					DataSources.Requests.Query query = new DataSources.Requests.Query();
 					List<long> docTypeIds = new List<long>();
-					SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(selectRequest, dataListId);
-					SelectResponse<List<DataListConditionGroup>> conditionGroups = _GetDataListConditionGroups(selectRequest, dataListId);
-					SelectResponse<List<DataListJoin>> dataListJoins = _GetDataListJoins(selectRequest, dataListId);
-					SelectResponse<List<DataListTable>> dataListTables = _GetDataListTables(selectRequest, dataListId);
+					SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(SelectRequest.FromRequest(selectRequest), dataListId);
+					SelectResponse<List<DataListConditionGroup>> conditionGroups = _GetDataListConditionGroups(SelectRequest.FromRequest(selectRequest), dataListId);
+					SelectResponse<List<DataListJoin>> dataListJoins = _GetDataListJoins(SelectRequest.FromRequest(selectRequest), dataListId);
+					SelectResponse<List<DataListTable>> dataListTables = _GetDataListTables(SelectRequest.FromRequest(selectRequest), dataListId);
 					query.DocProperties = dataListColumns.Result;
 					query.DocTables = dataListTables.Result;
 					query.DocTypeIds = docTypeIds;
@@ -1171,7 +1178,7 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<List<DataListConditionGroup>> conditionGroups = base.GetList<DataListConditionGroup>(selectRequest);
 			foreach (DataListConditionGroup conditionGroup in conditionGroups.Result)
 			{
-				conditionGroup.Conditions = _GetDataListConditions(selectRequest, conditionGroup.DataListConditionGroupId).Result;
+				conditionGroup.Conditions = _GetDataListConditions(SelectRequest.FromRequest(selectRequest), conditionGroup.DataListConditionGroupId).Result;
 			}
 			return conditionGroups;
 		}
@@ -1211,7 +1218,7 @@ namespace Ellano.Platform.DataSources.Managers
 				case "Text":
 					dataTypeId = 2;
 					break;
-				case "Int":
+				case "Int32":
 					dataTypeId = 3;
 					break;
 				case "Int64":

@@ -8,6 +8,7 @@ namespace Ellano.Platform.DataSources.Entities
     /// </summary>
     public class DataListConditionGroupEntity : BaseEntity
     {
+        public long DataListId { get; set; }
         public long GroupId { get; set; }
         public int LogicalOperatorType { get; set; }
         [TableName]

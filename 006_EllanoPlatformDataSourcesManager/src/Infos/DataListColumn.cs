@@ -6,7 +6,7 @@ using Ellano.Platform.Data;
 namespace Ellano.Platform.DataSources.Infos
 {
     /// <summary>
-    /// A column of a data list, with the designer property it comes from (DocTypeTableName, DocPropertyName), read from ellanodatasources_datalistcolumns.
+    /// A column of a data list, with the designer property it comes from (DocTypeTableName, DocPropertyName), read from ellanodatasources_datalistcolumns_view.
     /// </summary>
     public class DataListColumn : BaseInfo, IInfo
     {
@@ -26,7 +26,7 @@ namespace Ellano.Platform.DataSources.Infos
         {
             get
             {
-                return "ellanodatasources_datalistcolumns";
+                return "ellanodatasources_datalistcolumns_view";
             }
         }
         public enum Property

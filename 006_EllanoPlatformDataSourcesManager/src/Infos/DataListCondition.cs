@@ -6,7 +6,7 @@ using Ellano.Platform.Data;
 namespace Ellano.Platform.DataSources.Infos
 {
     /// <summary>
-    /// A condition of a designer query: a doc property compared with a value, read from ellanodatasources_datalistconditions.
+    /// A condition of a designer query: a doc property compared with a value, read from ellanodatasources_datalistconditions_view.
     /// </summary>
     public class DataListCondition : BaseInfo, IInfo
     {
@@ -24,7 +24,7 @@ namespace Ellano.Platform.DataSources.Infos
         {
             get
             {
-                return "ellanodatasources_datalistconditions";
+                return "ellanodatasources_datalistconditions_view";
             }
         }
         public enum Property

@@ -6,7 +6,7 @@ using Ellano.Platform.Data;
 namespace Ellano.Platform.DataSources.Infos
 {
     /// <summary>
-    /// A group of conditions of a designer query and how it joins the next group (and/or), read from ellanodatasources_datalistconditiongroups.
+    /// A group of conditions of a designer query and how it joins the next group (and/or), read from ellanodatasources_datalistconditiongroups_view.
     /// </summary>
     public class DataListConditionGroup : BaseInfo, IInfo
     {
@@ -22,7 +22,7 @@ namespace Ellano.Platform.DataSources.Infos
         {
             get
             {
-                return "ellanodatasources_datalistconditiongroups";
+                return "ellanodatasources_datalistconditiongroups_view";
             }
         }
         public enum Property

@@ -6,7 +6,7 @@ using Ellano.Platform.Data;
 namespace Ellano.Platform.DataSources.Infos
 {
     /// <summary>
-    /// A join of a designer query: the two doc properties it joins and their tables, read from ellanodatasources_datalistjoins.
+    /// A join of a designer query: the two doc properties it joins and their tables, read from ellanodatasources_datalistjoins_view.
     /// </summary>
     public class DataListJoin : BaseInfo, IInfo
     {
@@ -26,7 +26,7 @@ namespace Ellano.Platform.DataSources.Infos
         {
             get
             {
-                return "ellanodatasources_datalistjoins";
+                return "ellanodatasources_datalistjoins_view";
             }
         }
         public enum Property

@@ -6,7 +6,7 @@ using Ellano.Platform.Data;
 namespace Ellano.Platform.DataSources.Infos
 {
     /// <summary>
-    /// A table of a designer query, with the table name of its doc type, read from ellanodatasources_datalisttables.
+    /// A table of a designer query, with the table name of its doc type, read from ellanodatasources_datalisttables_view.
     /// </summary>
     public class DataListTable : BaseInfo, IInfo
     {
@@ -22,7 +22,7 @@ namespace Ellano.Platform.DataSources.Infos
         {
             get
             {
-                return "ellanodatasources_datalisttables";
+                return "ellanodatasources_datalisttables_view";
             }
         }
         public enum Property

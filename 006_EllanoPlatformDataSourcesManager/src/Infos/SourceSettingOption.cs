@@ -28,7 +28,8 @@ namespace Ellano.Platform.DataSources.Infos
         public enum Property
         {
             UniqueId,
-            DataSourceProviderId
+            DataSourceProviderId,
+            Value
         }
     }
 }

@@ -11,6 +11,7 @@ namespace Ellano.Platform.DataSources.Requests
         public long DataListConditionGroupId { get; set; }
         public string LogicalOperatorType { get; set; }
         public long GroupId { get; set; }
+        public long DataListId { get; set; }
         public List<Infos.DataListCondition> Conditions { get; set; }
     }
 }
