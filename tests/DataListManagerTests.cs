@@ -149,6 +149,7 @@ namespace Tests
 
             var list = Assert.Single(_manager.GetDataLists(Select(Exp.Eq("UniqueId", "ellanotest_datalists_orders"))).Result);
             Assert.Equal(3, _manager._GetDataListColumns(Select(), list.DataListId).Result.Count);
+            Assert.Single(_manager.GetDataSourceProviders(Select(Exp.Eq("UniqueId", "ellanotest_datasourceproviders_mail"))).Result);
             var provider = Assert.Single(_manager.GetDataSourceProviders(Select(Exp.Eq("UniqueId", "ellanotest_datasourceproviders_files"))).Result);
             var options = DependencyConfig.Resolve<IRepository>().GetList<Infos.SourceSettingOption>(Select(Exp.Eq("DataSourceProviderId", provider.DataSourceProviderId)));
             Assert.Equal(new[] { "csv", "json" }, options.Select(o => o.Value).OrderBy(v => v));
@@ -185,7 +186,8 @@ namespace Tests
                 DocProperties = new List<Infos.DataListColumn> { column(DataListTestData.Customers + ".customername"), column(DataListTestData.Orders + ".amount") },
                 DocTables = new List<Infos.DataListTable>
                 {
-                    new Infos.DataListTable { DocTypeId = left.DocTypeId, DocTypeTableName = DataListTestData.Customers },
+                    // BuildQuery names each column by its table, so an alias (written "as") can only be the table's own name in PostgreSQL.
+                    new Infos.DataListTable { DocTypeId = left.DocTypeId, DocTypeTableName = DataListTestData.Customers, AliasName = DataListTestData.Customers },
                     new Infos.DataListTable { DocTypeId = right.DocTypeId, DocTypeTableName = DataListTestData.Orders }
                 },
                 DataListJoins = new List<Infos.DataListJoin>
@@ -195,10 +197,8 @@ namespace Tests
                 },
                 ConditionGroups = new List<Infos.DataListConditionGroup>
                 {
-                    new Infos.DataListConditionGroup { GroupId = 1, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition>
-                    {
-                        condition(DataListTestData.Customers + ".region", "'" + region + "'"), condition(DataListTestData.Orders + ".paid", "true")
-                    } }
+                    new Infos.DataListConditionGroup { GroupId = 1, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Customers + ".region", "'" + region + "'") } },
+                    new Infos.DataListConditionGroup { GroupId = 2, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Orders + ".paid", "true") } }
                 }
             };
         }

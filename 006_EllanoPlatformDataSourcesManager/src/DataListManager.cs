@@ -460,7 +460,7 @@ namespace Ellano.Platform.DataSources.Managers
 					if (actionResponse1.Status == ResponseStatus.Success)
 					{
 						sourceProviderEntity = actionResponse1.Result;
-						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(SelectRequest.FromRequest(selectRequest), sourceProviderEntity.__Id);
+						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
 						if (requestTransaction.StartedLocal)
 						{
 							request.CommitTransaction();

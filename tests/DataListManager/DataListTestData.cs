@@ -137,4 +137,16 @@ union all select customerid, 3, 30.25, now(), true, 'third' from b;");
             }
         }
     }
+
+    /// <summary>
+    /// A second data source provider, without setting options.
+    /// </summary>
+    internal class TestMailDataSourceProvider : IDataSourceProvider
+    {
+        public UniqueKey UniqueId { get { return new UniqueKey("ellanotest_datasourceproviders_mail"); } }
+        public string ClassPackage { get { return GetType().AssemblyQualifiedName; } }
+        public ProviderType ProviderType { get { return ProviderType.Database; } }
+        public string DataSourceProviderName { get { return "Test mail"; } }
+        public IEnumerable<SettingOption> Options { get { return null; } }
+    }
 }
