@@ -178,7 +178,7 @@ namespace Tests
         {
             var p = DataListTestData.Properties;
             Func<string, Infos.DataListColumn> column = name => new Infos.DataListColumn { DocPropertyId = p[name].DocPropertyId, DocTypeTableName = p[name].PropTableName, DocPropertyName = p[name].DocPropertyName };
-            Func<string, string, Infos.DataListCondition> condition = (name, value) => new Infos.DataListCondition { DocPropertyId = p[name].DocPropertyId, ConditionType = "and", RelationalOperatorType = "equal", ConditionValue = value };
+            Func<string, string, Infos.DataListCondition> condition = (name, value) => new Infos.DataListCondition { DocPropertyId = p[name].DocPropertyId, ConditionType = "or", RelationalOperatorType = "equal", ConditionValue = value };
             var left = p[DataListTestData.Customers + ".customerid"];
             var right = p[DataListTestData.Orders + ".customerid"];
             return new Requests.Query
@@ -197,8 +197,11 @@ namespace Tests
                 },
                 ConditionGroups = new List<Infos.DataListConditionGroup>
                 {
-                    new Infos.DataListConditionGroup { GroupId = 1, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Customers + ".region", "'" + region + "'") } },
-                    new Infos.DataListConditionGroup { GroupId = 2, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Orders + ".paid", "true") } }
+                    new Infos.DataListConditionGroup { GroupId = 1, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition>
+                    {
+                        condition(DataListTestData.Orders + ".paid", "false"), condition(DataListTestData.Orders + ".amount", "30.25")
+                    } },
+                    new Infos.DataListConditionGroup { GroupId = 2, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Customers + ".region", "'" + region + "'") } }
                 }
             };
         }
@@ -207,7 +210,8 @@ namespace Tests
         public void A_designer_query_returns_the_rows_of_the_same_sql_written_by_hand_and_is_rebuilt_when_read()
         {
             var region = DataListTestData.AddRegion();
-            var expected = DataListTestData.Rows($"select c.customername, o.amount from ellanotest_dlcustomers c join ellanotest_dlorders o on o.customerid = c.customerid where c.region = '{region}' and o.paid");
+            DataListTestData.AddRegion();
+            var expected = DataListTestData.Rows($"select c.customername, o.amount from ellanotest_dlcustomers c join ellanotest_dlorders o on o.customerid = c.customerid where (not o.paid or o.amount = 30.25) and c.region = '{region}'");
 
             var built = _manager.BuildQuery(_request, DesignerQuery(region));
             Assert.True(built.Status == ResponseStatus.Success, built.Message);

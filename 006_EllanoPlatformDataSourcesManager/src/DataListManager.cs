@@ -1014,6 +1014,7 @@ namespace Ellano.Platform.DataSources.Managers
 						if (conditionGroup.Conditions != null)
 						{
 							int conditionCount = 0;
+							whereString += "(";
 							foreach (DataListCondition condition in conditionGroup.Conditions)
 							{
 								string conditionType = "";
@@ -1029,6 +1030,7 @@ namespace Ellano.Platform.DataSources.Managers
 								}
 								whereString = whereString + conditionType + docProperty.Result.PropTableName + "." + docProperty.Result.DocPropertyName + condition.RelationalOperatorType + condition.ConditionValue;
 							}
+							whereString += ")";
 						}
 						if (obj.ConditionGroups.IndexOf(conditionGroup) != obj.ConditionGroups.Count - 1)
 						{
