@@ -38,7 +38,7 @@ namespace Tests
 
         private Infos.DataList Save(string name, string query, int typeId = 1, bool flat = false, long dataSourceId = 0)
         {
-            var response = _manager.SaveDataList(_request, new Requests.DataList { DataListName = name, QueryString = query, QueryTypeId = 2, DataListTypeId = typeId, IsFlatTable = flat, DataSourceId = dataSourceId });
+            var response = _manager.SaveDataList(_request, new Requests.DataList { DataListName = name, QueryString = query, QueryTypeId = 2, DataListTypeId = typeId, IsFlatTable = flat, DataSourceId = dataSourceId, SortBy = "1" });
             Assert.True(response.Status == ResponseStatus.Success, response.Message);
             return response.Result;
         }
@@ -56,7 +56,8 @@ namespace Tests
             var saved = Save(name, "select orderid from " + DataListTestData.Orders, dataSourceId: dataSourceId);
             Save(name + " report", "select orderid from " + DataListTestData.Orders, 4, dataSourceId: dataSourceId);
 
-            Assert.Equal(name, _manager.GetDataList(Select(), saved.DataListId).Result.DataListName);
+            var byId = _manager.GetDataList(Select(), saved.DataListId).Result;
+            Assert.Equal((name, "1"), (byId.DataListName, byId.SortBy));
             Assert.Equal(saved.DataListId, _manager.GetDataList(Select(), "ellano_" + name).Result.DataListId);
             Assert.Equal(saved.DataListId, _manager.GetDataListById(Select(), saved.DataListId).Result.DataListId);
             Assert.Contains(_manager.GetDataLists(Select()).Result, l => l.DataListId == saved.DataListId);

@@ -537,6 +537,11 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.ColumnString = str;
 					dataListEntity.ReplaceQueryString = str1;
 					dataListEntity.QueryTypeId = dataList.QueryTypeId;
+					dataListEntity.SearchColumns = dataList.SearchColumns;
+					dataListEntity.Parameters = dataList.Parameters;
+					dataListEntity.SortBy = dataList.SortBy;
+					dataListEntity.IsStoredProcedure = dataList.IsStoredProcedure;
+					dataListEntity.ProviderClass = dataList.ProviderClass;
 					if (dataList.ContactColumns != null)
 					{
 						dataListEntity.ContactColumns = dataList.ContactColumns.Replace(",", "|");
