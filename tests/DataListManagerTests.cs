@@ -10,6 +10,7 @@ using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Entities;
 using Ellano.Platform.DataSources.Managers;
 using Tests.DataListManager;
+using Tests.EllanoPlatform;
 using UnitTests.Core;
 using Xunit;
 using Infos = Ellano.Platform.DataSources.Infos;
@@ -24,6 +25,7 @@ namespace Tests
 
         public DataListManagerTests()
         {
+            EllanoTestData.Ensure();
             _request = new ActionRequest { Identity = GetAdminIdentity(null) };
             DataListTestData.Ensure();
             _manager = DependencyConfig.Resolve<IDataListManager>();

@@ -10,8 +10,6 @@ using Ellano.Platform.DataSources.Providers;
 using Ellano.Platform.Forms.Infos;
 using Ellano.Platform.Keys;
 using Npgsql;
-using Tests.EllanoPlatform;
-using Infos = Ellano.Platform.DataSources.Infos;
 
 namespace Tests.DataListManager
 {
@@ -35,7 +33,6 @@ create table if not exists ellanotest_dlorders (orderid bigserial primary key, c
 
         private static readonly Lazy<bool> _written = new Lazy<bool>(() =>
         {
-            EllanoTestData.Ensure();
             foreach (var database in new[] { "common_410", "tenant_410" })
             {
                 Run(database, Sql);
