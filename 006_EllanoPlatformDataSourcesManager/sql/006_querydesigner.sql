@@ -2,14 +2,6 @@
 -- properties), and the procedure that creates a data list's flat table. Idempotent.
 set client_min_messages = warning;
 
--- 010's table of doc properties (its sql/ runs after this file on a new database).
-create table if not exists ellanoforms_docproperties (
-    docpropertyid bigserial primary key,
-    doctypeid bigint not null default 0,
-    proptablename text,
-    docpropertyname text
-);
-
 create or replace view ellanodatasources_datalistcolumns_view as
 select c.datalistcolumnid, c.datalistid, c.columnname, c.aliasname, c.datatypeid, c.docpropertyid, c.doctypeid,
        c.createddate, p.proptablename as doctypetablename, p.docpropertyname
