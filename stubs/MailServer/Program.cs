@@ -2,7 +2,7 @@
 // can't be had here). In memory: users with passwords and access tokens, mailboxes, messages,
 // addresses, forwarded addresses and each user's address register. It serves exactly the calls the
 // provider makes and answers each with a JSON object in the shape the provider's response classes
-// read. A request that carries a token (X-Access-Token header or accessToken query) must carry a live
+// read. A request that carries a token (the X-Access-Token header) must carry a live
 // one: an unknown or revoked token is refused. The calls the provider sends with no token (create
 // user, list users, recount all quotas, list all addresses) are served as for the server's own admin.
 // Start: dotnet run --project stubs/MailServer -- --urls http://127.0.0.1:5080
@@ -41,7 +41,7 @@ namespace MailServer
                 await gate.WaitAsync();
                 try
                 {
-                    string token = ctx.Request.Headers["X-Access-Token"].FirstOrDefault() ?? ctx.Request.Query["accessToken"].FirstOrDefault();
+                    string token = ctx.Request.Headers["X-Access-Token"].FirstOrDefault();
                     if (token != null && !Tokens.ContainsKey(token))
                     {
                         await Fail(403, "Invalid or expired authentication token", "InvalidToken").ExecuteAsync(ctx);
