@@ -379,10 +379,8 @@ namespace MailServer
             });
             app.MapGet("/addresses/forwarded/{address}", (string address) => WithForward(address, a =>
             {
-                var o = (JsonObject)a.DeepClone();
+                var o = AddressJson(a);
                 o["limits"] = new JsonObject { ["forwards"] = Quota(N(a, "forwards"), 0) };
-                o["metaData"] = Obj(a, "metaData");
-                o["internalData"] = Obj(a, "internalData");
                 return Ok(o);
             }));
             app.MapPut("/addresses/forwarded/{address}", (HttpContext c, string address) => WithForward(address, a =>
