@@ -15,26 +15,21 @@ using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
 using Ellano.Security.Principal;
 using Tests.DataApiExecution;
+using Tests.DataApiManager;
 using Tests.EllanoPlatform;
-using UnitTests.Core;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
 {
-    public class DataApiExecutionTests : BaseUnitTest
+    public class DataApiExecutionTests : DataSourcesTest<IDataApiManager>
     {
         private static readonly object _lock = new object();
         private static bool _registered;
-        private readonly IDataApiManager _manager;
-        private readonly ActionRequest _request;
         private readonly ActionRequest _other = new ActionRequest { Identity = new AppIdentity("other", 1) };
 
         public DataApiExecutionTests()
         {
-            EllanoTestData.Ensure();
-            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
-            _manager = DependencyConfig.Resolve<IDataApiManager>();
             lock (_lock)
             {
                 if (!_registered)
@@ -46,13 +41,6 @@ namespace Tests
         }
 
         private static IRepository Repository { get { return DependencyConfig.Resolve<IRepository>("NsDbRepository"); } }
-
-        private SelectRequest Select(Exp filter = null)
-        {
-            var request = SelectRequest.FromRequest(_request);
-            request.Filter(filter);
-            return request;
-        }
 
         private long ApiId(string uniqueId)
         {

@@ -10,26 +10,14 @@ using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.Forms.Managers;
 using Tests.DataApiManager;
-using Tests.EllanoPlatform;
-using UnitTests.Core;
 using Xunit;
 using Infos = Ellano.Platform.DataSources.Infos;
 using Requests = Ellano.Platform.DataSources.Requests;
 
 namespace Tests
 {
-    public class DataApiExportTests : BaseUnitTest
+    public class DataApiExportTests : DataSourcesTest<IDataApiManager>
     {
-        private readonly IDataApiManager _manager;
-        private readonly ActionRequest _request;
-
-        public DataApiExportTests()
-        {
-            EllanoTestData.Ensure();
-            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
-            _manager = DependencyConfig.Resolve<IDataApiManager>();
-        }
-
         /// <summary>
         /// A method provider of the manager's GetProperties (a type's properties as JSON).
         /// </summary>
@@ -40,13 +28,6 @@ namespace Tests
                 UniqueId = "test_export_getproperties", MethodName = "GetProperties", RequestTypeId = 2, SystemName = _manager.GetType().AssemblyQualifiedName,
                 ParamTypes = "{\"paramType\":\"" + typeof(string).AssemblyQualifiedName + "\"}"
             }).Result;
-        }
-
-        private SelectRequest Select(Exp filter = null)
-        {
-            var request = SelectRequest.FromRequest(_request);
-            request.Filter(filter);
-            return request;
         }
 
         private Infos.DataApi SaveApi(int executionTypeId, string idValue, long methodProviderId = 0, long installedAppId = 0, string mappingJson = null)

@@ -2,35 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ellano.Data.Expressions;
-using Ellano.Dependency;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Managers;
-using Tests.EllanoPlatform;
-using UnitTests.Core;
+using Tests.DataApiManager;
 using Xunit;
 using Requests = Ellano.Platform.DataSources.Requests;
 
 namespace Tests
 {
-    public class DataApiManagerTests : BaseUnitTest
+    public class DataApiManagerTests : DataSourcesTest<IDataApiManager>
     {
-        private readonly IDataApiManager _manager;
-        private readonly ActionRequest _request;
-
-        public DataApiManagerTests()
-        {
-            EllanoTestData.Ensure();
-            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
-            _manager = DependencyConfig.Resolve<IDataApiManager>();
-        }
-
-        private SelectRequest Select(Exp filter = null)
-        {
-            var request = SelectRequest.FromRequest(_request);
-            request.Filter(filter);
-            return request;
-        }
-
         private static bool _refreshed;
 
         private void Refresh(bool again = false)

@@ -9,33 +9,19 @@ using Ellano.Platform.Analytics.Managers;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Entities;
 using Ellano.Platform.DataSources.Managers;
+using Tests.DataApiManager;
 using Tests.DataListManager;
-using Tests.EllanoPlatform;
-using UnitTests.Core;
 using Xunit;
 using Infos = Ellano.Platform.DataSources.Infos;
 using Requests = Ellano.Platform.DataSources.Requests;
 
 namespace Tests
 {
-    public class DataListManagerTests : BaseUnitTest
+    public class DataListManagerTests : DataSourcesTest<IDataListManager>
     {
-        private readonly IDataListManager _manager;
-        private readonly ActionRequest _request;
-
         public DataListManagerTests()
         {
-            EllanoTestData.Ensure();
-            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
             DataListTestData.Ensure();
-            _manager = DependencyConfig.Resolve<IDataListManager>();
-        }
-
-        private SelectRequest Select(Exp filter = null)
-        {
-            var request = SelectRequest.FromRequest(_request);
-            request.Filter(filter);
-            return request;
         }
 
         private Infos.DataList Save(string name, string query, int typeId = 1, bool flat = false, long dataSourceId = 0)
