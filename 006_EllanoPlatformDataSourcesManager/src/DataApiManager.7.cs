@@ -71,10 +71,10 @@ namespace Ellano.Platform.DataSources.Managers
                                 alias ??= option.Key.ToString();
                                 ((IDictionary<string, object>)dictSetParams)[alias] = option.Value;
                             }
-                            _return.SetOptions.Data = dictSetParams;
+                            _return.SetOptions.Data = setOptionsData = dictSetParams;
                         }
 
-                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(_return.SetOptions?.Data, typeof(ExpandoObject));
+                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(setOptionsData, typeof(ExpandoObject));
                         var baseRequest = System.Text.Json.JsonSerializer.Deserialize(dataJsonExp, dataType, new System.Text.Json.JsonSerializerOptions
                         {
                             PropertyNameCaseInsensitive = true
