@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.IO;
+using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
 using Ellano.Platform.Analytics.Managers;
@@ -10,6 +11,7 @@ using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.Forms.Managers;
 using Tests.DataApiManager;
+using Tests.EllanoPlatform;
 using Xunit;
 using Infos = Ellano.Platform.DataSources.Infos;
 using Requests = Ellano.Platform.DataSources.Requests;
@@ -107,18 +109,19 @@ namespace Tests
         public void A_form_api_imported_with_its_form_into_a_catalogue_without_them_saves_through_the_form()
         {
             var key = Guid.NewGuid().ToString("N");
-            var formId = ExportTestData.CreateForm("test_form_" + key);
-            var api = SaveApi(3, formId.ToString(), mappingJson: "{\"name\":\"title\"}");
+            ModulesTestData.Ensure();
+            var exported = ModulesTestData.SaveForm(_request);
+            var api = SaveApi(3, exported.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
 
-            var imported = ExportAndImport(api, () => ExportTestData.DeleteForm(formId));
+            var imported = ExportAndImport(api, () => ExportTestData.DeleteForm(exported.FormId));
 
-            var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), "test_form_" + key).Result;
+            var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), exported.FormUniqueId).Result;
             Assert.Equal(form.FormId.ToString(), imported.IdValue);
             IDictionary<string, object> data = new ExpandoObject();
-            data["title"] = key;
+            data["name"] = key;
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = imported.DataApiId, RequestTypeId = 3, Data = (ExpandoObject)data });
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
-            Assert.Equal(1, ExportTestData.ItemCount(key));
+            Assert.Single(DependencyConfig.Resolve<IRepository>().GetList<TestFormRecord>(Select(Exp.EqString("Title", key))));
         }
 
         [Fact]

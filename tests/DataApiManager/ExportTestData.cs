@@ -32,14 +32,6 @@ namespace Tests.DataApiManager
             return new InstalledApp { UniqueId = uniqueId, InstalledAppId = (long)Execute("insert into ellanoapps_installedapps (uniqueid) values ($1) returning installedappid", uniqueId) };
         }
 
-        /// <summary>
-        /// A form whose records are rows of the test table ellanotest_items. Returns its id.
-        /// </summary>
-        public static long CreateForm(string uniqueId)
-        {
-            return (long)Execute("insert into ellanoforms_forms (formname, formuniqueid, tablename, primarykeycolumn) values ('Test items', $1, 'ellanotest_items', 'itemid') returning formid", uniqueId);
-        }
-
         public static void DeleteForm(long formId)
         {
             Execute("delete from ellanoforms_forms where formid = $1", formId);
@@ -48,11 +40,6 @@ namespace Tests.DataApiManager
         public static void DeleteReport(long reportId)
         {
             Execute("delete from ellanoanalytics_reports where reportid = $1", reportId);
-        }
-
-        public static long ItemCount(string name)
-        {
-            return (long)Execute("select count(*) from ellanotest_items where name = $1", name);
         }
     }
 }
