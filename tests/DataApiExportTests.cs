@@ -5,10 +5,13 @@ using System.IO;
 using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
+using Ellano.Platform.Analytics.Infos;
 using Ellano.Platform.Analytics.Managers;
+using Ellano.Platform.Apps.Infos;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
+using Ellano.Platform.Forms.Infos;
 using Ellano.Platform.Forms.Managers;
 using Tests.DataApiManager;
 using Tests.EllanoPlatform;
@@ -20,6 +23,8 @@ namespace Tests
 {
     public class DataApiExportTests : DataSourcesTest<IDataApiManager>
     {
+        private static IRepository Repository { get { return DependencyConfig.Resolve<IRepository>(); } }
+
         /// <summary>
         /// A method provider of the manager's GetProperties (a type's properties as JSON).
         /// </summary>
@@ -75,7 +80,7 @@ namespace Tests
         public void A_method_api_imported_from_its_export_runs_the_same_method_of_the_same_app()
         {
             var provider = Provider();
-            var app = ExportTestData.InstallApp();
+            var app = Repository.Save(_request, new InstalledApp { UniqueId = "test_app_" + Guid.NewGuid().ToString("N") }).Result;
             var api = SaveApi(1, null, provider.MethodProviderId, app.InstalledAppId);
             var parameters = new Dictionary<string, object> { { "paramtype", typeof(Ellano.Platform.Keys.UniqueKey).AssemblyQualifiedName } };
             var expected = Get(api, parameters);
@@ -99,7 +104,7 @@ namespace Tests
             var expected = Get(api);
             Assert.Contains(key, expected.Result);
 
-            var imported = ExportAndImport(api, () => ExportTestData.DeleteReport(report.ReportId));
+            var imported = ExportAndImport(api, () => Repository.Delete<Report>(_request, report.ReportId));
 
             Assert.NotEqual(report.ReportId.ToString(), imported.IdValue);
             Assert.Equal(expected.Result, Get(imported).Result);
@@ -113,7 +118,7 @@ namespace Tests
             var exported = ModulesTestData.SaveForm(_request);
             var api = SaveApi(3, exported.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
 
-            var imported = ExportAndImport(api, () => ExportTestData.DeleteForm(exported.FormId));
+            var imported = ExportAndImport(api, () => Repository.Delete<Form>(_request, exported.FormId));
 
             var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), exported.FormUniqueId).Result;
             Assert.Equal(form.FormId.ToString(), imported.IdValue);
@@ -121,7 +126,7 @@ namespace Tests
             data["name"] = key;
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = imported.DataApiId, RequestTypeId = 3, Data = (ExpandoObject)data });
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
-            Assert.Single(DependencyConfig.Resolve<IRepository>().GetList<TestFormRecord>(Select(Exp.EqString("Title", key))));
+            Assert.Single(Repository.GetList<TestFormRecord>(Select(Exp.EqString("Title", key))));
         }
 
         [Fact]
