@@ -32,10 +32,6 @@ namespace Ellano.Platform.DataSources.Providers
     /// </summary>
     public class SettingValue
     {
-        public SettingValue()
-        {
-        }
-
         public SettingValue(string value)
         {
             Value = value;
