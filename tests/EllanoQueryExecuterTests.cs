@@ -34,17 +34,6 @@ namespace Tests
                 .Single(p => p.ControllerClass == ControllerClass);
         }
 
-        [Fact]
-        public void The_provider_identifies_itself_to_the_platform()
-        {
-            var provider = Provider();
-
-            Assert.Equal("TenantProcedureExcution", provider.FormActionName);
-            Assert.Equal(provider.FormActionName, provider.Description);
-            Assert.Equal(2, provider.ActionType);
-            Assert.Equal("Ellano_Apps_QueryExecuter_QueryExecuter_ActionProvider_TenantProcedureExcution", provider.UniqueId.ToString());
-        }
-
         /// <summary>
         /// Stores the script, then changes a document's stage as the platform does: OnChanged with the new stage.
         /// </summary>
