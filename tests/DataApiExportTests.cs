@@ -2,33 +2,28 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.IO;
+using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
+using Ellano.Platform.Analytics.Infos;
 using Ellano.Platform.Analytics.Managers;
+using Ellano.Platform.Apps.Infos;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
+using Ellano.Platform.Forms.Infos;
 using Ellano.Platform.Forms.Managers;
 using Tests.DataApiManager;
 using Tests.EllanoPlatform;
-using UnitTests.Core;
 using Xunit;
 using Infos = Ellano.Platform.DataSources.Infos;
 using Requests = Ellano.Platform.DataSources.Requests;
 
 namespace Tests
 {
-    public class DataApiExportTests : BaseUnitTest
+    public class DataApiExportTests : DataSourcesTest<IDataApiManager>
     {
-        private readonly IDataApiManager _manager;
-        private readonly ActionRequest _request;
-
-        public DataApiExportTests()
-        {
-            EllanoTestData.Ensure();
-            _request = new ActionRequest { Identity = GetAdminIdentity(null) };
-            _manager = DependencyConfig.Resolve<IDataApiManager>();
-        }
+        private static IRepository Repository { get { return DependencyConfig.Resolve<IRepository>(); } }
 
         /// <summary>
         /// A method provider of the manager's GetProperties (a type's properties as JSON).
@@ -40,13 +35,6 @@ namespace Tests
                 UniqueId = "test_export_getproperties", MethodName = "GetProperties", RequestTypeId = 2, SystemName = _manager.GetType().AssemblyQualifiedName,
                 ParamTypes = "{\"paramType\":\"" + typeof(string).AssemblyQualifiedName + "\"}"
             }).Result;
-        }
-
-        private SelectRequest Select(Exp filter = null)
-        {
-            var request = SelectRequest.FromRequest(_request);
-            request.Filter(filter);
-            return request;
         }
 
         private Infos.DataApi SaveApi(int executionTypeId, string idValue, long methodProviderId = 0, long installedAppId = 0, string mappingJson = null)
@@ -92,7 +80,7 @@ namespace Tests
         public void A_method_api_imported_from_its_export_runs_the_same_method_of_the_same_app()
         {
             var provider = Provider();
-            var app = ExportTestData.InstallApp();
+            var app = Repository.Save(_request, new InstalledApp { UniqueId = "test_app_" + Guid.NewGuid().ToString("N") }).Result;
             var api = SaveApi(1, null, provider.MethodProviderId, app.InstalledAppId);
             var parameters = new Dictionary<string, object> { { "paramtype", typeof(Ellano.Platform.Keys.UniqueKey).AssemblyQualifiedName } };
             var expected = Get(api, parameters);
@@ -116,7 +104,7 @@ namespace Tests
             var expected = Get(api);
             Assert.Contains(key, expected.Result);
 
-            var imported = ExportAndImport(api, () => ExportTestData.DeleteReport(report.ReportId));
+            var imported = ExportAndImport(api, () => Repository.Delete<Report>(_request, report.ReportId));
 
             Assert.NotEqual(report.ReportId.ToString(), imported.IdValue);
             Assert.Equal(expected.Result, Get(imported).Result);
@@ -126,18 +114,19 @@ namespace Tests
         public void A_form_api_imported_with_its_form_into_a_catalogue_without_them_saves_through_the_form()
         {
             var key = Guid.NewGuid().ToString("N");
-            var formId = ExportTestData.CreateForm("test_form_" + key);
-            var api = SaveApi(3, formId.ToString(), mappingJson: "{\"name\":\"title\"}");
+            ModulesTestData.Ensure();
+            var exported = ModulesTestData.SaveForm(_request);
+            var api = SaveApi(3, exported.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
 
-            var imported = ExportAndImport(api, () => ExportTestData.DeleteForm(formId));
+            var imported = ExportAndImport(api, () => Repository.Delete<Form>(_request, exported.FormId));
 
-            var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), "test_form_" + key).Result;
+            var form = DependencyConfig.Resolve<IFormManager>().GetForm(Select(), exported.FormUniqueId).Result;
             Assert.Equal(form.FormId.ToString(), imported.IdValue);
             IDictionary<string, object> data = new ExpandoObject();
-            data["title"] = key;
+            data["name"] = key;
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = imported.DataApiId, RequestTypeId = 3, Data = (ExpandoObject)data });
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
-            Assert.Equal(1, ExportTestData.ItemCount(key));
+            Assert.Single(Repository.GetList<TestFormRecord>(Select(Exp.EqString("Title", key))));
         }
 
         [Fact]
