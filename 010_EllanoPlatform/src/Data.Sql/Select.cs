@@ -52,8 +52,9 @@ namespace Ellano.Data.Sql
         public string ToSql(Exp filter, SortList sort, int pageIndex, int pageSize, List<Parameter> parameters, System.Func<string, string> column = null)
         {
             var dialect = SqlDialect.Current;
+            column = column ?? dialect.QuoteName;
             var sql = "select " + (_distinct ? "distinct " : "")
-                + (_columns.Count == 0 ? "*" : string.Join(", ", _columns.Select(c => column == null ? dialect.QuoteName(c) : column(c))))
+                + (_columns.Count == 0 ? "*" : string.Join(", ", _columns.Select(column)))
                 + " from " + dialect.QuoteName(Table);
             var where = filter == null ? null : filter.ToSql(parameters, column);
             if (!string.IsNullOrEmpty(where))
@@ -62,7 +63,7 @@ namespace Ellano.Data.Sql
             }
             if (sort != null && sort.Count > 0)
             {
-                sql += " order by " + string.Join(", ", sort.Select(s => (column == null ? dialect.QuoteName(s.Column) : column(s.Column))
+                sql += " order by " + string.Join(", ", sort.Select(s => column(s.Column)
                     + (s.Order == Ellano.Data.Enums.SortOrder.Descending ? " desc" : " asc")));
             }
             if (pageSize > 0)

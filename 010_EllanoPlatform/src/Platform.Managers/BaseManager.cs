@@ -46,7 +46,7 @@ namespace Ellano.Platform.Managers
         /// </summary>
         protected SelectResponse<T> GetSingle<T>(SelectRequest request)
         {
-            var first = new SelectRequest(request.Transaction) { Identity = request.Identity, IsCommonRequest = request.IsCommonRequest };
+            var first = SelectRequest.FromRequest(request);
             first.Filter(request.Filter());
             first.SortBy(request.Sort);
             first.SetPaging(0, 1);
