@@ -24,11 +24,11 @@ namespace Ellano.Data
             get { return PgSqlDialect.Instance; }
         }
 
-        public long Count(ConnectionInfo connection, string tableName, Exp filter)
+        public long Count(ConnectionInfo connection, string tableName, Exp filter, Func<string, string> column = null)
         {
             var parameters = new List<Parameter>();
             var sql = "select count(*) from " + Dialect.QuoteName(tableName);
-            var where = filter == null ? null : filter.ToSql(parameters, null);
+            var where = filter == null ? null : filter.ToSql(parameters, column);
             if (!string.IsNullOrEmpty(where))
             {
                 sql += " where " + where;

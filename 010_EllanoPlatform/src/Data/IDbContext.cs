@@ -11,7 +11,11 @@ namespace Ellano.Data
     public interface IDbContext
     {
         SqlDialect Dialect { get; }
-        long Count(ConnectionInfo connection, string tableName, Exp filter);
+        /// <summary>
+        /// The number of rows the filter matches; column maps a filter's column name to its SQL
+        /// (null: the name itself).
+        /// </summary>
+        long Count(ConnectionInfo connection, string tableName, Exp filter, System.Func<string, string> column = null);
         DataTable GetDataTable(ConnectionInfo connection, string sql, List<Parameter> parameters);
         int ExecuteNonQuery(ConnectionInfo connection, string sql, List<Parameter> parameters);
         object ExecuteScalar(ConnectionInfo connection, string sql, List<Parameter> parameters);

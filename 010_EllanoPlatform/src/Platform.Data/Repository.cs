@@ -72,19 +72,7 @@ namespace Ellano.Platform.Data
         {
             var connection = request.GetConnectionInfo();
             var table = TableMap.GetTable(Context, connection, TableMap.GetTableName(typeof(T)));
-            return Count(connection, table, request);
-        }
-
-        private long Count(ConnectionInfo connection, TableInfo table, SelectRequest request)
-        {
-            var parameters = new List<Parameter>();
-            var sql = "select count(*) from " + SqlDialect.Current.QuoteName(table.Name);
-            var where = request.Filter() == null ? null : request.Filter().ToSql(parameters, table.ColumnSql);
-            if (!string.IsNullOrEmpty(where))
-            {
-                sql += " where " + where;
-            }
-            return Convert.ToInt64(Context.ExecuteScalar(connection, sql, parameters));
+            return Context.Count(connection, table.Name, request.Filter(), table.ColumnSql);
         }
 
         /// <summary>
@@ -109,7 +97,7 @@ namespace Ellano.Platform.Data
                 : rows.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
             var list = rows.Rows.Cast<DataRow>().Select(row => names.Select((name, i) => new { name, value = row[i] })
                 .ToDictionary(x => x.name, x => x.value == DBNull.Value ? null : x.value)).ToList();
-            return new ListData { Data = JsonConvert.SerializeObject(list), Count = Count(connection, table, request) };
+            return new ListData { Data = JsonConvert.SerializeObject(list), Count = Context.Count(connection, table.Name, request.Filter(), table.ColumnSql) };
         }
 
         /// <summary>
