@@ -134,17 +134,10 @@ namespace Ellano.Platform.Data
                 }
                 if (property != null)
                 {
-                    values[column] = value;
+                    values[column] = TableMap.ToColumn(value, table.Columns[column]);
                 }
             }
 
-            var parameters = new List<Parameter>();
-            Func<object, string, string> add = (value, column) =>
-            {
-                parameters.Add(new Parameter("p" + parameters.Count, TableMap.ToColumn(value, table.Columns[column])));
-                return "@p" + (parameters.Count - 1);
-            };
-            var dialect = SqlDialect.Current;
             object key;
             if (isNew)
             {
@@ -154,20 +147,13 @@ namespace Ellano.Platform.Data
                 }
                 if (!IsEmptyKey(id))
                 {
-                    values[table.KeyColumn] = id;
+                    values[table.KeyColumn] = TableMap.ToColumn(id, table.Columns[table.KeyColumn]);
                 }
-                var sql = "insert into " + dialect.QuoteName(table.Name)
-                    + (values.Count == 0 ? " default values" : " (" + string.Join(", ", values.Keys.Select(dialect.QuoteName)) + ") values ("
-                        + string.Join(", ", values.Select(v => add(v.Value, v.Key))) + ")")
-                    + " returning " + dialect.QuoteName(table.KeyColumn);
-                key = Context.ExecuteScalar(connection, sql, parameters);
+                key = Insert(Context, connection, table.Name, table.KeyColumn, values);
             }
             else
             {
-                var sql = "update " + dialect.QuoteName(table.Name) + " set "
-                    + string.Join(", ", values.Select(v => dialect.QuoteName(v.Key) + " = " + add(v.Value, v.Key)))
-                    + " where " + dialect.QuoteName(table.KeyColumn) + " = " + add(id, table.KeyColumn);
-                if (values.Count == 0 || Context.ExecuteNonQuery(connection, sql, parameters) == 0)
+                if (values.Count == 0 || Update(Context, connection, table.Name, table.KeyColumn, values, TableMap.ToColumn(id, table.Columns[table.KeyColumn])) == 0)
                 {
                     return ActionResponse<T>.CreateErrorResponse("1", "No row of " + table.Name + " has the key " + id + ".");
                 }
@@ -177,6 +163,33 @@ namespace Ellano.Platform.Data
             if (keyProperty != null) keyProperty.SetValue(entity, TableMap.ToProperty(key, keyProperty.PropertyType));
             if (isNewProperty != null && isNewProperty.CanWrite) isNewProperty.SetValue(entity, false);
             return ActionResponse<T>.CreateSuccessResponse("Saved Successfully", entity);
+        }
+
+        /// <summary>
+        /// Inserts a row of column values (no values: the table's defaults). Result: the new key.
+        /// </summary>
+        internal static object Insert(IDbContext context, ConnectionInfo connection, string tableName, string keyColumn, Dictionary<string, object> values)
+        {
+            var dialect = SqlDialect.Current;
+            var parameters = values.Values.Select((value, i) => new Parameter("p" + i, value)).ToList();
+            var sql = "insert into " + dialect.QuoteName(tableName)
+                + (values.Count == 0 ? " default values" : " (" + string.Join(", ", values.Keys.Select(dialect.QuoteName)) + ") values ("
+                    + string.Join(", ", parameters.Select(p => "@" + p.Name)) + ")")
+                + " returning " + dialect.QuoteName(keyColumn);
+            return context.ExecuteScalar(connection, sql, parameters);
+        }
+
+        /// <summary>
+        /// Sets the column values of the row whose key column holds key. Result: the number of rows changed.
+        /// </summary>
+        internal static int Update(IDbContext context, ConnectionInfo connection, string tableName, string keyColumn, Dictionary<string, object> values, object key)
+        {
+            var dialect = SqlDialect.Current;
+            var parameters = values.Values.Append(key).Select((value, i) => new Parameter("p" + i, value)).ToList();
+            var sql = "update " + dialect.QuoteName(tableName) + " set "
+                + string.Join(", ", values.Keys.Select((column, i) => dialect.QuoteName(column) + " = @p" + i))
+                + " where " + dialect.QuoteName(keyColumn) + " = @p" + values.Count;
+            return context.ExecuteNonQuery(connection, sql, parameters);
         }
 
         public ActionResponse Delete<T>(ActionRequest request, long id)

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Globalization;
-using System.Linq;
 using System.Text.Json;
-using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Data.ORM;
 using Ellano.Dependency;
@@ -61,28 +59,13 @@ namespace Ellano.Platform.Forms.Managers
             object key;
             row.TryGetValue(keyColumn, out key);
             row.Remove(keyColumn);
-            var parameters = new List<Parameter>();
-            Func<object, string> add = value =>
-            {
-                parameters.Add(new Parameter("p" + parameters.Count, value));
-                return "@p" + (parameters.Count - 1);
-            };
-            var dialect = _nsdbContext.Dialect;
             if (key == null || key == DBNull.Value || Convert.ToString(key, CultureInfo.InvariantCulture) is "" or "0")
             {
-                var sql = "insert into " + dialect.QuoteName(table.Name)
-                    + (row.Count == 0 ? " default values" : " (" + string.Join(", ", row.Keys.Select(dialect.QuoteName)) + ") values (" + string.Join(", ", row.Values.Select(add)) + ")")
-                    + " returning " + dialect.QuoteName(keyColumn);
-                key = _nsdbContext.ExecuteScalar(connection, sql, parameters);
+                key = Repository.Insert(_nsdbContext, connection, table.Name, keyColumn, row);
             }
-            else if (row.Count > 0)
+            else if (row.Count > 0 && Repository.Update(_nsdbContext, connection, table.Name, keyColumn, row, key) == 0)
             {
-                var sql = "update " + dialect.QuoteName(table.Name) + " set " + string.Join(", ", row.Select(c => dialect.QuoteName(c.Key) + " = " + add(c.Value)))
-                    + " where " + dialect.QuoteName(keyColumn) + " = " + add(key);
-                if (_nsdbContext.ExecuteNonQuery(connection, sql, parameters) == 0)
-                {
-                    return ActionResponse.CreateErrorResponse("417", "No record of " + form.FormName + " has the key " + key + ".");
-                }
+                return ActionResponse.CreateErrorResponse("417", "No record of " + form.FormName + " has the key " + key + ".");
             }
             return ActionResponse.CreateSuccessResponse("Saved Successfully", key);
         }
