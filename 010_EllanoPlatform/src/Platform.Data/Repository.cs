@@ -41,7 +41,7 @@ namespace Ellano.Platform.Data
             var table = TableMap.GetTable(Context, connection, TableMap.GetTableName(typeof(T)));
             var parameters = new List<Parameter> { new Parameter("p0", TableMap.ToColumn(id, table.Columns[table.KeyColumn])) };
             var rows = Context.GetDataTable(connection, "select * from " + SqlDialect.Current.QuoteName(table.Name) + " where " + table.ColumnSql(table.KeyColumn) + " = @p0", parameters);
-            return rows.Rows.Count == 0 ? default(T) : Map<T>(rows.Rows[0], table);
+            return rows.Rows.Count == 0 ? default(T) : Map<T>(rows.Rows[0], table, TableMap.GetProperties(typeof(T)));
         }
 
         /// <summary>
@@ -62,7 +62,8 @@ namespace Ellano.Platform.Data
             }
             var parameters = new List<Parameter>();
             var sql = select.ToSql(request.Filter(), sort, request.PageIndex, request.PageSize, parameters, table.ColumnSql);
-            return Context.GetDataTable(connection, sql, parameters).Rows.Cast<DataRow>().Select(row => Map<T>(row, table)).ToList();
+            var properties = TableMap.GetProperties(typeof(T));
+            return Context.GetDataTable(connection, sql, parameters).Rows.Cast<DataRow>().Select(row => Map<T>(row, table, properties)).ToList();
         }
 
         /// <summary>
@@ -238,11 +239,10 @@ namespace Ellano.Platform.Data
             return id == null || (id is string text && text.Length == 0) || (id is long number && number == 0) || (id is int small && small == 0);
         }
 
-        private static T Map<T>(DataRow row, TableInfo table)
+        private static T Map<T>(DataRow row, TableInfo table, Dictionary<string, PropertyInfo> properties)
         {
             var type = typeof(T);
             var entity = (T)Activator.CreateInstance(type, true);
-            var properties = TableMap.GetProperties(type);
             foreach (DataColumn column in row.Table.Columns)
             {
                 PropertyInfo property;
