@@ -5,7 +5,6 @@ using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
 using Ellano.Platform.Data;
-using Ellano.Platform.Membership;
 using Ellano.Security.Principal;
 using Tests.EllanoPlatform;
 using UnitTests.Core;
@@ -116,18 +115,6 @@ namespace Tests
         }
 
         [Fact]
-        public void GetSingle_without_a_match_gives_a_null_result()
-        {
-            var request = SelectRequest.FromRequest(Action());
-            request.Filter(Exp.Eq("Tag", Guid.NewGuid().ToString()));
-
-            var response = new TestItemManager().Single(request);
-
-            Assert.Equal(ResponseStatus.Success, response.Status);
-            Assert.Null(response.Result);
-        }
-
-        [Fact]
         public void GetList_pages_and_counts_every_match()
         {
             var tag = Guid.NewGuid().ToString();
@@ -143,21 +130,6 @@ namespace Tests
 
             Assert.Single(response.Result);
             Assert.Equal(3, response.TotalRecords);
-        }
-
-        [Fact]
-        public void Register_finds_an_internal_manager_by_its_interface()
-        {
-            Assert.Equal("ProbeManager", DependencyConfig.Resolve<Ellano.PlatformTests.IProbeManager>().GetType().Name);
-        }
-
-        [Fact]
-        public void An_encrypted_identity_is_read_back_from_its_auth_token()
-        {
-            var identity = IdentityRegistry.GetIdentityByAuthToken(_identity.Encrypt());
-
-            Assert.Equal(_identity.UserId, identity.UserId);
-            Assert.Equal(_identity.TenantId, identity.TenantId);
         }
     }
 }

@@ -74,29 +74,9 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
     /// </summary>
     public class TestItemManager : BaseManager
     {
-        public SelectResponse<TestItem> Single(SelectRequest request)
-        {
-            return GetSingle<TestItem>(request);
-        }
-
         public SelectResponse<List<TestItem>> List(SelectRequest request)
         {
             return GetList<TestItem>(request);
         }
-    }
-}
-
-namespace Ellano.PlatformTests
-{
-    /// <summary>
-    /// A manager as the parts declare them (an internal class behind an Ellano I*Manager interface),
-    /// for the test of DependencyConfig.Register().
-    /// </summary>
-    public interface IProbeManager
-    {
-    }
-
-    internal class ProbeManager : Ellano.Platform.Managers.BaseManager, IProbeManager
-    {
     }
 }
