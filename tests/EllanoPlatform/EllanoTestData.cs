@@ -9,13 +9,15 @@ namespace Tests.EllanoPlatform
 {
     /// <summary>
     /// The rows and test tables the Ellano tests need, written once per process on both databases:
-    /// tenant 1, its admin user and the static session, and two tables for repository round trips.
+    /// tenant 1, its admin user and the static session, two tables for repository round trips and the
+    /// table the test forms save their records to (ModulesTestData).
     /// </summary>
     public static class EllanoTestData
     {
         private const string Sql = @"
 create table if not exists ellanotest_items (itemid bigserial primary key, tag text, name text, quantity integer, createddate timestamp default now(), versionguid text);
 create table if not exists ellanotest_notes (noteid text primary key, body text);
+create table if not exists ellanotest_formrecords (recordid bigserial primary key, title text, amount integer, duedate timestamp);
 insert into ellano_tenants (tenantid, tenantname) values (1, 'Tenant 1') on conflict do nothing;
 insert into ellano_identities (userid, username, tenantid, permissionlevel) values (1, 'admin', 1, 3) on conflict do nothing;
 insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<static-session-id>', 1, 1, true) on conflict do nothing;";
