@@ -22,7 +22,7 @@ namespace Ellano.Platform.Membership
         public static AppIdentity GetIdentityByStaticSessionandTenantid(string sessionId, int tenantId)
         {
             var rows = DependencyConfig.Resolve<IDbContext>().GetDataTable(new ConnectionInfo { DatabaseId = CommonDatabase },
-                "select i.userid, i.username, i.permissionlevel, s.tenantid, s.sessionid from ellano_sessions s"
+                "select i.userid, i.username, s.tenantid from ellano_sessions s"
                 + " join ellano_identities i on i.userid = s.userid join ellano_tenants t on t.tenantid = s.tenantid"
                 + " where s.sessionid = @p0 and s.tenantid = @p1 and s.isstatic",
                 new List<Parameter> { new Parameter("p0", sessionId), new Parameter("p1", (long)tenantId) });
@@ -33,9 +33,7 @@ namespace Ellano.Platform.Membership
             DataRow row = rows.Rows[0];
             return new AppIdentity((string)row["username"], Convert.ToInt32(row["tenantid"]))
             {
-                UserId = Convert.ToInt64(row["userid"]),
-                SessionId = (string)row["sessionid"],
-                PermissionLevel = (PermissionLevel)Convert.ToInt32(row["permissionlevel"])
+                UserId = Convert.ToInt64(row["userid"])
             };
         }
 

@@ -1,12 +1,11 @@
 using System;
 using System.Text;
-using Ellano.Platform.Data.Enums;
 using Newtonsoft.Json;
 
 namespace Ellano.Security.Principal
 {
     /// <summary>
-    /// Who makes a request: the user, the tenant whose database the request reaches, the session.
+    /// Who makes a request: the user and the tenant whose database the request reaches.
     /// </summary>
     public class AppIdentity
     {
@@ -23,9 +22,7 @@ namespace Ellano.Security.Principal
         public string Name { get; set; }
         public int TenantId { get; set; }
         public long UserId { get; set; }
-        public string SessionId { get; set; }
         public long SourceId { get; set; }
-        public PermissionLevel PermissionLevel { get; set; }
 
         /// <summary>
         /// The identity as a token (a reversible encoding, not a secret);
