@@ -41,7 +41,7 @@ namespace Ellano.Platform.Data
             var table = TableMap.GetTable(Context, connection, TableMap.GetTableName(typeof(T)));
             var parameters = new List<Parameter> { new Parameter("p0", TableMap.ToColumn(id, table.Columns[table.KeyColumn])) };
             var rows = Context.GetDataTable(connection, "select * from " + SqlDialect.Current.QuoteName(table.Name) + " where " + table.ColumnSql(table.KeyColumn) + " = @p0", parameters);
-            return rows.Rows.Count == 0 ? default(T) : Map<T>(rows.Rows[0], table);
+            return rows.Rows.Count == 0 ? default(T) : Map<T>(rows.Rows[0], table, TableMap.GetProperties(typeof(T)));
         }
 
         /// <summary>
@@ -62,7 +62,8 @@ namespace Ellano.Platform.Data
             }
             var parameters = new List<Parameter>();
             var sql = select.ToSql(request.Filter(), sort, request.PageIndex, request.PageSize, parameters, table.ColumnSql);
-            return Context.GetDataTable(connection, sql, parameters).Rows.Cast<DataRow>().Select(row => Map<T>(row, table)).ToList();
+            var properties = TableMap.GetProperties(typeof(T));
+            return Context.GetDataTable(connection, sql, parameters).Rows.Cast<DataRow>().Select(row => Map<T>(row, table, properties)).ToList();
         }
 
         /// <summary>
@@ -72,19 +73,7 @@ namespace Ellano.Platform.Data
         {
             var connection = request.GetConnectionInfo();
             var table = TableMap.GetTable(Context, connection, TableMap.GetTableName(typeof(T)));
-            return Count(connection, table, request);
-        }
-
-        private long Count(ConnectionInfo connection, TableInfo table, SelectRequest request)
-        {
-            var parameters = new List<Parameter>();
-            var sql = "select count(*) from " + SqlDialect.Current.QuoteName(table.Name);
-            var where = request.Filter() == null ? null : request.Filter().ToSql(parameters, table.ColumnSql);
-            if (!string.IsNullOrEmpty(where))
-            {
-                sql += " where " + where;
-            }
-            return Convert.ToInt64(Context.ExecuteScalar(connection, sql, parameters));
+            return Context.Count(connection, table.Name, request.Filter(), table.ColumnSql);
         }
 
         /// <summary>
@@ -109,7 +98,7 @@ namespace Ellano.Platform.Data
                 : rows.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
             var list = rows.Rows.Cast<DataRow>().Select(row => names.Select((name, i) => new { name, value = row[i] })
                 .ToDictionary(x => x.name, x => x.value == DBNull.Value ? null : x.value)).ToList();
-            return new ListData { Data = JsonConvert.SerializeObject(list), Count = Count(connection, table, request) };
+            return new ListData { Data = JsonConvert.SerializeObject(list), Count = Context.Count(connection, table.Name, request.Filter(), table.ColumnSql) };
         }
 
         /// <summary>
@@ -146,17 +135,10 @@ namespace Ellano.Platform.Data
                 }
                 if (property != null)
                 {
-                    values[column] = value;
+                    values[column] = TableMap.ToColumn(value, table.Columns[column]);
                 }
             }
 
-            var parameters = new List<Parameter>();
-            Func<object, string, string> add = (value, column) =>
-            {
-                parameters.Add(new Parameter("p" + parameters.Count, TableMap.ToColumn(value, table.Columns[column])));
-                return "@p" + (parameters.Count - 1);
-            };
-            var dialect = SqlDialect.Current;
             object key;
             if (isNew)
             {
@@ -166,20 +148,13 @@ namespace Ellano.Platform.Data
                 }
                 if (!IsEmptyKey(id))
                 {
-                    values[table.KeyColumn] = id;
+                    values[table.KeyColumn] = TableMap.ToColumn(id, table.Columns[table.KeyColumn]);
                 }
-                var sql = "insert into " + dialect.QuoteName(table.Name)
-                    + (values.Count == 0 ? " default values" : " (" + string.Join(", ", values.Keys.Select(dialect.QuoteName)) + ") values ("
-                        + string.Join(", ", values.Select(v => add(v.Value, v.Key))) + ")")
-                    + " returning " + dialect.QuoteName(table.KeyColumn);
-                key = Context.ExecuteScalar(connection, sql, parameters);
+                key = Insert(Context, connection, table.Name, table.KeyColumn, values);
             }
             else
             {
-                var sql = "update " + dialect.QuoteName(table.Name) + " set "
-                    + string.Join(", ", values.Select(v => dialect.QuoteName(v.Key) + " = " + add(v.Value, v.Key)))
-                    + " where " + dialect.QuoteName(table.KeyColumn) + " = " + add(id, table.KeyColumn);
-                if (values.Count == 0 || Context.ExecuteNonQuery(connection, sql, parameters) == 0)
+                if (values.Count == 0 || Update(Context, connection, table.Name, table.KeyColumn, values, TableMap.ToColumn(id, table.Columns[table.KeyColumn])) == 0)
                 {
                     return ActionResponse<T>.CreateErrorResponse("1", "No row of " + table.Name + " has the key " + id + ".");
                 }
@@ -189,6 +164,33 @@ namespace Ellano.Platform.Data
             if (keyProperty != null) keyProperty.SetValue(entity, TableMap.ToProperty(key, keyProperty.PropertyType));
             if (isNewProperty != null && isNewProperty.CanWrite) isNewProperty.SetValue(entity, false);
             return ActionResponse<T>.CreateSuccessResponse("Saved Successfully", entity);
+        }
+
+        /// <summary>
+        /// Inserts a row of column values (no values: the table's defaults). Result: the new key.
+        /// </summary>
+        internal static object Insert(IDbContext context, ConnectionInfo connection, string tableName, string keyColumn, Dictionary<string, object> values)
+        {
+            var dialect = SqlDialect.Current;
+            var parameters = values.Values.Select((value, i) => new Parameter("p" + i, value)).ToList();
+            var sql = "insert into " + dialect.QuoteName(tableName)
+                + (values.Count == 0 ? " default values" : " (" + string.Join(", ", values.Keys.Select(dialect.QuoteName)) + ") values ("
+                    + string.Join(", ", parameters.Select(p => "@" + p.Name)) + ")")
+                + " returning " + dialect.QuoteName(keyColumn);
+            return context.ExecuteScalar(connection, sql, parameters);
+        }
+
+        /// <summary>
+        /// Sets the column values of the row whose key column holds key. Result: the number of rows changed.
+        /// </summary>
+        internal static int Update(IDbContext context, ConnectionInfo connection, string tableName, string keyColumn, Dictionary<string, object> values, object key)
+        {
+            var dialect = SqlDialect.Current;
+            var parameters = values.Values.Append(key).Select((value, i) => new Parameter("p" + i, value)).ToList();
+            var sql = "update " + dialect.QuoteName(tableName) + " set "
+                + string.Join(", ", values.Keys.Select((column, i) => dialect.QuoteName(column) + " = @p" + i))
+                + " where " + dialect.QuoteName(keyColumn) + " = @p" + values.Count;
+            return context.ExecuteNonQuery(connection, sql, parameters);
         }
 
         public ActionResponse Delete<T>(ActionRequest request, long id)
@@ -237,11 +239,10 @@ namespace Ellano.Platform.Data
             return id == null || (id is string text && text.Length == 0) || (id is long number && number == 0) || (id is int small && small == 0);
         }
 
-        private static T Map<T>(DataRow row, TableInfo table)
+        private static T Map<T>(DataRow row, TableInfo table, Dictionary<string, PropertyInfo> properties)
         {
             var type = typeof(T);
             var entity = (T)Activator.CreateInstance(type, true);
-            var properties = TableMap.GetProperties(type);
             foreach (DataColumn column in row.Table.Columns)
             {
                 PropertyInfo property;
