@@ -115,6 +115,18 @@ namespace Tests
         }
 
         [Fact]
+        public void GetSingle_without_a_match_gives_a_null_result()
+        {
+            var request = SelectRequest.FromRequest(Action());
+            request.Filter(Exp.Eq("Tag", Guid.NewGuid().ToString()));
+
+            var response = new TestItemManager().Single(request);
+
+            Assert.Equal(ResponseStatus.Success, response.Status);
+            Assert.Null(response.Result);
+        }
+
+        [Fact]
         public void GetList_pages_and_counts_every_match()
         {
             var tag = Guid.NewGuid().ToString();

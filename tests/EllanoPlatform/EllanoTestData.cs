@@ -80,5 +80,10 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
         {
             return GetList<TestItem>(request);
         }
+
+        public SelectResponse<TestItem> Single(SelectRequest request)
+        {
+            return GetSingle<TestItem>(request);
+        }
     }
 }
