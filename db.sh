@@ -8,6 +8,7 @@ conf=/etc/postgresql/15/main
 [ -d "$conf" ] || pg_createcluster 15 main >/dev/null
 sed -i -E 's/^(local|host)(\s+\S+\s+\S+\s+(\S+\s+)?)(peer|md5|scram-sha-256)\s*$/\1\2trust/' "$conf/pg_hba.conf"
 if pg_lsclusters -h | grep -q '^15 \+main .* online'; then pg_ctlcluster 15 main reload; else pg_ctlcluster 15 main start; fi
+export PGOPTIONS="-c client_min_messages=warning"
 psql="psql -h 127.0.0.1 -p 5432 -U postgres -v ON_ERROR_STOP=1 -q"
 for db in common_410 tenant_410; do
   [ "$($psql -d postgres -tAc "select 1 from pg_database where datname='$db'")" = 1 ] || $psql -d postgres -c "create database $db"
