@@ -143,6 +143,10 @@ namespace Tests
             var stored = Assert.Single(_manager.GetDataApis(Select(Exp.Eq("UniqueId", api.UniqueId))).Result);
             Assert.Equal(api.DataApiId, stored.DataApiId);
             Assert.Equal("imported again", stored.Description);
+
+            Assert.Equal(ResponseStatus.Success, _manager.Import(_request, true, export).Status);
+            Assert.Equal(api.DataApiId, Assert.Single(_manager.GetDataApis(Select(Exp.Eq("UniqueId", api.UniqueId))).Result).DataApiId);
+            Assert.Single(_manager.GetDataApis(Select(Exp.Eq("UniqueId", api.UniqueId + "_duplicate"))).Result);
         }
     }
 }

@@ -52,6 +52,19 @@ namespace Tests
             Assert.Contains(_manager.ManagerAutoComplete(Select(), "DataApiManager", null).Result, o => o.SelectText == "DataApiManager");
         }
 
+        [Fact]
+        public void Get_runs_a_catalogue_method_by_its_route_on_the_first_call()
+        {
+            Refresh();
+            var provider = _manager.GetMethodProvider(Select(), "ellano_platform_dataapis_getdataapis").Result;
+
+            var response = _manager.Get(Select(), new Requests.GetApiOptions { PackageName = "ellano", AppName = "platform", ModuleName = "dataapis", MethodName = "getmethodprovider",
+                RequestTypeId = 2, Parameters = new Dictionary<string, object> { { "methodproviderid", provider.MethodProviderId.ToString() } } });
+
+            Assert.True(response.Status == ResponseStatus.Success, response.Message);
+            Assert.Contains("\"GetDataApis\"", response.Result);
+        }
+
         [Theory]
         [InlineData("ellano_platform_dataapis_getmethodproviders", "systemname")]
         [InlineData("ellano_platform_dataapis_getmethodprovidersbyrequesttypeid", "systemname", "requesttypeid")]

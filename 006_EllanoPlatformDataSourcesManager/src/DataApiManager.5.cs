@@ -121,9 +121,9 @@ namespace Ellano.Platform.DataSources.Managers
                     SelectResponse<Infos.DataApi> dataApi = new SelectResponse<Infos.DataApi>();
 
                     if (options.DataApiId != 0)
-                        dataApi = GetDataApi(incomingRequest, options.DataApiId);
+                        dataApi = GetDataApi(SelectRequest.FromRequest(request), options.DataApiId);
                     else
-                        dataApi = GetDataApi(incomingRequest, options.PackageName, options.AppName, options.ModuleName, options.MethodName, parameters, options.RequestTypeId, options.HasIdValue);
+                        dataApi = GetDataApi(SelectRequest.FromRequest(request), options.PackageName, options.AppName, options.ModuleName, options.MethodName, parameters, options.RequestTypeId, options.HasIdValue);
 
                     if (dataApi.Result == null)
                     {

@@ -124,9 +124,9 @@ namespace Ellano.Platform.DataSources.Managers
                     HasIdValue = obj.HasIdValue
                 };
 
-                // Looks up by the incoming unique id, not the "_duplicate" one. A match turns the
+                // Looks up by the unique id to be saved ("_duplicate" for a copy). A match turns the
                 // save into an update of that existing row.
-                var dataApiresp = GetDataApi(SelectRequest.FromRequest(request), obj.DataApiUniqueId.ToString());
+                var dataApiresp = GetDataApi(SelectRequest.FromRequest(request), objReq.UniqueId);
                 if (dataApiresp.Result != null)
                 {
                     objReq.DataApiId = dataApiresp.Result.DataApiId;
