@@ -43,7 +43,7 @@ namespace Tests
             }
             var request = SelectRequest.FromRequest(Action());
             // Filter() is null on a fresh request: & takes it as no filter.
-            request.Filter(request.Filter() & Exp.Eq("Tag", tag) & (Exp.In("Quantity", new long[] { 1, 2, 3 }) | Exp.Eq("Name", null)) & !Exp.Eq("Name", "c"));
+            request.Filter(request.Filter() & Exp.Eq("Tag", tag) & Exp.In("Quantity", new long[] { 1, 2, 3 }) & !Exp.Eq("Name", "c") & !Exp.Eq("Name", null));
 
             var parameters = new List<Parameter>();
             var sql = request.Filter().ToSql(parameters, null);
@@ -72,7 +72,6 @@ namespace Tests
             Assert.True(saved.__Id > 0);
             Assert.Equal(saved.__Id, read.ItemId);
             Assert.Equal(6, read.Quantity);
-            Assert.False(string.IsNullOrEmpty(read.VersionGuid));
             Assert.NotEqual(DateTime.MinValue, read.createddate);
             Assert.Single(repository.GetList<TestItem>(request));
         }
@@ -112,18 +111,6 @@ namespace Tests
             var read = DependencyConfig.Resolve<IRepository>().Get<TestItem>(SelectRequest.FromRequest(Action()), item.__Id);
 
             Assert.Equal(commit, read != null);
-        }
-
-        [Fact]
-        public void GetSingle_without_a_match_gives_a_null_result()
-        {
-            var request = SelectRequest.FromRequest(Action());
-            request.Filter(Exp.Eq("Tag", Guid.NewGuid().ToString()));
-
-            var response = new TestItemManager().Single(request);
-
-            Assert.Equal(ResponseStatus.Success, response.Status);
-            Assert.Null(response.Result);
         }
 
         [Fact]

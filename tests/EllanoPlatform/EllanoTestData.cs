@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Ellano.Data.Extensions.Attributes;
 using Ellano.Platform.Data;
 using Ellano.Platform.Managers;
@@ -15,7 +16,7 @@ namespace Tests.EllanoPlatform
     public static class EllanoTestData
     {
         private const string Sql = @"
-create table if not exists ellanotest_items (itemid bigserial primary key, tag text, name text, quantity integer, createddate timestamp default now(), versionguid text);
+create table if not exists ellanotest_items (itemid bigserial primary key, tag text, name text, quantity integer, createddate timestamp default now());
 create table if not exists ellanotest_notes (noteid text primary key, body text);
 create table if not exists ellanotest_formrecords (recordid bigserial primary key, title text, amount integer, duedate timestamp);
 insert into ellano_tenants (tenantid, tenantname) values (1, 'Tenant 1') on conflict do nothing;
@@ -28,17 +29,34 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
             new Ellano.Data.DbContext();
             foreach (var database in new[] { "common_410", "tenant_410" })
             {
-                using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))
-                {
-                    connection.Open();
-                    using (var command = new NpgsqlCommand(Sql, connection))
-                    {
-                        command.ExecuteNonQuery();
-                    }
-                }
+                Run(database, Sql);
             }
             return true;
         });
+
+        /// <summary>
+        /// Runs SQL straight on a database, with values as parameters @p0, @p1 ...; gives the rows it reads.
+        /// </summary>
+        public static DataTable Run(string database, string sql, params object[] values)
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))
+            {
+                connection.Open();
+                using (var command = new NpgsqlCommand(sql, connection))
+                {
+                    for (var i = 0; i < values.Length; i++)
+                    {
+                        command.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
+                    }
+                    using (var reader = command.ExecuteReader())
+                    {
+                        var table = new DataTable();
+                        table.Load(reader);
+                        return table;
+                    }
+                }
+            }
+        }
 
         public static void Ensure()
         {
@@ -55,7 +73,6 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
         public string Name { get; set; }
         public int Quantity { get; set; }
         public DateTime createddate { get; set; }
-        public string VersionGuid { get; set; }
 
         [TableName]
         public string __TableName { get { return "ellanotest_items"; } }
@@ -79,11 +96,6 @@ insert into ellano_sessions (sessionid, userid, tenantid, isstatic) values ('<st
         public SelectResponse<List<TestItem>> List(SelectRequest request)
         {
             return GetList<TestItem>(request);
-        }
-
-        public SelectResponse<TestItem> Single(SelectRequest request)
-        {
-            return GetSingle<TestItem>(request);
         }
     }
 }

@@ -25,16 +25,13 @@ namespace Ellano.Platform.DataSources.Managers
         ActionResponse<DataApi> SaveDataApi(ActionRequest request, Requests.DataApi obj);
         SelectResponse Get(SelectRequest request, GetApiOptions options);
         ActionResponse Set(ActionRequest request, SetApiOptions options);
-        List<FileInfo> GetFilePath(SelectRequest request, dynamic Files);
         ActionResponse Delete(ActionRequest request, DeleteApiOptions options);
         ActionResponse ResetStaticVariable(ActionRequest request);
         SelectResponse<string> GetApiLogItems(SelectRequest request, Int64 RefId, Int32 page, Int32 rows);
         SelectResponse<ApiLogItem> GetApiLogItem(SelectRequest request, string ApiLogItemId);
         SelectResponse GetDataApiLogCount(SelectRequest request);
         SelectResponse<DataApiLog> GetDataApiLog(SelectRequest request, string DataApiLogId);
-        ActionResponse SaveDataApiLog(ActionRequest request, Requests.DataApiLog obj);
         ActionResponse UpdateDataApiLog(ActionRequest request, Requests.DataApiLog obj);
-        ActionResponse SaveApiLogItem(ActionRequest request, Requests.DataApiLog obj);
         ActionResponse ExecuteFailedApi(ActionRequest request, string DataApiLogId);
         SelectResponse Export(SelectRequest srequest, Int64 DataApiId);
         Providers.DataApi ExportDataApi(SelectRequest srequest, Int64 DataApiId);
@@ -48,10 +45,8 @@ namespace Ellano.Platform.DataSources.Managers
         ActionResponse DeleteApiQueue(ActionRequest request);
         SelectResponse GetApiQueueCountByStatus(SelectRequest request, int ApiStatusId);
         SelectResponse GetApiQueueCount(SelectRequest request);
-        string checkInfos();
         SelectResponse<DataApi> GetDataApi(SelectRequest request, string PackageName, string AppName, string ModuleName, string MethodName, IDictionary<string, object> Parameters, int RequestTypeId, bool HasIdvalue);
         SelectResponse<DataApi> GetDataApi(SelectRequest request, long DataApiId);
-        SelectResponse<DataApi> GetDataApiExecutionData(SelectRequest request, long DataApiId);
         SelectResponse<List<DataApi>> GetDataApis(SelectRequest request);
         SelectResponse<List<DataApi>> GetDataApis(SelectRequest request, long InstalledAppId);
         SelectResponse<DataApi> GetDataApi(SelectRequest request, string UniqueId);
@@ -59,13 +54,9 @@ namespace Ellano.Platform.DataSources.Managers
         SelectResponse<string> GetProperties(SelectRequest srequest, string paramType);
         SelectResponse<MethodProvider> GetMethodProvider(SelectRequest request, long MethodProviderId);
         SelectResponse<MethodProvider> GetMethodProvider(SelectRequest request, string UniqueId);
-        SelectResponse<List<MethodProvider>> GetMethodProviders(SelectRequest request, string SystemName);
-        SelectResponse<List<MethodProvider>> GetMethodProviders(SelectRequest request, string SystemName, int RequestTypeId);
         SelectResponse<List<Option>> MethodProviderAutoComplete(SelectRequest srequest, string systemname, string term, string authtoken);
-        SelectResponse<List<Option>> MethodProviderAutoCompleteByRequestType(SelectRequest srequest, int requesttypeid, string systemname, string term, string authtoken);
         SelectResponse<List<string>> GetManagers(SelectRequest request);
         SelectResponse<List<Option>> ManagerAutoComplete(SelectRequest srequest, string term, string authtoken);
-        SelectResponse<List<Option>> IManagerAutoComplete(SelectRequest srequest, string term, string authtoken);
         ActionResponse RefreshDataApis(ActionRequest request);
     }
 }

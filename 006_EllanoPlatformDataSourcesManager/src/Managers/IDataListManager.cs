@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Dynamic;
 using Ellano.Core.Helpers.AutoComplete;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Infos;
@@ -31,27 +30,13 @@ namespace Ellano.Platform.DataSources.Managers
         ActionResponse<DataList> SaveDataList(ActionRequest actionRequest, DataSources.Requests.DataList dataList);
         ActionResponse<Ellano.Platform.DataSources.Infos.DataSource> SaveDataSource(ActionRequest actionRequest, Ellano.Platform.DataSources.Requests.DataSource dataSource);
         ActionResponse<DataSourceSetting> SaveDataSourceSetting(ActionRequest actionRequest, DataSources.Requests.DataSourceSetting dataSourceSetting);
-        ActionResponse<DataListColumn> _SaveDataListColumns(ActionRequest actionRequest, long DataListId, DataSources.Requests.DataListColumn column);
-        ActionResponse<DataListColumn> _SaveDataListTable(ActionRequest actionRequest, DataSources.Requests.DataListTable dataListTable);
-        ActionResponse<DataListJoin> _SaveDataListJoins(ActionRequest actionRequest, DataSources.Requests.DataListJoin join);
-        ActionResponse<DataListCondition> _SaveDataListConditions(ActionRequest actionRequest, DataSources.Requests.DataListsCondition condition);
-        ActionResponse<DataListConditionGroup> _SaveDataListConditionGroups(ActionRequest actionRequest, DataSources.Requests.DataListsConditionGroup conditiongroups);
-        ActionResponse _SaveFlatTable(ActionRequest actionRequest, string datalistName, string queryString);
         ActionResponse<Query> BuildQuery(ActionRequest request, DataSources.Requests.Query obj);
-        SelectResponse<ExpandoObject> GetData(SelectRequest request, string querystring);
         SelectResponse<DataList> GetDataListById(SelectRequest selectRequest, long dataListId);
         SelectResponse<List<DataListColumn>> _GetDataListColumns(SelectRequest selectRequest, long dataListId);
-        SelectResponse<DataListColumn> _GetDataListColumn(SelectRequest selectRequest, long dataListId, string ColumnName);
-        SelectResponse<List<DataListConditionGroup>> _GetDataListConditionGroups(SelectRequest selectRequest, long dataListId);
-        SelectResponse<List<DataListCondition>> _GetDataListConditions(SelectRequest selectRequest, long conditionGroupId);
-        SelectResponse<List<DataListJoin>> _GetDataListJoins(SelectRequest selectRequest, long dataListId);
-        SelectResponse<List<DataListTable>> _GetDataListTables(SelectRequest selectRequest, long dataListId);
-        int GetDataTypeId(string DataType);
         string GetColumnName(string ColumnString, string ReportColumnName);
         List<string> Parse(string columnString);
         SelectResponse<List<DataList>> GetDataListByDataSources(SelectRequest request, long Id);
         SelectResponse<List<DataList>> GetDataListByDataSource(SelectRequest request, long Id, long DataListId);
         ActionResponse UpdateDatalistString(ActionRequest request, long DatalistId, string ColumnString, string ReplaceQueryString);
-        ActionResponse UpdateDataListColumns(ActionRequest areuqest, long DataListId, string Querystring, string ColumnString);
     }
 }

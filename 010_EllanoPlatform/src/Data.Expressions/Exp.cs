@@ -7,7 +7,7 @@ using Ellano.Data.Sql;
 namespace Ellano.Data.Expressions
 {
     /// <summary>
-    /// A filter. It renders to SQL whose values are parameters (@p0, @p1 ...). &amp;, | and !
+    /// A filter. It renders to SQL whose values are parameters (@p0, @p1 ...). &amp; and !
     /// accept a null side (no filter), so a request's Filter() can be combined as it is.
     /// </summary>
     public class Exp
@@ -84,13 +84,6 @@ namespace Ellano.Data.Expressions
             if (left == null) return right;
             if (right == null) return left;
             return new Exp((p, c) => "(" + left._render(p, c) + " and " + right._render(p, c) + ")");
-        }
-
-        public static Exp operator |(Exp left, Exp right)
-        {
-            if (left == null) return right;
-            if (right == null) return left;
-            return new Exp((p, c) => "(" + left._render(p, c) + " or " + right._render(p, c) + ")");
         }
 
         public static Exp operator !(Exp exp)

@@ -103,8 +103,8 @@ namespace Ellano.Platform.Data
 
         /// <summary>
         /// Inserts the entity when __IsNewEntity is set or its key is 0/empty (a text key left empty
-        /// gets a new Guid; createddate and versionguid are filled when the table has them and the
-        /// entity does not), otherwise updates the row of its key. Result: the entity with its key.
+        /// gets a new Guid; createddate is left to the table when the entity has none), otherwise
+        /// updates the row of its key. Result: the entity with its key.
         /// </summary>
         public ActionResponse<T> Save<T>(ActionRequest request, T entity)
         {
@@ -126,11 +126,6 @@ namespace Ellano.Platform.Data
                 var value = properties.TryGetValue(column, out property) ? property.GetValue(entity) : null;
                 if (column == "createddate" && (value == null || (value is DateTime date && date == DateTime.MinValue)))
                 {
-                    continue;
-                }
-                if (column == "versionguid" && string.IsNullOrEmpty(value as string))
-                {
-                    if (isNew) values[column] = Guid.NewGuid().ToString();
                     continue;
                 }
                 if (property != null)
