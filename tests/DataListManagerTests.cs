@@ -200,7 +200,7 @@ namespace Tests
         {
             var region = DataListTestData.AddRegion();
             DataListTestData.AddRegion();
-            var expected = DataListTestData.Rows($"select c.customername, o.amount from ellanotest_dlcustomers c join ellanotest_dlorders o on o.customerid = c.customerid where (not o.paid or o.amount = 30.25) and c.region = '{region}'");
+            var expected = DataListTestData.Rows("select c.customername, o.amount from ellanotest_dlcustomers c join ellanotest_dlorders o on o.customerid = c.customerid where (not o.paid or o.amount = 30.25) and c.region = @p0", region);
 
             var built = _manager.BuildQuery(_request, DesignerQuery(region));
             Assert.True(built.Status == ResponseStatus.Success, built.Message);

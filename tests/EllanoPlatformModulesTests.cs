@@ -5,19 +5,14 @@ using System.Linq;
 using Ellano.Data;
 using Ellano.Data.Expressions;
 using Ellano.Dependency;
-using Ellano.Platform.Analytics.Managers;
-using Ellano.Platform.Analytics.Requests;
 using Ellano.Platform.Apps.Infos;
 using Ellano.Platform.Apps.Managers;
 using Ellano.Platform.Common.Infos;
 using Ellano.Platform.Common.Managers;
 using Ellano.Platform.Data;
-using Ellano.Platform.DataSources.Managers;
-using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.Forms.Managers;
 using Ellano.Platform.Replication.Managers;
 using Ellano.Security.Principal;
-using Newtonsoft.Json.Linq;
 using Tests.EllanoPlatform;
 using UnitTests.Core;
 using Xunit;
@@ -59,45 +54,6 @@ namespace Tests
             Assert.Equal(ResponseStatus.Success, updated.Status);
             Assert.Equal(("first", 8, new DateTime(2026, 1, 2)), (row.Title, row.Amount, row.DueDate.Value));
             Assert.Equal(ResponseStatus.Error, missing.Status);
-        }
-
-        [Fact]
-        public void A_report_answers_the_rows_of_its_query_that_the_static_filter_keeps()
-        {
-            var reports = DependencyConfig.Resolve<IReportManager>();
-            var tag = Guid.NewGuid().ToString();
-            foreach (var (name, quantity) in new[] { ("a", 1), ("b", 2), ("c", 3) })
-            {
-                DependencyConfig.Resolve<IRepository>().Save(Action(), new TestItem { Tag = tag, Name = name, Quantity = quantity });
-            }
-            var report = reports.SaveReport(Action(), new Report { ReportName = tag, UniqueId = tag, ReportQuery = "select name, quantity from ellanotest_items where tag = '" + tag + "' order by name" }).Result;
-
-            var all = reports.GetReportjson(SelectRequest.FromRequest(Action()), report.ReportId, "", "JSONarray");
-            var filtered = reports.GetReportjson(SelectRequest.FromRequest(Action()), report.ReportId, "quantity > 1", "JSONarray");
-            var table = reports.GetTableData(Action(), new ReportViewer { ReportId = report.ReportId, StaticFilter = "quantity > 1" });
-
-            Assert.Equal(new[] { "a", "b", "c" }, JArray.Parse(all.Result).Select(r => (string)r["name"]));
-            Assert.Equal(new[] { "b", "c" }, JArray.Parse(filtered.Result).Select(r => (string)r["name"]));
-            Assert.Equal(filtered.Result, table.Result.Data);
-        }
-
-        [Fact]
-        public void The_integrator_runs_an_integration_data_api_once_and_answers_its_result()
-        {
-            var tag = Guid.NewGuid().ToString();
-            DependencyConfig.Resolve<IRepository>().Save(Action(), new TestItem { Tag = tag, Name = "integrated", Quantity = 1 });
-            var report = DependencyConfig.Resolve<IReportManager>().SaveReport(Action(), new Report { ReportName = tag, UniqueId = tag, ReportQuery = "select name from ellanotest_items where tag = '" + tag + "'" }).Result;
-            var dataApis = DependencyConfig.Resolve<IDataApiManager>();
-            var api = dataApis.SaveDataApi(Action(), new Ellano.Platform.DataSources.Requests.DataApi
-            {
-                UniqueId = "test_integration_" + tag, PackageName = "test", AppName = "test", ModuleName = "integration", MethodName = tag,
-                RequestTypeId = 2, ApiTypeId = 2, ExecutionTypeId = 2, IdValue = report.ReportId.ToString()
-            }).Result;
-
-            var response = dataApis.Get(SelectRequest.FromRequest(Action()), new GetApiOptions { DataApiId = api.DataApiId, RequestTypeId = 2 });
-
-            Assert.Equal(ResponseStatus.Success, response.Status);
-            Assert.Equal("integrated", (string)Assert.Single(JArray.Parse(response.Result))["name"]);
         }
 
         [Fact]

@@ -36,7 +36,8 @@ namespace Tests
             Assert.Equal(u.Id, (string)auth["id"]);
             Assert.NotNull((string)auth["token"]);
             Assert.True((bool)(await m.Call("PUT", "LogoutUser2", body: u.Body))["success"]);
-            Assert.Equal(u.Id, (string)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["id"]);
+            var user = await m.Call("GET", "GetRegistredUser2", body: u.Body);
+            Assert.Equal((u.Id, $"{u.Name}@example.test"), ((string)user["id"], (string)user["address"]));
         }
 
         [Fact]
@@ -71,7 +72,8 @@ namespace Tests
             await m.Call("POST", "UploadMessage2?mailBoxName=INBOX", u, Message("Quota"));
             Assert.True((long)(await m.Call("POST", "RecalculateUserquota?userId=" + u.Id, u))["storageUsed"] > 0);
             Assert.True((bool)(await m.Call("POST", "RecalculateQuotaForUsers"))["success"]);
-            var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { });
+            var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { validAfter = "2020-01-01T00:00:00Z" });
+            Assert.Equal("2020-01-01T00:00:00Z", (string)reset["validAfter"]);
             var renewed = new MailUser(u.Id, u.Name, (string)reset["password"]);
             Assert.Equal(u.Id, (string)(await m.Call("GET", "GetRegistredUser2", body: renewed.Body))["id"]);
         }
@@ -100,9 +102,10 @@ namespace Tests
             var trash = (string)(await m.Call("GET", "GetMailbox2?mailBoxName=Trash", body: u.Body))["id"];
             var first = (int)(await m.Call("POST", $"UploadMessage?userId={u.Id}&mailBoxId={inbox}", u, Message("First")))["message"]["id"];
             var second = (int)(await m.Call("POST", "UploadMessage2?mailBoxName=INBOX", u, Message("Second")))["message"]["id"];
-            Assert.Equal("First", (string)(await m.Call("GET", $"GetMessage?userId={u.Id}&mailBoxId={inbox}&messageId={first}", u))["subject"]);
+            Assert.Equal(1, (int)(await m.Call("PUT", $"UpdateMessage?userId={u.Id}&mailBoxId={inbox}", u, new { message = $"{first}", flagged = true, draft = true, expires = "2030-01-01T00:00:00Z" }))["updated"]);
+            var message = await m.Call("GET", $"GetMessage?userId={u.Id}&mailBoxId={inbox}&messageId={first}", u);
+            Assert.Equal(("First", true, inbox, "2030-01-01T00:00:00Z"), ((string)message["subject"], (bool)message["draft"], (string)message["mailbox"], (string)message["expires"]));
             Assert.Equal("Second", (string)(await m.Call("GET", $"GetMessage2?mailBoxName=INBOX&messageId={second}", body: u.Body))["subject"]);
-            Assert.Equal(1, (int)(await m.Call("PUT", $"UpdateMessage?userId={u.Id}&mailBoxId={inbox}", u, new { message = $"{first}", flagged = true }))["updated"]);
             Assert.True((bool)Find(await m.Call("GET", $"ListMessageInMailBox?userId={u.Id}&mailBoxId={inbox}", u), "subject", "First")["flagged"]);
             var moved = (string)(await m.Call("PUT", "UpdateMessage2?mailBoxName=INBOX", u, new { message = $"{second}", moveTo = trash }))["id"].Single();
             Assert.NotNull(Find(await m.Call("GET", "ListMessageInMailBox2?mailBoxName=Trash", body: u.Body), "subject", "Second"));
@@ -133,7 +136,8 @@ namespace Tests
             Assert.Equal(address, (string)(await m.Call("GET", $"GetAddress?userId={u.Id}&addressId={id}", u))["address"]);
             Assert.True((bool)(await m.Call("PUT", $"UpdateAddress?userId={u.Id}&addressId={id}", u, new { name = "Other" }))["success"]);
             Assert.Equal("Other", (string)Find(await m.Call("GET", "ListAddressesOfUser?userId=" + u.Id, u), "id", id)["name"]);
-            Assert.Equal(id, (string)(await m.Call("GET", "AddressInformation?addressId=" + address, u))["id"]);
+            var information = await m.Call("GET", "AddressInformation?addressId=" + address, u);
+            Assert.Equal((id, u.Id), ((string)information["id"], (string)information["user"]));
             Assert.NotNull(Find(await m.Call("GET", "ListAddresses", u), "address", address));
             Assert.True((bool)(await m.Call("DELETE", $"DeleteAddress?userId={u.Id}&addressId={id}", u))["success"]);
             Assert.Null(Find(await m.Call("GET", "ListAddressesOfUser?userId=" + u.Id, u), "id", id));
@@ -143,10 +147,15 @@ namespace Tests
         public async Task Forwards()
         {
             var u = await m.NewUser();
-            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address = $"fwd-{u.Name}@example.test", name = "Fwd", forwards = 5 }))["id"];
-            Assert.Equal(5, (int)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["limits"]["forwards"]["allowed"]);
-            Assert.True((bool)(await m.Call("PUT", "UpdateForwardAddress?addressId=" + id, u, new { name = "Renamed", forwards = 5 }))["success"]);
-            Assert.Equal("Renamed", (string)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["name"]);
+            var address = $"fwd-{u.Name}@example.test";
+            var autoreply = new { status = true, subject = "Away", text = "Back soon" };
+            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address, name = "Fwd", forwards = 5, autoreply }))["id"];
+            var created = await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u);
+            Assert.Equal((5, address, true), ((int)created["limits"]["forwards"]["allowed"], (string)created["address"], (bool)created["autoreply"]["status"]));
+            Assert.True((bool)(await m.Call("PUT", "UpdateForwardAddress?addressId=" + id, u, new { name = "Renamed", forwards = 5, autoreply, forwardedDisabled = true }))["success"]);
+            var updated = await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u);
+            Assert.Equal(("Renamed", true), ((string)updated["name"], (bool)updated["autoreply"]["status"]));
+            Assert.True((bool)Find(await m.Call("GET", "ListAddresses", u), "id", id)["forwardedDisabled"]);
             Assert.True((bool)(await m.Call("DELETE", "DeleteForwardAddress?addressId=" + id, u))["success"]);
             Assert.False((bool)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["success"]);
         }
@@ -161,8 +170,6 @@ namespace Tests
             Assert.Equal(1, (int)renamed["modifiedUsers"]);
             Assert.NotNull(Find(await m.Call("GET", "ListAddressesOfUser?userId=" + u.Id, u), "address", $"{u.Name}@new-{domain}"));
         }
-
-        // Issue 12: one test per slip.
 
         [Fact]
         public async Task Address_register_lookup_is_sent_as_a_query()
@@ -185,43 +192,10 @@ namespace Tests
         }
 
         [Fact]
-        public async Task Password_reset_sends_its_request()
-        {
-            var u = await m.NewUser();
-            var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { validAfter = "2030-01-01T00:00:00Z" });
-            Assert.Equal("2030-01-01T00:00:00Z", (string)reset["validAfter"]);
-        }
-
-        [Fact]
-        public async Task Forward_autoreply_and_disabling_are_sent()
-        {
-            var u = await m.NewUser();
-            var autoreply = new { status = true, subject = "Away", text = "Back soon" };
-            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address = $"auto-{u.Name}@example.test", autoreply }))["id"];
-            Assert.True((bool)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["autoreply"]["status"]);
-            await m.Call("PUT", "UpdateForwardAddress?addressId=" + id, u, new { autoreply, forwardedDisabled = true });
-            Assert.True((bool)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["autoreply"]["status"]);
-            Assert.True((bool)Find(await m.Call("GET", "ListAddresses", u), "id", id)["forwardedDisabled"]);
-        }
-
-        [Fact]
         public async Task User_is_created_with_its_retention()
         {
             var u = await m.NewUser(new { retention = 86400 });
             Assert.True((bool)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["retention"]);
-        }
-
-        [Fact]
-        public async Task Message_reads_as_draft_with_its_mailbox_and_expiry()
-        {
-            var u = await m.NewUser();
-            var uploaded = (await m.Call("POST", "UploadMessage2?mailBoxName=Drafts", u, Message("Draft", draft: true)))["message"];
-            var mailbox = (string)uploaded["mailbox"];
-            await m.Call("PUT", "UpdateMessage2?mailBoxName=Drafts", u, new { message = $"{uploaded["id"]}", draft = true, expires = "2030-01-01T00:00:00Z" });
-            var message = await m.Call("GET", $"GetMessage?userId={u.Id}&mailBoxId={mailbox}&messageId={uploaded["id"]}", u);
-            Assert.True((bool)message["draft"]);
-            Assert.Equal(mailbox, (string)message["mailbox"]);
-            Assert.Equal("2030-01-01T00:00:00Z", (string)message["expires"]);
         }
 
         [Fact]
@@ -231,17 +205,6 @@ namespace Tests
             Assert.Equal("This user does not exist", (string)(await m.Call("GET", "ListOfMailBoxes?userId=nobody", u))["error"]);
             await m.Call("DELETE", "DeleteUser2", body: u.Body);
             Assert.Equal("This user does not exist", (string)(await m.Call("GET", "GetMailbox2?mailBoxName=INBOX", body: u.Body))["error"]);
-        }
-
-        [Fact]
-        public async Task Address_user_and_forward_address_are_kept()
-        {
-            var u = await m.NewUser();
-            var address = $"{u.Name}@example.test";
-            Assert.Equal(address, (string)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["address"]);
-            Assert.Equal(u.Id, (string)(await m.Call("GET", "AddressInformation?addressId=" + address, u))["user"]);
-            var id = (string)(await m.Call("POST", "CreateForwardAddress", u, new { address = "fwd-" + address }))["id"];
-            Assert.Equal("fwd-" + address, (string)(await m.Call("GET", "GetForwardAddressInformation?addressId=" + id, u))["address"]);
         }
 
         [Fact]

@@ -5,6 +5,8 @@ using iText.License.Util;
 using iText.License.Validators;
 using Xunit;
 
+namespace Tests;
+
 // The licensor's certificate is not in the repository, so every load here is refused; these tests pin how.
 public class iTextLicenseValidatorsTests {
     const string Name = "<name>Ann</name><company>Acme</company><key>k1</key>";

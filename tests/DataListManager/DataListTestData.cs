@@ -9,7 +9,7 @@ using Ellano.Platform.DataSources.Enums;
 using Ellano.Platform.DataSources.Providers;
 using Ellano.Platform.Forms.Infos;
 using Ellano.Platform.Keys;
-using Npgsql;
+using Tests.EllanoPlatform;
 
 namespace Tests.DataListManager
 {
@@ -35,7 +35,7 @@ create table if not exists ellanotest_dlorders (orderid bigserial primary key, c
         {
             foreach (var database in new[] { "common_410", "tenant_410" })
             {
-                Run(database, Sql);
+                EllanoTestData.Run(database, Sql);
             }
             var request = new ActionRequest { Identity = new Ellano.Security.Principal.AppIdentity("admin", 1) };
             var docTypeId = DateTime.UtcNow.Ticks;
@@ -59,41 +59,26 @@ create table if not exists ellanotest_dlorders (orderid bigserial primary key, c
         public static string AddRegion()
         {
             var region = "r" + Guid.NewGuid().ToString("N");
-            Run("tenant_410", $@"
-with a as (insert into {Customers} (customername, region) values ('Ann {region}', '{region}') returning customerid),
-     b as (insert into {Customers} (customername, region) values ('Bob {region}', '{region}') returning customerid)
+            EllanoTestData.Run("tenant_410", $@"
+with a as (insert into {Customers} (customername, region) values ('Ann ' || @p0, @p0) returning customerid),
+     b as (insert into {Customers} (customername, region) values ('Bob ' || @p0, @p0) returning customerid)
 insert into {Orders} (customerid, quantity, amount, placed, paid, note)
 select customerid, 1, 10.5, now(), true, 'first' from a union all select customerid, 2, 20, now(), false, null from a
-union all select customerid, 3, 30.25, now(), true, 'third' from b;");
+union all select customerid, 3, 30.25, now(), true, 'third' from b;", region);
             return region;
         }
 
         /// <summary>
         /// The rows of a query run straight on the tenant database, each as its values joined by '|', sorted.
         /// </summary>
-        public static List<string> Rows(string sql)
+        public static List<string> Rows(string sql, params object[] values)
         {
-            return Rows(Run("tenant_410", sql).Rows.Cast<DataRow>().Select(r => r.ItemArray.Select(v => v.ToString()).ToArray()));
+            return Rows(EllanoTestData.Run("tenant_410", sql, values).Rows.Cast<DataRow>().Select(r => r.ItemArray.Select(v => v.ToString()).ToArray()));
         }
 
         public static List<string> Rows(IEnumerable<string[]> rows)
         {
             return rows.Select(r => string.Join("|", r)).OrderBy(r => r).ToList();
-        }
-
-        private static DataTable Run(string database, string sql)
-        {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                using (var reader = command.ExecuteReader())
-                {
-                    var table = new DataTable();
-                    table.Load(reader);
-                    return table;
-                }
-            }
         }
     }
 

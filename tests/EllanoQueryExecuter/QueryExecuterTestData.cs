@@ -1,5 +1,5 @@
 using System;
-using Npgsql;
+using Tests.EllanoPlatform;
 
 namespace Tests.EllanoQueryExecuter
 {
@@ -9,27 +9,16 @@ namespace Tests.EllanoQueryExecuter
     /// </summary>
     public static class QueryExecuterTestData
     {
-        public static object Scalar(string database, string sql, params object[] values)
+        private static object Scalar(string database, string sql, params object[] values)
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=postgres;Database=" + database))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (var i = 0; i < values.Length; i++)
-                    {
-                        command.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
-                    }
-                    return command.ExecuteScalar();
-                }
-            }
+            return EllanoTestData.Run(database, sql, values).Rows[0][0];
         }
 
         private const string ErrorForm = "Ellano_Platform_Apps_TenantProcedure_App_TenantProcedure_CreateQueryExecutionForm";
 
         private static readonly Lazy<bool> _formWritten = new Lazy<bool>(() =>
         {
-            Scalar("tenant_410", "insert into ellanoforms_forms (formname, formuniqueid, tablename, primarykeycolumn) select 'query execution', @p0, 'ellano_queryexecution', 'queryexecutionid' "
+            EllanoTestData.Run("tenant_410", "insert into ellanoforms_forms (formname, formuniqueid, tablename, primarykeycolumn) select 'query execution', @p0, 'ellano_queryexecution', 'queryexecutionid' "
                 + "where not exists (select 1 from ellanoforms_forms where formuniqueid = @p0)", ErrorForm);
             return true;
         });
