@@ -61,18 +61,22 @@ namespace Tests
             Assert.Equal(before + tokens, fax.Store.Tokens.Count);
         }
 
+        // an unknown user or a missing settings file ends the job with code 1, and nothing is sent
         [Theory]
-        [InlineData("{\"ownerEmailAddress\":\"nobody@example.com\"}", "Unable to locate the user.")]
-        [InlineData(null, "Settings file not found")]
-        public void ContactsFailWithCode1(string contactSettings, string expected)
+        [InlineData("contacts", "--contact-settings", "{\"ownerEmailAddress\":\"nobody@example.com\"}", "Unable to locate the user.")]
+        [InlineData("contacts", "--contact-settings", null, "Settings file not found")]
+        [InlineData("send", "--job-settings", "{\"Sender\":\"nobody@example.com\",\"Documents\":[],\"Destinations\":[]}", "Unable to locate the user.")]
+        public void ContactsAndSendFailWithCode1(string command, string option, string settings, string expected)
         {
-            if (contactSettings != null) System.IO.File.WriteAllText(fax.Folder + "/nobody.json", contactSettings);
+            if (settings != null) System.IO.File.WriteAllText(fax.Folder + "/nobody.json", settings);
             else System.IO.File.Delete(fax.Folder + "/nobody.json");
+            int messages = fax.Store.Messages.Count;
 
-            var (code, output) = fax.Run("contacts", "--contact-settings", "nobody.json");
+            var (code, output) = fax.Run(command, option, "nobody.json");
 
             Assert.Equal(1, code);
             Assert.Contains(expected, output);
+            Assert.Equal(messages, fax.Store.Messages.Count);
         }
     }
 }

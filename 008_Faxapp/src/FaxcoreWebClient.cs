@@ -53,7 +53,7 @@ namespace Faxapp
             // send.
             for (int i = 0; i < jobSettings.Documents.Length; i++)
             {
-                System.Net.Http.MultipartFormDataContent multipartFormDataContent = new()
+                using System.Net.Http.MultipartFormDataContent multipartFormDataContent = new()
                 {
                     {
                             new System.Net.Http.StreamContent(System.IO.File.OpenRead(jobSettings.Documents[i].Path)),
@@ -133,9 +133,13 @@ namespace Faxapp
         {
             List<object> documentsInfo = UploadDocumentsCall(jobSettings).Result;
 
-            // If no account has the sender's e-mail, UserSearch gives "Error" and that text is
-            // sent as the from value.
+            // If no account has the sender's e-mail, UserSearch gives "Error" and nothing is sent.
             string senderFormattedName = UserSearch(jobSettings.Sender).Result;
+            if (senderFormattedName == "Error")
+            {
+                Console.WriteLine("{\n\"code\": 1,\n\"message\": \"Unable to locate the user.\"\n}");
+                System.Environment.Exit(1);
+            }
             IList<object> recipientList = new List<object>();
             for (int i = 0; i < jobSettings.Destinations.Length; i++)
             {
@@ -190,7 +194,7 @@ namespace Faxapp
                 hasMorePage = userSearchResponse.Data.Pagination.hasMorePage;
             }
 
-            // A sentinel string instead of an exception; GetAddressBook tests for it.
+            // A sentinel string instead of an exception; GetAddressBook and SendFax test for it.
             return ("Error");
         }
         //call to update contacts 
