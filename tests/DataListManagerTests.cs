@@ -190,7 +190,7 @@ namespace Tests
                     {
                         condition(DataListTestData.Orders + ".paid", "false"), condition(DataListTestData.Orders + ".amount", "30.25")
                     } },
-                    new Infos.DataListConditionGroup { GroupId = 2, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Customers + ".region", "'" + region + "'") } }
+                    new Infos.DataListConditionGroup { GroupId = 2, LogicalOperatorType = "and", Conditions = new List<Infos.DataListCondition> { condition(DataListTestData.Customers + ".region", region) } }
                 }
             };
         }
@@ -204,6 +204,8 @@ namespace Tests
 
             var built = _manager.BuildQuery(_request, DesignerQuery(region));
             Assert.True(built.Status == ResponseStatus.Success, built.Message);
+            // Only the SQL BuildQuery writes is run: GetData is no public method, so no data API takes query text.
+            Assert.Null(_manager.GetType().GetMethod("GetData"));
             var data = (IDictionary<string, object>)built.Result.QueryData;
             Assert.Equal(new[] { "customername", "amount" }, (List<string>)data["columns"]);
             Assert.Equal(expected, DataListTestData.Rows((List<string[]>)data["rows"]));

@@ -6,6 +6,7 @@ using System.Linq;
 using Ellano.Core.Helpers;
 using Ellano.Core.Helpers.AutoComplete;
 using Ellano.Data.Expressions;
+using Ellano.Data.Sql;
 using Ellano.Dependency;
 using Ellano.Platform.Analytics.Managers;
 using Ellano.Platform.Data;
@@ -985,7 +986,7 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					foreach (DataListColumn docProperty in obj.DocProperties)
 					{
-						selectString = selectString + docProperty.DocTypeTableName + "." + docProperty.DocPropertyName + ",";
+						selectString = selectString + SqlDialect.Current.QuoteName(docProperty.DocTypeTableName + "." + docProperty.DocPropertyName) + ",";
 					}
 				}
 				if (obj.DocTables != null)
@@ -994,10 +995,10 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						foreach (DataListTable docTable in obj.DocTables)
 						{
-							fromString += docTable.DocTypeTableName;
+							fromString += SqlDialect.Current.QuoteName(docTable.DocTypeTableName);
 							if (docTable.AliasName != null)
 							{
-								fromString += " " + docTable.AliasName;
+								fromString += " " + SqlDialect.Current.QuoteName(docTable.AliasName);
 							}
 							fromString += ",";
 						}
@@ -1005,10 +1006,10 @@ namespace Ellano.Platform.DataSources.Managers
 					}
 					else
 					{
-						fromString += obj.DocTables[0].DocTypeTableName;
+						fromString += SqlDialect.Current.QuoteName(obj.DocTables[0].DocTypeTableName);
 						if (obj.DocTables[0].AliasName != null)
 						{
-							fromString = fromString + " as " + obj.DocTables[0].AliasName;
+							fromString = fromString + " as " + SqlDialect.Current.QuoteName(obj.DocTables[0].AliasName);
 						}
 					}
 				}
@@ -1023,23 +1024,24 @@ namespace Ellano.Platform.DataSources.Managers
 							foreach (DataListCondition condition in conditionGroup.Conditions)
 							{
 								string conditionType = "";
+								string relationalOperator = "";
 								conditionCount++;
-								if (condition.RelationalOperatorType == "equal")
+								if ((RelationalOperatorType)Enum.Parse(typeof(RelationalOperatorType), condition.RelationalOperatorType, true) == RelationalOperatorType.equal)
 								{
-									condition.RelationalOperatorType = " = ";
+									relationalOperator = " = ";
 								}
 								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = dependency.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
 								if (conditionCount > 1)
 								{
-									conditionType = " " + condition.ConditionType + " ";
+									conditionType = " " + (ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true) + " ";
 								}
-								whereString = whereString + conditionType + docProperty.Result.PropTableName + "." + docProperty.Result.DocPropertyName + condition.RelationalOperatorType + condition.ConditionValue;
+								whereString = whereString + conditionType + SqlDialect.Current.QuoteName(docProperty.Result.PropTableName + "." + docProperty.Result.DocPropertyName) + relationalOperator + "'" + condition.ConditionValue.Replace("'", "''") + "'";
 							}
 							whereString += ")";
 						}
 						if (obj.ConditionGroups.IndexOf(conditionGroup) != obj.ConditionGroups.Count - 1)
 						{
-							whereString = whereString + " " + conditionGroup.LogicalOperatorType + " ";
+							whereString = whereString + " " + (ConditionType)Enum.Parse(typeof(ConditionType), conditionGroup.LogicalOperatorType, true) + " ";
 						}
 					}
 				}
@@ -1052,7 +1054,7 @@ namespace Ellano.Platform.DataSources.Managers
 						{
 							joinType = " " + Enum.GetName(typeof(JoinType), dataListJoin.JoinTypeId) + " join ";
 						}
-						joinString = joinString + joinType + dataListJoin.RightDocTableName + " on " + dataListJoin.LeftDocTableName + "." + dataListJoin.LeftDocPropertyName + " = " + dataListJoin.RightDocTableName + "." + dataListJoin.RightDocPropertyName;
+						joinString = joinString + joinType + SqlDialect.Current.QuoteName(dataListJoin.RightDocTableName) + " on " + SqlDialect.Current.QuoteName(dataListJoin.LeftDocTableName + "." + dataListJoin.LeftDocPropertyName) + " = " + SqlDialect.Current.QuoteName(dataListJoin.RightDocTableName + "." + dataListJoin.RightDocPropertyName);
 					}
 				}
 				selectString = selectString.Remove(selectString.Length - 1, 1);
@@ -1096,7 +1098,7 @@ namespace Ellano.Platform.DataSources.Managers
 		}
 
 		[SelectMethod(ApiName = "get data", AppName = "platform", Description = "get data", UniqueName = "ellano_datasources_datalist_getdata", MethodName = "getdata", ModuleName = "datalist", PackageName = "ellano", ParamName1 = "querystring")]
-		public SelectResponse<ExpandoObject> GetData(SelectRequest request, string querystring)
+		private SelectResponse<ExpandoObject> GetData(SelectRequest request, string querystring)
 		{
 			List<Ellano.Data.Parameter> parameters = new List<Ellano.Data.Parameter>();
 			dynamic data = new ExpandoObject();
