@@ -163,7 +163,7 @@ namespace Tests
             Assert.Equal("b", Assert.Single(DependencyConfig.Resolve<IRepository>().GetList<Infos.DataSourceSetting>(settings)).SettingValue);
         }
 
-        private static Requests.Query DesignerQuery(string region)
+        private static Requests.Query DesignerQuery(string region, int joinTypeId)
         {
             var p = DataListTestData.Properties;
             Func<string, Infos.DataListColumn> column = name => new Infos.DataListColumn { DocPropertyId = p[name].DocPropertyId, DocTypeTableName = p[name].PropTableName, DocPropertyName = p[name].DocPropertyName };
@@ -181,7 +181,7 @@ namespace Tests
                 },
                 DataListJoins = new List<Infos.DataListJoin>
                 {
-                    new Infos.DataListJoin { JoinTypeId = 1, LeftDocPropertyId = left.DocPropertyId, RightDocPropertyId = right.DocPropertyId, LeftDocTableName = left.PropTableName,
+                    new Infos.DataListJoin { JoinTypeId = joinTypeId, LeftDocPropertyId = left.DocPropertyId, RightDocPropertyId = right.DocPropertyId, LeftDocTableName = left.PropTableName,
                         LeftDocPropertyName = left.DocPropertyName, RightDocTableName = right.PropTableName, RightDocPropertyName = right.DocPropertyName }
                 },
                 ConditionGroups = new List<Infos.DataListConditionGroup>
@@ -195,14 +195,16 @@ namespace Tests
             };
         }
 
-        [Fact]
-        public void A_designer_query_returns_the_rows_of_the_same_sql_written_by_hand_and_is_rebuilt_when_read()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(0)]
+        public void A_designer_query_returns_the_rows_of_the_same_sql_written_by_hand_and_is_rebuilt_when_read(int joinTypeId)
         {
             var region = DataListTestData.AddRegion();
             DataListTestData.AddRegion();
             var expected = DataListTestData.Rows("select c.customername, o.amount from ellanotest_dlcustomers c join ellanotest_dlorders o on o.customerid = c.customerid where (not o.paid or o.amount = 30.25) and c.region = @p0", region);
 
-            var built = _manager.BuildQuery(_request, DesignerQuery(region));
+            var built = _manager.BuildQuery(_request, DesignerQuery(region, joinTypeId));
             Assert.True(built.Status == ResponseStatus.Success, built.Message);
             // Only the SQL BuildQuery writes is run: GetData is no public method, so no data API takes query text.
             Assert.Null(_manager.GetType().GetMethod("GetData"));
@@ -213,7 +215,7 @@ namespace Tests
 
             var saved = _manager.SaveDataList(_request, new Requests.DataList
             {
-                DataListName = "ellanotest designer " + region, QueryTypeId = 1, DataListTypeId = 1, QueryString = built.Result.QueryString, QueryRequest = DesignerQuery(region)
+                DataListName = "ellanotest designer " + region, QueryTypeId = 1, DataListTypeId = 1, QueryString = built.Result.QueryString, QueryRequest = DesignerQuery(region, joinTypeId)
             });
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
             Assert.Equal(built.Result.QueryString, _manager.GetDataListById(Select(), saved.Result.DataListId).Result.QueryString);

@@ -1049,8 +1049,8 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					foreach (DataListJoin dataListJoin in obj.DataListJoins)
 					{
-						string joinType = "";
-						if (dataListJoin.JoinTypeId == 1)
+						string joinType = " join ";
+						if (Enum.IsDefined(typeof(JoinType), dataListJoin.JoinTypeId))
 						{
 							joinType = " " + Enum.GetName(typeof(JoinType), dataListJoin.JoinTypeId) + " join ";
 						}
