@@ -219,6 +219,9 @@ namespace Tests
             });
             Assert.True(saved.Status == ResponseStatus.Success, saved.Message);
             Assert.Equal(built.Result.QueryString, _manager.GetDataListById(Select(), saved.Result.DataListId).Result.QueryString);
+            var imported = _manager.ImportDataList(_request, _manager.ExportDataList(Select(), saved.Result.DataListId));
+            Assert.True(imported.Status == ResponseStatus.Success, imported.Message);
+            Assert.Equal(built.Result.QueryString, _manager.GetDataListById(Select(), saved.Result.DataListId).Result.QueryString);
         }
 
         [Theory]

@@ -561,7 +561,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						UpdateDataListColumns(actionRequest, actionResponse2.Result.__Id, dataList.QueryString, str);
 					}
-					if (dataList.QueryTypeId == 1)
+					if (dataList.QueryTypeId == 1 && dataList.QueryRequest != null)
 					{
 						if (dataList.QueryRequest.DocTables.Count > 0)
 						{
