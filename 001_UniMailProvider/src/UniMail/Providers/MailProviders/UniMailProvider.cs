@@ -928,21 +928,27 @@ namespace UniMail.Providers.MailProviders
         }
         private UserBuild _CheckUser(User user)
         {
-            var cached = _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).FirstOrDefault();
-            if (cached == null)
-                return null;
-            if (!_userCredentials.TryGetValue(cached, out var storedHash)
-                || !System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(storedHash, _HashPassword(user.Password)))
-                return null;
-            return cached;
+            lock (_userCredentials)
+            {
+                var cached = _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).FirstOrDefault();
+                if (cached == null)
+                    return null;
+                if (!_userCredentials.TryGetValue(cached, out var storedHash)
+                    || !System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(storedHash, _HashPassword(user.Password)))
+                    return null;
+                return cached;
+            }
         }
         private ActionResponce _logoutUser(User user)
         {
-            var buildUser = _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).FirstOrDefault();
-            if (buildUser != null)
+            lock (_userCredentials)
             {
-                _userCache.Remove(buildUser);
-                _userCredentials.Remove(buildUser);
+                var buildUser = _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).FirstOrDefault();
+                if (buildUser != null)
+                {
+                    _userCache.Remove(buildUser);
+                    _userCredentials.Remove(buildUser);
+                }
             }
             return new ActionResponce
             {
@@ -976,13 +982,16 @@ namespace UniMail.Providers.MailProviders
                             UserId = responceObj.id,
                             Token = responceObj.token
                         };
-                        foreach (var stale in _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).ToList())
+                        lock (_userCredentials)
                         {
-                            _userCache.Remove(stale);
-                            _userCredentials.Remove(stale);
+                            foreach (var stale in _userCache.Where(m => m.UserName.ToLower() == user.UserName.ToLower()).ToList())
+                            {
+                                _userCache.Remove(stale);
+                                _userCredentials.Remove(stale);
+                            }
+                            _userCache.Add(newUser);
+                            _userCredentials[newUser] = _HashPassword(user.Password);
                         }
-                        _userCache.Add(newUser);
-                        _userCredentials[newUser] = _HashPassword(user.Password);
                         Identity identity = new Identity(responceObj.token, responceObj.id);
                         return identity;
                     }
@@ -1184,10 +1193,13 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/logout";
                     var req = BuildRequest(requestObj, url, MethodType.PUT);
                     var responce = ApiHelper.Execute<Responce>(req);
-                    foreach (var loggedOut in _userCache.Where(m => m.UserId == userId).ToList())
+                    lock (_userCredentials)
                     {
-                        _userCache.Remove(loggedOut);
-                        _userCredentials.Remove(loggedOut);
+                        foreach (var loggedOut in _userCache.Where(m => m.UserId == userId).ToList())
+                        {
+                            _userCache.Remove(loggedOut);
+                            _userCredentials.Remove(loggedOut);
+                        }
                     }
                     var jsonResponce = Responce.Convert(responce);
                     return jsonResponce;
