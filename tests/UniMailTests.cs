@@ -70,6 +70,7 @@ namespace Tests
         {
             var u = await m.NewUser();
             await m.Call("POST", "UploadMessage2?mailBoxName=INBOX", u, Message("Quota"));
+            Assert.True((bool)(await m.Call("POST", "UploadMessage2?mailBoxName=INBOX", u, new { raw = "Subject: Raw\r\n\r\nHello" }))["success"]);
             Assert.True((long)(await m.Call("POST", "RecalculateUserquota?userId=" + u.Id, u))["storageUsed"] > 0);
             Assert.True((bool)(await m.Call("POST", "RecalculateQuotaForUsers"))["success"]);
             var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { validAfter = "2020-01-01T00:00:00Z" });

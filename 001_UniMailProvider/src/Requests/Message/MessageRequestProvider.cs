@@ -57,8 +57,8 @@ namespace UniMailProvider.Requests.Message
         public string sess { get; set; }
 
         /// <summary>
-        /// obj.from and obj.to must be non-null even when raw is used, because both are read
-        /// unchecked. cc, bcc, headers and attachments fall back to empty lists.
+        /// from stays null when the message comes as raw with no sender; to, cc, bcc, headers and
+        /// attachments fall back to empty lists.
         /// </summary>
         public UploadMessage Convert(UniMail.Core.Dtos.Requests.Message.UploadMessage obj)
         {
@@ -67,16 +67,22 @@ namespace UniMailProvider.Requests.Message
             flagged = obj.flagged;
             raw = obj.raw;
             AddressDetails ad = new UniMailProvider.Requests.Message.AddressDetails();
-            ad.name = obj.from.name; 
-            ad.address = obj.from.address;
-            from = ad;
-            List<AddressDetails> ar = new List<UniMailProvider.Requests.Message.AddressDetails>();
-            foreach (var item in obj.to)
+            if (obj.from != null)
             {
-                AddressDetails ad0 = new UniMailProvider.Requests.Message.AddressDetails();
-                ad0.name = item.name;
-                ad0.address = item.address;
-                ar.Add(ad0);
+                ad.name = obj.from.name; 
+                ad.address = obj.from.address;
+                from = ad;
+            }
+            List<AddressDetails> ar = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            if (obj.to != null)
+            {
+                foreach (var item in obj.to)
+                {
+                    AddressDetails ad0 = new UniMailProvider.Requests.Message.AddressDetails();
+                    ad0.name = item.name;
+                    ad0.address = item.address;
+                    ar.Add(ad0);
+                }
             }
             to = ar;
             List<AddressDetails> Lcc = new List<UniMailProvider.Requests.Message.AddressDetails>();
