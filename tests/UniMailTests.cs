@@ -28,6 +28,12 @@ namespace Tests
             return list["results"].SingleOrDefault(r => (string)r[key] == value);
         }
 
+        /// <summary>A mail-server reply read as the provider reads it, converted, as the web API answers it.</summary>
+        static JObject Converted<T>(string reply, Func<T, object> convert)
+        {
+            return JObject.FromObject(convert(new RestSharp.Serialization.Json.JsonSerializer().Deserialize<T>(new RestSharp.RestResponse { Content = reply })));
+        }
+
         [Fact]
         public async Task Authentication_and_logout()
         {
@@ -76,7 +82,8 @@ namespace Tests
             var reset = await m.Call("POST", "Resetpassword?userId=" + u.Id, u, new { validAfter = "2020-01-01T00:00:00Z" });
             Assert.Equal("2020-01-01T00:00:00Z", (string)reset["validAfter"]);
             var renewed = new MailUser(u.Id, u.Name, (string)reset["password"]);
-            Assert.Equal(u.Id, (string)(await m.Call("GET", "GetRegistredUser2", body: renewed.Body))["id"]);
+            var user = await m.Call("GET", "GetRegistredUser2", body: renewed.Body);
+            Assert.Equal((u.Id, true, JTokenType.Object), ((string)user["id"], (long)user["limits"]["quota"]["used"] > 0, user["limits"]["received"].Type));
         }
 
         [Fact]
@@ -196,7 +203,7 @@ namespace Tests
         public async Task User_is_created_with_its_retention()
         {
             var u = await m.NewUser(new { retention = 86400 });
-            Assert.True((bool)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["retention"]);
+            Assert.Equal(86400, (long)(await m.Call("GET", "GetRegistredUser2", body: u.Body))["retention"]);
         }
 
         [Fact]
@@ -214,6 +221,18 @@ namespace Tests
             var u = await m.NewUser();
             var id = (string)(await m.Call("POST", "CreateAddress?userId=" + u.Id, u, new { address = $"meta-{u.Name}@example.test", metaData = new { team = "blue" } }))["id"];
             Assert.Equal("blue", (string)(await m.Call("GET", $"GetAddress?userId={u.Id}&addressId={id}", u))["metaData"]["team"]);
+        }
+
+        [Fact]
+        public void Later_pages_and_large_or_partial_records_are_read()
+        {
+            var page = "{\"success\":true,\"total\":45,\"page\":2,\"previousCursor\":\"Mg\",\"nextCursor\":false,\"results\":";
+            var addresses = Converted<UniMailProvider.Responces.Address.AddressesList>(page + "[{\"id\":\"a\"}]}", r => r.Convert(r));
+            Assert.Equal((45, "Mg", JTokenType.Boolean), ((int)addresses["total"], (string)addresses["previousCursor"], addresses["nextCursor"].Type));
+            var messages = Converted<UniMailProvider.Responces.Message.ListMesagesInMailBox>(page + "[{\"id\":3,\"draft\":true,\"contentType\":{\"value\":\"text/plain\"}}]}", r => r.Convert(r));
+            Assert.Equal(("Mg", true), ((string)messages["previousCursor"], (bool)messages["results"][0]["draft"]));
+            var user = Converted<UniMailProvider.Responces.User.UserInformation>("{\"success\":true,\"limits\":{\"quota\":{\"allowed\":5368709120,\"used\":3221225472}}}", r => r.Convert(r));
+            Assert.Equal(3221225472, (long)user["limits"]["quota"]["used"]);
         }
     }
 }

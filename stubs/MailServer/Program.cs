@@ -119,7 +119,7 @@ namespace MailServer
                         ["quota"] = Quota(N(u, "quota"), N(u, "storageUsed")), ["hasPasswordSet"] = S(u, "password") != null,
                         ["activated"] = true, ["disabled"] = B(u, "disabled"), ["suspended"] = B(u, "suspended")
                     });
-                return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = null, ["nextCursor"] = null, ["results"] = results });
+                return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = false, ["nextCursor"] = false, ["results"] = results });
             });
             app.MapGet("/users/resolve/{username}", (string username) =>
             {
@@ -349,7 +349,7 @@ namespace MailServer
             app.MapGet("/addresses", () =>
             {
                 var results = new JsonArray(LiveAddresses().Select(AddressJson).ToArray());
-                return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = false, ["nextCursor"] = null, ["results"] = results });
+                return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = false, ["nextCursor"] = false, ["results"] = results });
             });
             app.MapGet("/addresses/resolve/{address}", (string address) =>
             {
@@ -583,7 +583,7 @@ namespace MailServer
                 o["contentType"] = ContentType(x);
                 results.Add(o);
             }
-            return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = false, ["nextCursor"] = null, ["specialUse"] = specialUse, ["results"] = results });
+            return Ok(new JsonObject { ["total"] = results.Count, ["page"] = 1, ["previousCursor"] = false, ["nextCursor"] = false, ["specialUse"] = specialUse, ["results"] = results });
         }
 
         static JsonObject ContentType(JsonObject x)

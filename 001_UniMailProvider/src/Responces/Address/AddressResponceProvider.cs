@@ -9,19 +9,19 @@ namespace UniMailProvider.Responces.Address
 		public bool success { get; set; }
 		public int total { get; set; }
 		public int page { get; set; }
-		public bool previousCursor { get; set; }
-		public string nextCursor { get; set; }
+		public object previousCursor { get; set; }
+		public object nextCursor { get; set; }
 		public List<AddressList> results { get; set; }
 
 		/// <summary>
-		/// total is recomputed from the result count, not taken from the server. For example, a
-		/// page of 3 results gives total 3 whatever the server reported.
+		/// total is the server's overall total; a reply without one (a user's own addresses) counts
+		/// its results.
 		/// </summary>
 		public UniMail.Core.Dtos.Responces.Address.AddressesList Convert(UniMailProvider.Responces.Address.AddressesList obj)
         {
 			UniMail.Core.Dtos.Responces.Address.AddressesList model = new UniMail.Core.Dtos.Responces.Address.AddressesList();
 			model.success = obj.success;
-			model.total = obj.results != null ? obj.results.Count : 0;
+			model.total = obj.total > 0 ? obj.total : obj.results != null ? obj.results.Count : 0;
 			model.page = obj.page;
 			model.previousCursor = obj.previousCursor;
 			model.nextCursor = obj.nextCursor;

@@ -5,16 +5,15 @@ namespace UniMailProvider.Responces.Message
     using System.Linq;
     using UniMail.Core.Dtos.Responces.Message;
     /// <summary>
-    /// A page of messages in one mailbox. previousCursor is a bool here, unlike the string in the
-    /// user list.
+    /// A page of messages in one mailbox; each cursor is false or the server's cursor string.
     /// </summary>
     public class ListMesagesInMailBox
     {
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public bool previousCursor { get; set; }
-        public string nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public string specialUse { get; set; }
         public List<MailBoxMessages> results { get; set; }
         public string error { get; set; }
@@ -38,12 +37,12 @@ namespace UniMailProvider.Responces.Message
                     mailBoxMessages.id = item.id;
                     mailBoxMessages.mailbox = item.mailbox;
                     mailBoxMessages.thread = item.thread;
-                    // Every message must carry a sender and a content type; a null from or
-                    // contentType throws and aborts the page.
+                    // A message without a sender, such as a draft, gets an empty sender; every
+                    // message must carry a content type, as a null contentType throws.
                     UniMail.Core.Dtos.Requests.Message.AddressDetails from = new UniMail.Core.Dtos.Requests.Message.AddressDetails()
                     {
-                        name = item.from.name,
-                        address = item.from.address
+                        name = item.from?.name,
+                        address = item.from?.address
                     };
                     mailBoxMessages.from = from;
 

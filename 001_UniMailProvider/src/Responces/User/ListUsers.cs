@@ -13,8 +13,8 @@ namespace UniMailProvider.Responces.User
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public string previousCursor { get; set; }
-        public string nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public List<UserResults> results { get; set; }
         public string error { get; set; }
         /// <summary>
@@ -94,12 +94,12 @@ namespace UniMailProvider.Responces.User
         public bool suspended { get; set; }
     }
     /// <summary>
-    /// Storage quota as the server reports it: allowed is a long, while used is an int.
+    /// Storage quota as the server reports it, in bytes.
     /// </summary>
     public class Quota
     {
         public long allowed { get; set; }
-        public int used { get; set; }
+        public long used { get; set; }
         public bool ttl { get; set; }
     }
 

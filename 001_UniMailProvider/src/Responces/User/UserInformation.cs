@@ -16,7 +16,7 @@ namespace UniMailProvider.Responces.User
         public string name { get; set; }
         public string address { get; set; }
         public string language { get; set; }
-        public bool retention { get; set; }
+        public long retention { get; set; }
         public List<string> enabled2fa { get; set; }
         public bool autoreply { get; set; }
         public bool encryptMessages { get; set; }
@@ -27,7 +27,7 @@ namespace UniMailProvider.Responces.User
         public MetaData metaData { get; set; }
         public InternalData internalData { get; set; }
         public List<string> targets { get; set; }
-        public List<Limits> limits { get; set; }
+        public Limits limits { get; set; }
         public List<string> tags { get; set; }
         public List<string> fromWhitelist { get; set; }
         public List<string> disabledScopes { get; set; }
@@ -38,7 +38,7 @@ namespace UniMailProvider.Responces.User
         public string error { get; set; }
         public string code { get; set; }
         /// <summary>
-        /// Limits always ends up non-null; a null limits list becomes an empty one.
+        /// Limits always ends up non-null; missing limits leave an empty one.
         /// </summary>
         public UniMail.Core.Dtos.Responces.User.UserInformation Convert(UserInformation obj)
         {
@@ -68,38 +68,33 @@ namespace UniMailProvider.Responces.User
             userInformation.internalData = internalData;
             userInformation.targets = obj.targets;
 
-            List<UniMail.Core.Dtos.Responces.User.Limits> limitsList = new List<UniMail.Core.Dtos.Responces.User.Limits>();
+            UniMail.Core.Dtos.Responces.User.Limits limits = new UniMail.Core.Dtos.Responces.User.Limits();
             if (obj.limits != null)
             {
-                foreach (var item in obj.limits)
-                {
-                    UniMail.Core.Dtos.Responces.User.Limits limits = new UniMail.Core.Dtos.Responces.User.Limits();
-                    // Each limit's quotas must all be present, because ConvertQuota dereferences
-                    // its argument. received is not mapped.
-                    UniMail.Core.Dtos.Responces.User.Quota quota1 = ConvertQuota(item.quota);
-                    limits.quota = quota1;
-                    UniMail.Core.Dtos.Responces.User.Quota recipients = ConvertQuota(item.recipients);
-                    limits.recipients = recipients;
-                    UniMail.Core.Dtos.Responces.User.Quota forwards = ConvertQuota(item.forwards);
-                    limits.forwards = forwards;
-                    UniMail.Core.Dtos.Responces.User.Quota imapUpload = ConvertQuota(item.imapUpload);
-                    limits.imapUpload = imapUpload;
-                    UniMail.Core.Dtos.Responces.User.Quota imapDownload = ConvertQuota(item.imapDownload);
-                    limits.imapDownload = imapDownload;
-                    UniMail.Core.Dtos.Responces.User.Quota pop3Download = ConvertQuota(item.pop3Download);
-                    limits.pop3Download = pop3Download;
-                    UniMail.Core.Dtos.Responces.User.Quota pop3MaxMessages = ConvertQuota(item.pop3MaxMessages);
-                    limits.pop3MaxMessages = pop3MaxMessages;
-                    UniMail.Core.Dtos.Responces.User.Quota imapMaxConnections = ConvertQuota(item.imapMaxConnections);
-                    limits.imapMaxConnections = imapMaxConnections;
-                    limitsList.Add(limits);
-
-                }
-                userInformation.limits = limitsList;
+                var item = obj.limits;
+                // A quota the reply leaves out stays null.
+                UniMail.Core.Dtos.Responces.User.Quota quota1 = ConvertQuota(item.quota);
+                limits.quota = quota1;
+                UniMail.Core.Dtos.Responces.User.Quota recipients = ConvertQuota(item.recipients);
+                limits.recipients = recipients;
+                UniMail.Core.Dtos.Responces.User.Quota forwards = ConvertQuota(item.forwards);
+                limits.forwards = forwards;
+                limits.received = ConvertQuota(item.received);
+                UniMail.Core.Dtos.Responces.User.Quota imapUpload = ConvertQuota(item.imapUpload);
+                limits.imapUpload = imapUpload;
+                UniMail.Core.Dtos.Responces.User.Quota imapDownload = ConvertQuota(item.imapDownload);
+                limits.imapDownload = imapDownload;
+                UniMail.Core.Dtos.Responces.User.Quota pop3Download = ConvertQuota(item.pop3Download);
+                limits.pop3Download = pop3Download;
+                UniMail.Core.Dtos.Responces.User.Quota pop3MaxMessages = ConvertQuota(item.pop3MaxMessages);
+                limits.pop3MaxMessages = pop3MaxMessages;
+                UniMail.Core.Dtos.Responces.User.Quota imapMaxConnections = ConvertQuota(item.imapMaxConnections);
+                limits.imapMaxConnections = imapMaxConnections;
+                userInformation.limits = limits;
             }
             else
             {
-                userInformation.limits = limitsList;
+                userInformation.limits = limits;
             }
            
             // These fields are assigned again below with the same values, so the second assignment
@@ -126,11 +121,11 @@ namespace UniMailProvider.Responces.User
         }
 
         /// <summary>
-        /// Copies one quota. A null argument throws NullReferenceException, so callers must pass a
-        /// non-null quota.
+        /// Copies one quota; a null quota gives null.
         /// </summary>
         internal static UniMail.Core.Dtos.Responces.User.Quota ConvertQuota(Quota quota) {
-  
+            if (quota == null)
+                return null;
             UniMail.Core.Dtos.Responces.User.Quota quota1 = new UniMail.Core.Dtos.Responces.User.Quota();
             quota1.allowed = quota.allowed;
             quota1.used = quota.used;

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 namespace UniMail.Core.Dtos.Responces.Address
 {
     /// <summary>
-    /// Paged address list; previousCursor is bool and nextCursor a string.
+    /// Paged address list; each cursor is false or the server's cursor string.
     /// </summary>
     public class AddressesList
     {
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public bool previousCursor { get; set; }
-        public string nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public List<AddressList> results { get; set; }
         public string error { get; set; }
     }

@@ -20,15 +20,15 @@ namespace UniMail.Core.Dtos.Responces.Authentication
     }
 
     /// <summary>
-    /// Paged auth events; both cursors are bool here, unlike the string cursors of other lists.
+    /// Paged auth events; each cursor is false or the server's cursor string, as in the other lists.
     /// </summary>
     public class AuthenticationEvents
     {
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public bool previousCursor { get; set; }
-        public bool nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public List<Event> results { get; set; }
         public string error { get; set; }
         public string code { get; set; }

@@ -4,16 +4,15 @@ using UniMail.Core.Dtos.Requests.Message;
 namespace UniMail.Core.Dtos.Responces.Message
 {
     /// <summary>
-    /// Paged message list; previousCursor is typed bool here, so a string cursor from the server
-    /// will not bind to it.
+    /// Paged message list; each cursor is false or the server's cursor string.
     /// </summary>
     public class ListMesagesInMailBox
     {
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public bool previousCursor { get; set; }
-        public string nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public string specialUse { get; set; }
         public List<MailBoxMessages> results { get; set; }
         public string error { get; set; }

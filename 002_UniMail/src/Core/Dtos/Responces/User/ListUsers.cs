@@ -3,16 +3,16 @@ using System.Collections.Generic;
 namespace UniMail.Core.Dtos.Responces.User
 {
     /// <summary>
-    /// Paged list of users; previousCursor and nextCursor are strings here, unlike some other list
-    /// responses that type previousCursor as bool.
+    /// Paged list of users; each cursor is false or the server's cursor string, as in the other
+    /// lists.
     /// </summary>
     public class ListUsers
     {
         public bool success { get; set; }
         public int total { get; set; }
         public int page { get; set; }
-        public string previousCursor { get; set; }
-        public string nextCursor { get; set; }
+        public object previousCursor { get; set; }
+        public object nextCursor { get; set; }
         public List<UserResults> results { get; set; }
         /// <summary>
         /// Filled instead of results when the request fails, so check success before reading
@@ -50,12 +50,8 @@ namespace UniMail.Core.Dtos.Responces.User
     /// </summary>
     public class Quota
     {
-        /// <summary>
-        /// Allowed is a long but used is an int, so a used value above int range will not fit this
-        /// type.
-        /// </summary>
         public long allowed { get; set; }
-        public int used { get; set; }
+        public long used { get; set; }
         public bool ttl { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace UniMail.Core.Dtos.Responces.User
         public string name { get; set; }
         public string address { get; set; }
         public string language { get; set; }
-        public bool retention { get; set; }
+        public long retention { get; set; }
         public List<string> enabled2fa { get; set; }
         public bool autoreply { get; set; }
         public bool encryptMessages { get; set; }
@@ -26,10 +26,9 @@ namespace UniMail.Core.Dtos.Responces.User
         public InternalData internalData { get; set; }
         public List<string> targets { get; set; }
         /// <summary>
-        /// Declared as a list, though each Limits already groups every limit kind under its own
-        /// Quota.
+        /// One object that groups every limit kind under its own Quota, as the server sends it.
         /// </summary>
-        public List<Limits> limits { get; set; }
+        public Limits limits { get; set; }
         public List<string> tags { get; set; }
         public List<string> fromWhitelist { get; set; }
         public List<string> disabledScopes { get; set; }
