@@ -308,11 +308,11 @@ namespace UniMail.Providers.MailProviders
                         return new UniMail.Core.Dtos.Responces.Address.CRAddresses { success = false, error = "Invalid Credentials" };
                     if (limit != null)
                     {
-                        url = $"users/{userId}/addressregister?query={query}&limit={limit}";
+                        url = $"users/{userId}/addressregister?query={Uri.EscapeDataString(query)}&limit={limit}";
                     }
                     else
                     {
-                        url = $"users/{userId}/addressregister?query={query}";
+                        url = $"users/{userId}/addressregister?query={Uri.EscapeDataString(query)}";
                     }
 
                     var req = BuildRequest(requestObj, url, MethodType.GET);
