@@ -109,11 +109,14 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false, 0, null, "b,c")]
-        [InlineData(false, 2, null, "b,c")]
-        [InlineData(false, 0, "name = 'a'", "a")]
-        [InlineData(true, 0, null, "b,c")]
-        public void A_report_api_answers_the_rows_its_static_filter_keeps_with_the_call_values_in_its_placeholders(bool set, long dataSourceId, string staticFilter, string names)
+        [InlineData(false, 0, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 2, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 0, "name = 'a'", "quantity > {min}", "a")]
+        [InlineData(true, 0, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 2, null, "name <> '{name}' and quantity > {min}", "b,c")]
+        [InlineData(true, 0, null, "name <> '[id]'", "a,b,c")]
+        [InlineData(true, 0, null, null, "a,b,c")]
+        public void A_report_api_answers_the_rows_its_static_filter_keeps_with_the_call_values_in_its_placeholders(bool set, long dataSourceId, string staticFilter, string apiFilter, string names)
         {
             string tag = Guid.NewGuid().ToString();
             foreach (var (name, quantity) in new[] { ("a", 1), ("b", 2), ("c", 3) })
@@ -122,11 +125,11 @@ namespace Tests
             }
             var report = Repository.Save(_request, new Report { ReportName = tag, UniqueId = tag, DataSourceId = dataSourceId,
                 ReportQuery = "select name, quantity from ellanotest_items where tag = '" + tag + "' order by name" }).Result;
-            long apiId = SaveApi(2, report.ReportId.ToString(), "quantity > {min}");
-            var parameters = new Dictionary<string, object> { { "min", 1 } };
+            long apiId = SaveApi(2, report.ReportId.ToString(), apiFilter);
+            var parameters = new Dictionary<string, object> { { "min", 1 }, { "name", "o'neil" } };
 
             string rows = set
-                ? (string)_manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = parameters }).Result
+                ? (string)_manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = parameters, Data = Data("o'neil") }).Result
                 : _manager.Get(Select(), new GetApiOptions { DataApiId = apiId, RequestTypeId = 2, Parameters = parameters, StaticFilter = staticFilter }).Result;
 
             Assert.Equal(names, string.Join(",", JArray.Parse(rows).Select(r => (string)r["name"])));

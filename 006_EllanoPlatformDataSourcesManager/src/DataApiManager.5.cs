@@ -30,6 +30,7 @@ using Ellano.Platform.Exports.Requests;
 using Ellano.Platform.Exports.Managers;
 using Ellano.Security.Principal;
 using Ellano.Core;
+using Ellano.Data;
 using Ellano.Updates.Requests;
 using Ellano.Updates.Managers;
 using System.Text.Json.Serialization;
@@ -201,6 +202,7 @@ namespace Ellano.Platform.DataSources.Managers
                     else if (dataApi.Result.ExecutionTypeId == 2)
                     {
                         string staticFilter = string.Empty;
+                        List<Parameter> filterParameters = new List<Parameter>();
 
                         if (!string.IsNullOrEmpty(options.StaticFilter))
                         {
@@ -214,13 +216,15 @@ namespace Ellano.Platform.DataSources.Managers
                             {
                                 foreach (KeyValuePair<string, object> keyValuePair in options.Parameters)
                                 {
-                                    staticFilter = staticFilter.Replace("{" + keyValuePair.Key + "}", keyValuePair.Value.ToString());
+                                    string name = "p" + filterParameters.Count;
+                                    staticFilter = staticFilter.Replace("'{" + keyValuePair.Key + "}'", "@" + name).Replace("{" + keyValuePair.Key + "}", "@" + name);
+                                    filterParameters.Add(new Parameter(name, keyValuePair.Value.ToString()) { Untyped = true });
                                 }
                             }
                         }
                         var oReportManager = DependencyConfig.Resolve<IReportManager>();
 
-                        var reportViewer = new ReportViewer { ReportId = Convert.ToInt64(dataApi.Result.IdValue), StaticFilter = staticFilter};
+                        var reportViewer = new ReportViewer { ReportId = Convert.ToInt64(dataApi.Result.IdValue), StaticFilter = staticFilter, Parameters = filterParameters };
                         if (string.IsNullOrEmpty(options.ReturnType)) options.ReturnType = "JSONarray";
                         var incomingReports = oReportManager.GetReport(incomingRequest, reportViewer.ReportId);
 
@@ -251,7 +255,7 @@ namespace Ellano.Platform.DataSources.Managers
                         }
                         else
                         {
-                            var resultJson = oReportManager.GetReportjson(incomingRequest, reportViewer.ReportId, reportViewer.StaticFilter, options.ReturnType);
+                            var resultJson = oReportManager.GetReportjson(incomingRequest, reportViewer.ReportId, reportViewer.StaticFilter, options.ReturnType, reportViewer.Parameters);
 
                             resultx = resultJson;
                         }       

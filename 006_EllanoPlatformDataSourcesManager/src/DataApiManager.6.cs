@@ -1,4 +1,5 @@
 using Ellano.Platform.Data;
+using Ellano.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -207,6 +208,7 @@ namespace Ellano.Platform.DataSources.Managers
                         else if (dataApiResponse.Result.ExecutionTypeId == 2) //Live URL
                         {
                             var staticFilter = string.Empty;
+                            var filterParameters = new List<Parameter>();
 
                             if (!string.IsNullOrEmpty(options.StaticFilter))
                             {
@@ -215,29 +217,33 @@ namespace Ellano.Platform.DataSources.Managers
                             else
                             {
                                 staticFilter = dataApiResponse.Result.StaticFilter;
-                                if (options.Data != null)
+                                if (options.Data != null && staticFilter != null)
                                 {
                                     foreach (var d in options.Data)
                                     {
-                                        staticFilter = staticFilter.Replace("[" + d.Key + "]", d.Value.ToString());
+                                        var name = "p" + filterParameters.Count;
+                                        staticFilter = staticFilter.Replace("'[" + d.Key + "]'", "@" + name).Replace("[" + d.Key + "]", "@" + name);
+                                        filterParameters.Add(new Parameter(name, d.Value.ToString()) { Untyped = true });
                                     }
                                 }
-                                if (options.Parameters != null)
+                                if (options.Parameters != null && staticFilter != null)
                                 {
                                     foreach (var p in (IDictionary<string, object>)options.Parameters)
                                     {
-                                        staticFilter = staticFilter.Replace("{" + p.Key + "}", p.Value.ToString());
+                                        var name = "p" + filterParameters.Count;
+                                        staticFilter = staticFilter.Replace("'{" + p.Key + "}'", "@" + name).Replace("{" + p.Key + "}", "@" + name);
+                                        filterParameters.Add(new Parameter(name, p.Value.ToString()) { Untyped = true });
                                     }
                                 }
 
                             }
 
                             var reportManager = DependencyConfig.Resolve<IReportManager>();
-                            ReportViewer reportviewer = new ReportViewer { ReportId = Convert.ToInt64(dataApiResponse.Result.IdValue), StaticFilter = staticFilter };
+                            ReportViewer reportviewer = new ReportViewer { ReportId = Convert.ToInt64(dataApiResponse.Result.IdValue), StaticFilter = staticFilter, Parameters = filterParameters };
 
                             if (string.IsNullOrEmpty(options.ReturnType)) options.ReturnType = "JSONarray";
 
-                            var reportData = reportManager.GetReportjson(sreq, reportviewer.ReportId, reportviewer.StaticFilter, options.ReturnType);
+                            var reportData = reportManager.GetReportjson(sreq, reportviewer.ReportId, reportviewer.StaticFilter, options.ReturnType, reportviewer.Parameters);
                             restApiResponse = reportData;
 
                             return new ActionResponse { Code = string.IsNullOrEmpty(restApiResponse.Code) ? "0" : restApiResponse.Code, Message = restApiResponse.Message, Result = restApiResponse.Result, Errors = restApiResponse.Errors, Status = restApiResponse.Status };

@@ -78,7 +78,8 @@ namespace Ellano.Data
                     {
                         foreach (var parameter in parameters)
                         {
-                            command.Parameters.AddWithValue(parameter.Name, parameter.Value ?? DBNull.Value);
+                            var dbParameter = command.Parameters.AddWithValue(parameter.Name, parameter.Value ?? DBNull.Value);
+                            if (parameter.Untyped) dbParameter.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
                         }
                     }
                     return run(command);

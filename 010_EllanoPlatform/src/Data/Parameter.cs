@@ -13,5 +13,10 @@ namespace Ellano.Data
 
         public string Name { get; set; }
         public object Value { get; set; }
+        /// <summary>
+        /// Sent as text without a type, so the database reads it as it reads a quoted literal: with
+        /// the type of where it stands.
+        /// </summary>
+        public bool Untyped { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Ellano.Data;
 using Ellano.Platform.Analytics.Requests;
 using Ellano.Platform.Data;
 
@@ -15,7 +17,7 @@ namespace Ellano.Platform.Analytics.Managers
         /// The report's rows; Result.Data holds them.
         /// </summary>
         SelectResponse<ReportData> GetTableData(ActionRequest request, ReportViewer reportViewer);
-        SelectResponse<string> GetReportjson(SelectRequest request, long reportId, string staticFilter, string returnType);
+        SelectResponse<string> GetReportjson(SelectRequest request, long reportId, string staticFilter, string returnType, List<Parameter> parameters = null);
         ActionResponse<Infos.Report> SaveReport(ActionRequest request, Requests.Report report);
         Providers.Report ExportReport(SelectRequest request, long reportId, string installedAppUniqueId);
         ActionResponse<Infos.Report> ImportReport(ActionRequest request, Providers.Report report, bool isDuplicate);

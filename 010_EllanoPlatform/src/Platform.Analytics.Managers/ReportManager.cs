@@ -37,7 +37,7 @@ namespace Ellano.Platform.Analytics.Managers
 
         public SelectResponse<ReportData> GetTableData(ActionRequest request, ReportViewer reportViewer)
         {
-            var rows = GetReportjson(SelectRequest.FromRequest(request), reportViewer.ReportId, reportViewer.StaticFilter, "JSONarray");
+            var rows = GetReportjson(SelectRequest.FromRequest(request), reportViewer.ReportId, reportViewer.StaticFilter, "JSONarray", reportViewer.Parameters);
             if (rows.Status != ResponseStatus.Success)
             {
                 return SelectResponse<ReportData>.CreateErrorResponse(rows.Code, rows.Message);
@@ -47,9 +47,9 @@ namespace Ellano.Platform.Analytics.Managers
 
         /// <summary>
         /// The rows of the report's query that the static filter (empty: none) keeps, as a JSON
-        /// array of objects keyed by column name.
+        /// array of objects keyed by column name. The filter's values are the parameters (@name).
         /// </summary>
-        public SelectResponse<string> GetReportjson(SelectRequest request, long reportId, string staticFilter, string returnType)
+        public SelectResponse<string> GetReportjson(SelectRequest request, long reportId, string staticFilter, string returnType, List<Parameter> parameters = null)
         {
             var report = GetReport(request, reportId).Result;
             if (report == null)
@@ -57,7 +57,7 @@ namespace Ellano.Platform.Analytics.Managers
                 return SelectResponse<string>.CreateErrorResponse("417", "Report Not Found");
             }
             var sql = "select * from (" + report.ReportQuery + ") report" + (string.IsNullOrWhiteSpace(staticFilter) ? "" : " where " + staticFilter);
-            DataTable rows = GetDataTable(request, sql, new List<Parameter>());
+            DataTable rows = GetDataTable(request, sql, parameters ?? new List<Parameter>());
             return SelectResponse<string>.CreateSuccessResponse("", JsonConvert.SerializeObject(rows), rows.Rows.Count);
         }
 

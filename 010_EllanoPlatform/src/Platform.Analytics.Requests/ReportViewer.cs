@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Ellano.Data;
+
 namespace Ellano.Platform.Analytics.Requests
 {
     /// <summary>
@@ -7,5 +10,9 @@ namespace Ellano.Platform.Analytics.Requests
     {
         public long ReportId { get; set; }
         public string StaticFilter { get; set; }
+        /// <summary>
+        /// The values of the static filter's parameters.
+        /// </summary>
+        public List<Parameter> Parameters { get; set; }
     }
 }
