@@ -81,7 +81,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_saved_api_is_found_and_deleted_but_a_default_one_is_kept()
+        public void A_saved_api_is_found_and_deleted_once_but_a_default_one_is_kept()
         {
             Refresh();
             var provider = _manager.GetMethodProvider(Select(), "ellano_platform_dataapis_getdataapis").Result;
@@ -95,6 +95,7 @@ namespace Tests
 
             Assert.Equal(ResponseStatus.Success, _manager.Delete(_request, saved.Result.DataApiId).Status);
             Assert.Null(_manager.GetDataApi(Select(), saved.Result.DataApiId).Result);
+            Assert.Equal(ResponseStatus.Error, _manager.Delete(_request, saved.Result.DataApiId).Status);
 
             var defaultApi = _manager.GetDataApi(Select(), "ellano_platform_dataapis_getdataapis").Result;
             Assert.Equal("1", _manager.Delete(_request, defaultApi.DataApiId).Code);

@@ -134,7 +134,10 @@ namespace Ellano.Platform.DataSources.Managers
             {
                 SelectRequest selectRequest = SelectRequest.FromRequest(request);
                 SelectResponse<DataApi> response = GetDataApi(selectRequest, Id);
-                
+                if (response.Result == null)
+                {
+                    return ActionResponse.CreateErrorResponse("Error", "No Data Found");
+                }
                 // Records flagged IsDefault are refused with error code "1" and nothing is
                 // deleted.
                 if (response.Result.IsDefault)
