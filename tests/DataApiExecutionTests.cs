@@ -89,8 +89,10 @@ namespace Tests
             Assert.Equal(response.Result, find(first).Result);
             Assert.Contains(second, find(second).Result);
 
-            var byId = _manager.Get(Select(), new GetApiOptions { DataApiId = ApiId("test_exec_notes_get"), HasIdValue = true, IdValue = first, RequestTypeId = 2 });
-            Assert.Contains(NoteBody(first), byId.Result);
+            Func<string, IDictionary<string, object>, SelectResponse> byId = (id, parameters) => _manager.Get(Select(), new GetApiOptions { DataApiId = ApiId("test_exec_notes_get"),
+                HasIdValue = true, IdValue = id, RequestTypeId = 2, Parameters = parameters });
+            Assert.Contains(NoteBody(first), byId(first, null).Result);
+            Assert.Contains(NoteBody(second), byId(second, new Dictionary<string, object> { { "id", second } }).Result);
         }
 
         [Fact]
@@ -106,6 +108,10 @@ namespace Tests
 
             Assert.Equal(ResponseStatus.Success, _manager.Set(_other, Touch(id)).Status);
             Assert.Equal("other", NoteBody(id));
+            var touch = Touch(id);
+            touch.Parameters = new Dictionary<string, object> { { "id", id } };
+            Assert.Equal(ResponseStatus.Success, _manager.Set(_request, touch).Status);
+            Assert.Equal("admin", NoteBody(id));
         }
 
         [Theory]

@@ -73,7 +73,7 @@ namespace Ellano.Platform.DataSources.Managers
                 a.GetOptions.ModuleName == options.ModuleName &&
                 a.GetOptions.MethodName == options.MethodName &&
                 a.GetOptions.HasIdValue == options.HasIdValue &&
-                (options.Parameters != null ? (a.GetOptions.Parameters).Keys.SequenceEqual((options.Parameters).Keys) : a.GetOptions.Parameters == options.Parameters)).FirstOrDefault();
+                (options.Parameters != null ? (a.GetOptions.Parameters)?.Keys.SequenceEqual((options.Parameters).Keys) == true : a.GetOptions.Parameters == options.Parameters)).FirstOrDefault();
 
                 #region build constructor
 
