@@ -141,14 +141,16 @@ namespace Tests
             Assert.Equal(names, string.Join(",", JArray.Parse(rows).Select(r => (string)r["name"])));
         }
 
-        [Fact]
-        public void Set_of_a_form_api_saves_the_aliased_data_through_the_form_and_logs_the_new_key()
+        [Theory]
+        [InlineData("{\"title\":\"name\"}", "name")]
+        [InlineData(null, "title")]
+        public void Set_of_a_form_api_saves_the_data_aliased_or_not_through_the_form_and_logs_the_new_key(string mappingJson, string field)
         {
             ModulesTestData.Ensure();
             var form = ModulesTestData.SaveForm(_request);
-            long apiId = SaveApi(3, form.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
+            long apiId = SaveApi(3, form.FormId.ToString(), mappingJson: mappingJson);
             IDictionary<string, object> data = new ExpandoObject();
-            data["name"] = "orm";
+            data[field] = "orm";
             data["amount"] = 5;
 
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Data = (ExpandoObject)data });

@@ -250,7 +250,7 @@ namespace Ellano.Platform.DataSources.Managers
                         }
                         else if (dataApiResponse.Result.ExecutionTypeId == 3) //ORM
                         {
-                            dynamic formInfoData = new ExpandoObject();
+                            dynamic formInfoData = options.Data ?? new ExpandoObject();
                             var formId = Convert.ToInt64(dataApiResponse.Result.IdValue);
                             if (aliasNames != null)
                             {
