@@ -96,6 +96,14 @@ namespace Tests
         }
 
         [Fact]
+        public void The_old_refresh_records_each_property_of_a_select_method_s_request_with_its_own_type()
+        {
+            Assert.Equal(ResponseStatus.Success, _manager.RefreshDataApis_Old(_request, typeof(ExecutionTestManager).AssemblyQualifiedName).Status);
+            var properties = JsonSerializer.Deserialize<Dictionary<string, string>>(_manager.GetMethodProvider(Select(), "test_exec_notes_list").Result.RequestJson);
+            Assert.Equal(typeof(string), Type.GetType(properties["Body"]));
+        }
+
+        [Fact]
         public void Set_binds_the_id_an_aliased_body_and_a_file_and_an_api_called_next_by_id_runs_its_own_method()
         {
             string id = Guid.NewGuid().ToString("N");

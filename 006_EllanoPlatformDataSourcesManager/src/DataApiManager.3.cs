@@ -119,7 +119,7 @@ namespace Ellano.Platform.DataSources.Managers
                                         var selectProps = selectObj.GetType().GetProperties();
                                         foreach (var prop in selectProps)
                                         {
-                                            selectReqParams.Add(prop.Name, prop.PropertyType.FullName + "," + parm.ParameterType.Assembly?.ToString());
+                                            selectReqParams.Add(prop.Name, prop.PropertyType.FullName + "," + prop.PropertyType.Assembly?.ToString());
                                         }
                                     }
                                     selectIndex++;

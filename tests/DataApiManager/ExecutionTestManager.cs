@@ -37,6 +37,13 @@ namespace Tests.DataApiExecution
             return SelectResponse<List<TestNote>>.CreateSuccessResponse("", notes, notes.Count);
         }
 
+        [SelectMethod(ApiName = "List notes", PackageName = "test", AppName = "exec", ModuleName = "notes", MethodName = "list",
+            UniqueName = "test_exec_notes_list")]
+        public SelectResponse<List<TestNote>> ListNotes(SelectRequest request, NoteRequest note)
+        {
+            return FindNotes(request, note.Body);
+        }
+
         [ActionMethod(ApiName = "Save note", PackageName = "test", AppName = "exec", ModuleName = "notes", MethodName = "save",
             UniqueName = "test_exec_notes_save", ParamName1 = "id", EnableLog = true)]
         public ActionResponse SaveNote(ActionRequest request, string noteId, NoteRequest note, FileInfo file)
