@@ -277,9 +277,9 @@ namespace Ellano.Platform.DataSources.Managers
                         // request; Set runs it as the identity the item was queued with.
                         var areq = new ActionRequest() { Identity = request.Identity };
                         var sReq = SelectRequest.FromRequest(areq);
-                        // Starts with an empty entity so the catch block has an object to mark
-                        // Failed even when Get throws.
-                        ApiQueueEntity _Obj = new ApiQueueEntity();
+                        // Starts with the listed item's key and columns so the catch block marks that
+                        // item Failed even when Get throws (its other columns are then left empty).
+                        ApiQueueEntity _Obj = new ApiQueueEntity { __Id = item.ApiQueueId, MethodName = item.MethodName, Identity = item.Identity, RequestObject = item.RequestObject };
                         try
                         {
                             _Obj = _nsRepository.Get<ApiQueueEntity>(sReq, item.ApiQueueId);
