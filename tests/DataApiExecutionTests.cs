@@ -214,12 +214,16 @@ namespace Tests
             Assert.Null(Repository.Get<TestNote>(Select(), note));
         }
 
-        [Fact]
-        public void A_logged_call_leaves_a_log_and_an_item_and_ExecuteFailedApi_reruns_it_as_the_stored_identity()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_logged_call_leaves_a_log_and_an_item_and_ExecuteFailedApi_reruns_it_as_the_stored_identity(bool idAsParameter)
         {
             string id = Guid.NewGuid().ToString("N");
             long refId = DateTime.UtcNow.Ticks;
-            Assert.Equal("Note " + id + " not found", _manager.Set(_request, Touch(id, refId)).Message);
+            var touch = Touch(id, refId);
+            if (idAsParameter) (touch.Data, touch.Parameters) = (null, new Dictionary<string, object> { { "id", id } });
+            Assert.Equal("Note " + id + " not found", _manager.Set(_request, touch).Message);
             var log = Repository.GetList<DataApiLog>(Select(Exp.Eq("RefId", refId))).Single();
             Assert.Equal(2, _manager.GetDataApiLog(Select(), log.DataApiLogId).Result.StatusCode);
             Assert.Equal(1, _manager.GetDataApiLogCount(Select(Exp.Eq("RefId", refId))).TotalRecords);

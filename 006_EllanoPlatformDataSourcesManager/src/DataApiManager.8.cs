@@ -426,7 +426,7 @@ namespace Ellano.Platform.DataSources.Managers
                     var identity = IdentityRegistry.GetIdentityByAuthToken(apiLog.Identity);
                     request.Identity = identity;
                    
-                    ExpandoObject expando = JsonSerializer.Deserialize<ExpandoObject>(apiLog.RequestObject);
+                    ExpandoObject expando = String.IsNullOrEmpty(apiLog.RequestObject) ? null : JsonSerializer.Deserialize<ExpandoObject>(apiLog.RequestObject);
                     var options = String.IsNullOrEmpty(apiLog.Parameters) ? null : JsonSerializer.Deserialize<IDictionary<string, object>>(apiLog.Parameters);
                     if ((apiLog.RequestTypeId == 3) ||(apiLog.RequestTypeId == 4) || (apiLog.RequestTypeId == 5))
                     {
