@@ -92,7 +92,7 @@ namespace Ellano.Platform.DataSources.Managers
                     {
                         List<FileInfo> _paths = new List<FileInfo>();
                         _paths = GetFilePath(request, ((ApiOptions)obj.SetOptions).FormCollection);
-                        _return.RequestParameters.Add(_paths[0]);
+                        _return.RequestParameters.Add(_paths.FirstOrDefault());
                     }
                     else if (dataType.IsGenericType)
                     {

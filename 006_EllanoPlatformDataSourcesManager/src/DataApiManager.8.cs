@@ -61,6 +61,8 @@ namespace Ellano.Platform.DataSources.Managers
                         idValue = Convert.ToInt32(options.Id.ToString());
                     else if (options.DataType.ToLower() == "string")
                         idValue = options.Id.ToString();
+                    else
+                        return ActionResponse.CreateErrorResponse("Error", "Invalid DataType");
                     EntityOptions entityOptions = new EntityOptions
                     {
                         Id = idValue,
@@ -450,7 +452,7 @@ namespace Ellano.Platform.DataSources.Managers
                             return response;
                         }
                     }
-                    return null;
+                    return ActionResponse.CreateErrorResponse("417", "Invalid Request Type");
                 }
                 else
                     return ActionResponse.CreateErrorResponse("Error", "Api Not Found");
@@ -570,7 +572,10 @@ namespace Ellano.Platform.DataSources.Managers
             var response = this.Import(request, false, api);
             var response2 = new ActionResponse
             {
-
+                Code = response.Code,
+                Message = response.Message,
+                Status = response.Status,
+                Errors = response.Errors,
                 Result = response.Result
             };
             return response2;

@@ -143,7 +143,7 @@ namespace Ellano.Platform.DataSources.Managers
                 }
                 trn.CommitIfStartedLocal();
 
-                resInner.Errors = errors;
+                resInner.Errors ??= errors;
 
                 return resInner;
             }
@@ -222,10 +222,12 @@ namespace Ellano.Platform.DataSources.Managers
                 var r = Set(request, e);
                 if (r.Status == ResponseStatus.Success)
                 {
+                    _Obj.ApiStatus = ApiStatus.Completed.ToString();
                     _Obj.ApiStatusId = (int)ApiStatus.Completed;
                 }
                 else
                 {
+                    _Obj.ApiStatus = ApiStatus.Failed.ToString();
                     _Obj.ApiStatusId = (int)ApiStatus.Failed;
                 }
                 _Obj.ResponseStatus = r.Message;
@@ -263,9 +265,8 @@ namespace Ellano.Platform.DataSources.Managers
         {
             try
             {
-                if (IsAlreadyExecuting)
+                if (System.Threading.Interlocked.Exchange(ref IsAlreadyExecuting, true))
                     return;
-                IsAlreadyExecuting = true;
 
                 var sreq = SelectRequest.FromRequest(request);
                 var sr = GetApiQueueItems(sreq);
@@ -334,6 +335,7 @@ namespace Ellano.Platform.DataSources.Managers
             catch (Exception ex)
             {
                 IsAlreadyExecuting = false;
+                throw;
             }
         }
 
