@@ -89,8 +89,18 @@ namespace Tests
             Assert.Equal(response.Result, find(first).Result);
             Assert.Contains(second, find(second).Result);
 
-            var byId = _manager.Get(Select(), new GetApiOptions { DataApiId = ApiId("test_exec_notes_get"), HasIdValue = true, IdValue = first, RequestTypeId = 2 });
-            Assert.Contains(NoteBody(first), byId.Result);
+            Func<string, IDictionary<string, object>, SelectResponse> byId = (id, parameters) => _manager.Get(Select(), new GetApiOptions { DataApiId = ApiId("test_exec_notes_get"),
+                HasIdValue = true, IdValue = id, RequestTypeId = 2, Parameters = parameters });
+            Assert.Contains(NoteBody(first), byId(first, null).Result);
+            Assert.Contains(NoteBody(second), byId(second, new Dictionary<string, object> { { "id", second } }).Result);
+        }
+
+        [Fact]
+        public void The_old_refresh_records_each_property_of_a_select_method_s_request_with_its_own_type()
+        {
+            Assert.Equal(ResponseStatus.Success, _manager.RefreshDataApis_Old(_request, typeof(ExecutionTestManager).AssemblyQualifiedName).Status);
+            var properties = JsonSerializer.Deserialize<Dictionary<string, string>>(_manager.GetMethodProvider(Select(), "test_exec_notes_list").Result.RequestJson);
+            Assert.Equal(typeof(string), Type.GetType(properties["Body"]));
         }
 
         [Fact]
@@ -106,14 +116,21 @@ namespace Tests
 
             Assert.Equal(ResponseStatus.Success, _manager.Set(_other, Touch(id)).Status);
             Assert.Equal("other", NoteBody(id));
+            var touch = Touch(id);
+            touch.Parameters = new Dictionary<string, object> { { "id", id } };
+            Assert.Equal(ResponseStatus.Success, _manager.Set(_request, touch).Status);
+            Assert.Equal("admin", NoteBody(id));
         }
 
         [Theory]
-        [InlineData(false, 0, null, "b,c")]
-        [InlineData(false, 2, null, "b,c")]
-        [InlineData(false, 0, "name = 'a'", "a")]
-        [InlineData(true, 0, null, "b,c")]
-        public void A_report_api_answers_the_rows_its_static_filter_keeps_with_the_call_values_in_its_placeholders(bool set, long dataSourceId, string staticFilter, string names)
+        [InlineData(false, 0, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 2, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 0, "name = 'a'", "quantity > {min}", "a")]
+        [InlineData(true, 0, null, "quantity > {min}", "b,c")]
+        [InlineData(false, 2, null, "name <> '{name}' and quantity > {min}", "b,c")]
+        [InlineData(true, 0, null, "name <> '[id]'", "a,b,c")]
+        [InlineData(true, 0, null, null, "a,b,c")]
+        public void A_report_api_answers_the_rows_its_static_filter_keeps_with_the_call_values_in_its_placeholders(bool set, long dataSourceId, string staticFilter, string apiFilter, string names)
         {
             string tag = Guid.NewGuid().ToString();
             foreach (var (name, quantity) in new[] { ("a", 1), ("b", 2), ("c", 3) })
@@ -122,24 +139,26 @@ namespace Tests
             }
             var report = Repository.Save(_request, new Report { ReportName = tag, UniqueId = tag, DataSourceId = dataSourceId,
                 ReportQuery = "select name, quantity from ellanotest_items where tag = '" + tag + "' order by name" }).Result;
-            long apiId = SaveApi(2, report.ReportId.ToString(), "quantity > {min}");
-            var parameters = new Dictionary<string, object> { { "min", 1 } };
+            long apiId = SaveApi(2, report.ReportId.ToString(), apiFilter);
+            var parameters = new Dictionary<string, object> { { "min", 1 }, { "name", "o'neil" } };
 
             string rows = set
-                ? (string)_manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = parameters }).Result
+                ? (string)_manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Parameters = parameters, Data = Data("o'neil") }).Result
                 : _manager.Get(Select(), new GetApiOptions { DataApiId = apiId, RequestTypeId = 2, Parameters = parameters, StaticFilter = staticFilter }).Result;
 
             Assert.Equal(names, string.Join(",", JArray.Parse(rows).Select(r => (string)r["name"])));
         }
 
-        [Fact]
-        public void Set_of_a_form_api_saves_the_aliased_data_through_the_form_and_logs_the_new_key()
+        [Theory]
+        [InlineData("{\"title\":\"name\"}", "name")]
+        [InlineData(null, "title")]
+        public void Set_of_a_form_api_saves_the_data_aliased_or_not_through_the_form_and_logs_the_new_key(string mappingJson, string field)
         {
             ModulesTestData.Ensure();
             var form = ModulesTestData.SaveForm(_request);
-            long apiId = SaveApi(3, form.FormId.ToString(), mappingJson: "{\"title\":\"name\"}");
+            long apiId = SaveApi(3, form.FormId.ToString(), mappingJson: mappingJson);
             IDictionary<string, object> data = new ExpandoObject();
-            data["name"] = "orm";
+            data[field] = "orm";
             data["amount"] = 5;
 
             var saved = _manager.Set(_request, new SetApiOptions { DataApiId = apiId, RequestTypeId = 3, Data = (ExpandoObject)data });
@@ -195,12 +214,16 @@ namespace Tests
             Assert.Null(Repository.Get<TestNote>(Select(), note));
         }
 
-        [Fact]
-        public void A_logged_call_leaves_a_log_and_an_item_and_ExecuteFailedApi_reruns_it_as_the_stored_identity()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_logged_call_leaves_a_log_and_an_item_and_ExecuteFailedApi_reruns_it_as_the_stored_identity(bool idAsParameter)
         {
             string id = Guid.NewGuid().ToString("N");
             long refId = DateTime.UtcNow.Ticks;
-            Assert.Equal("Note " + id + " not found", _manager.Set(_request, Touch(id, refId)).Message);
+            var touch = Touch(id, refId);
+            if (idAsParameter) (touch.Data, touch.Parameters) = (null, new Dictionary<string, object> { { "id", id } });
+            Assert.Equal("Note " + id + " not found", _manager.Set(_request, touch).Message);
             var log = Repository.GetList<DataApiLog>(Select(Exp.Eq("RefId", refId))).Single();
             Assert.Equal(2, _manager.GetDataApiLog(Select(), log.DataApiLogId).Result.StatusCode);
             Assert.Equal(1, _manager.GetDataApiLogCount(Select(Exp.Eq("RefId", refId))).TotalRecords);

@@ -143,7 +143,7 @@ namespace Ellano.Platform.DataSources.Managers
                 }
                 trn.CommitIfStartedLocal();
 
-                resInner.Errors = errors;
+                resInner.Errors ??= errors;
 
                 return resInner;
             }
@@ -222,10 +222,12 @@ namespace Ellano.Platform.DataSources.Managers
                 var r = Set(request, e);
                 if (r.Status == ResponseStatus.Success)
                 {
+                    _Obj.ApiStatus = ApiStatus.Completed.ToString();
                     _Obj.ApiStatusId = (int)ApiStatus.Completed;
                 }
                 else
                 {
+                    _Obj.ApiStatus = ApiStatus.Failed.ToString();
                     _Obj.ApiStatusId = (int)ApiStatus.Failed;
                 }
                 _Obj.ResponseStatus = r.Message;
@@ -263,9 +265,8 @@ namespace Ellano.Platform.DataSources.Managers
         {
             try
             {
-                if (IsAlreadyExecuting)
+                if (System.Threading.Interlocked.Exchange(ref IsAlreadyExecuting, true))
                     return;
-                IsAlreadyExecuting = true;
 
                 var sreq = SelectRequest.FromRequest(request);
                 var sr = GetApiQueueItems(sreq);
@@ -277,9 +278,9 @@ namespace Ellano.Platform.DataSources.Managers
                         // request; Set runs it as the identity the item was queued with.
                         var areq = new ActionRequest() { Identity = request.Identity };
                         var sReq = SelectRequest.FromRequest(areq);
-                        // Starts with an empty entity so the catch block has an object to mark
-                        // Failed even when Get throws.
-                        ApiQueueEntity _Obj = new ApiQueueEntity();
+                        // Starts with the listed item's key and columns so the catch block marks that
+                        // item Failed even when Get throws (its other columns are then left empty).
+                        ApiQueueEntity _Obj = new ApiQueueEntity { __Id = item.ApiQueueId, MethodName = item.MethodName, Identity = item.Identity, RequestObject = item.RequestObject };
                         try
                         {
                             _Obj = _nsRepository.Get<ApiQueueEntity>(sReq, item.ApiQueueId);
@@ -334,6 +335,7 @@ namespace Ellano.Platform.DataSources.Managers
             catch (Exception ex)
             {
                 IsAlreadyExecuting = false;
+                throw;
             }
         }
 
