@@ -42,8 +42,7 @@ namespace Faxapp
             response.EnsureSuccessStatusCode();
             // Only access_token is kept; expiry and refresh token are dropped, so a long run
             // cannot renew the token.
-            string responseJson = JsonConvert.DeserializeObject<Faxapp.OauthToken>(await response.Content.ReadAsStringAsync()).access_token;
-            return responseJson;
+            return JsonConvert.DeserializeObject<Faxapp.OauthToken>(await response.Content.ReadAsStringAsync()).access_token;
         }
 
         private static async Task<List<object>> UploadDocumentsCall(Faxapp.JobSettings jobSettings)
