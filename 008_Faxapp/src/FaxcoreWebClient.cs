@@ -75,12 +75,12 @@ namespace Faxapp
         //create json body for documents send
         private static string PrepareDocumentsCall(IEnumerable<object> documents, IEnumerable<object> recipients, string sender, string subject)
         {
-            List<object> t1 = new();
+            List<object> docInfo = new();
             // Dynamic access expects each item to be a list indexable by 0 and 1, as
             // UploadDocumentsCall builds it.
             foreach (dynamic document in documents)
             {
-                t1.Add(new
+                docInfo.Add(new
                 {
                     id = (string)document[0],
                     name = (string)document[1],
@@ -88,12 +88,12 @@ namespace Faxapp
                 });
             }
 
-            List<object> t2 = new();
+            List<object> recipientInfo = new();
             foreach (dynamic recipient in recipients)
             {
                 // Recipient arrays are ordered {to, toName, toCompanyName}, so index 1 is the name
                 // and index 0 the number.
-                t2.Add(new
+                recipientInfo.Add(new
                 {
                     toName = (string)recipient[1],
                     to = (string)recipient[0],
@@ -119,8 +119,8 @@ namespace Faxapp
                     isBroadcast = true,
                     isCoverPageExisted = true,
                     coverPage = "",
-                    recipientInfo = t2,
-                    docInfo = t1,
+                    recipientInfo,
+                    docInfo,
                     message = "",
                     saveContact = false
                 }
