@@ -145,11 +145,11 @@ namespace Faxapp
                 string[] destinationgroup = { jobSettings.Destinations[i].to, jobSettings.Destinations[i].toName, jobSettings.Destinations[i].toCompanyName };
                 recipientList.Add(destinationgroup);
             }
-            StringContent queryString = new(PrepareDocumentsCall(documentsInfo, recipientList, senderFormattedName, jobSettings.Subject), Encoding.UTF8, "application/json");
+            StringContent messageBody = new(PrepareDocumentsCall(documentsInfo, recipientList, senderFormattedName, jobSettings.Subject), Encoding.UTF8, "application/json");
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/message/delegate")
             {
                 // What to send
-                Content = queryString
+                Content = messageBody
             };
             System.Net.Http.HttpResponseMessage response = client.Send(request);
             ////Make sure it return 200 code
@@ -235,9 +235,9 @@ namespace Faxapp
             string json = JsonConvert.SerializeObject(new { addrBookName = addressBook, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } }).ToString();
 
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/addressbook");
-            StringContent sc = new(json, Encoding.UTF8, "application/json");
+            StringContent queryString = new(json, Encoding.UTF8, "application/json");
             // What to send
-            request.Content = sc;
+            request.Content = queryString;
             System.Net.Http.HttpResponseMessage response = client.Send(request);
             ////Make sure it return 200 code
             response.EnsureSuccessStatusCode();
