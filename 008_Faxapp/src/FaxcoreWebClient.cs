@@ -230,9 +230,9 @@ namespace Faxapp
             return mfpContacts;
         }
 
-        private static int GetAddressID(string userName, string addressBook)
+        private static int GetAddressBookID(string userName, string addressBookName)
         {
-            string json = JsonConvert.SerializeObject(new { addrBookName = addressBook, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } }).ToString();
+            string json = JsonConvert.SerializeObject(new { addrBookName = addressBookName, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } }).ToString();
 
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/addressbook");
             StringContent queryString = new(json, Encoding.UTF8, "application/json");
@@ -248,8 +248,8 @@ namespace Faxapp
         //method to exectue to get address book
         public static void GetAddressBook(Faxapp.ContactSettings contactSettings)
         {
-            string senderEmailAddress = contactSettings.ownerEmailAddress;
-            string userName = UserSearch(senderEmailAddress).Result;
+            string ownerEmailAddress = contactSettings.ownerEmailAddress;
+            string userName = UserSearch(ownerEmailAddress).Result;
             if (userName == "Error")
             {
                 Console.WriteLine("{\n\"code\": 1,\n\"message\": \"Unable to locate the user.\"\n}");
@@ -261,7 +261,7 @@ namespace Faxapp
             List<object> mfpContacts = new();
             // The address book is looked up by the fixed name "Domain" for the user that was
             // found.
-            mfpContacts = updateMFPContacts(GetAddressID(userName, "Domain"), mfpContacts);
+            mfpContacts = updateMFPContacts(GetAddressBookID(userName, "Domain"), mfpContacts);
 
             Console.WriteLine(JsonConvert.SerializeObject(mfpContacts, Newtonsoft.Json.Formatting.Indented).ToString());
         }
