@@ -41,7 +41,7 @@ namespace Faxapp
             longName: "job-settings",
             Required = false,
             HelpText = "Path to jobSettings.json.")]
-        public string JsonFilePath { get; set; } = string.Empty;
+        public string JobSettingsFilePath { get; set; } = string.Empty;
 
         //globalSettings.json filepath option
         [Option(

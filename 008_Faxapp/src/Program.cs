@@ -25,7 +25,7 @@ namespace Faxapp
             switch (options.Command)
             {
                 case "send":
-                    JobSettings? jobSettings = ReadSettings<JobSettings>(options.JsonFilePath);
+                    JobSettings? jobSettings = ReadSettings<JobSettings>(options.JobSettingsFilePath);
                     if (jobSettings == null) return 1;
                     FaxcoreWebClient.SendFax(jobSettings, globalSettings);
                     return 0;
