@@ -124,7 +124,7 @@ namespace Faxapp
                     message = "",
                     saveContact = false
                 }
-            }).ToString();
+            });
         }
 
         //call to send message with documents
@@ -171,7 +171,7 @@ namespace Faxapp
             {
                 // Every search filter is empty, so each page lists all users and the e-mail match
                 // is done on this side, 200 per page.
-                StringContent queryString = new(JsonConvert.SerializeObject(new { username = "", firstname = "", lastname = "", login = "", email = "", domain = "", zone = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageno } }).ToString(), Encoding.UTF8, "application/json");
+                StringContent queryString = new(JsonConvert.SerializeObject(new { username = "", firstname = "", lastname = "", login = "", email = "", domain = "", zone = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageno } }), Encoding.UTF8, "application/json");
                 System.Net.Http.HttpResponseMessage response = await client.PostAsync("api/user/search", queryString);
 
                 ////Make sure it return 200 code
@@ -203,7 +203,7 @@ namespace Faxapp
             bool hasMorePage = true;
             while (hasMorePage)
             {
-                StringContent queryString = new(JsonConvert.SerializeObject(new { addrBookID, searchType = "FAX", searchQuery = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageNo } }).ToString(), Encoding.UTF8, "application/json");
+                StringContent queryString = new(JsonConvert.SerializeObject(new { addrBookID, searchType = "FAX", searchQuery = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageNo } }), Encoding.UTF8, "application/json");
                 System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/contact");
                 // What to send
                 request.Content = queryString;
@@ -232,7 +232,7 @@ namespace Faxapp
 
         private static int GetAddressBookID(string userName, string addressBookName)
         {
-            string json = JsonConvert.SerializeObject(new { addrBookName = addressBookName, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } }).ToString();
+            string json = JsonConvert.SerializeObject(new { addrBookName = addressBookName, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } });
 
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/addressbook");
             StringContent queryString = new(json, Encoding.UTF8, "application/json");
@@ -263,7 +263,7 @@ namespace Faxapp
             // found.
             mfpContacts = updateMFPContacts(GetAddressBookID(userName, "Domain"), mfpContacts);
 
-            Console.WriteLine(JsonConvert.SerializeObject(mfpContacts, Newtonsoft.Json.Formatting.Indented).ToString());
+            Console.WriteLine(JsonConvert.SerializeObject(mfpContacts, Newtonsoft.Json.Formatting.Indented));
         }
     }
 }
