@@ -20,8 +20,8 @@ namespace Faxapp
             client.BaseAddress = new Uri(globalSettings.svcAddr);
             // Blocks on the token request; an HTTP failure comes out of Result as an
             // AggregateException.
-            string aouthToken = AuthenticateClient(globalSettings).Result;
-            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", aouthToken);
+            string accessToken = AuthenticateClient(globalSettings).Result;
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
         }
 
         //aa authentication call
