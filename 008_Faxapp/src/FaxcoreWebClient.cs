@@ -20,8 +20,8 @@ namespace Faxapp
             client.BaseAddress = new Uri(globalSettings.svcAddr);
             // Blocks on the token request; an HTTP failure comes out of Result as an
             // AggregateException.
-            string aouthToken = AuthenticateClient(globalSettings).Result;
-            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", aouthToken);
+            string accessToken = AuthenticateClient(globalSettings).Result;
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
         }
 
         //aa authentication call
@@ -42,8 +42,7 @@ namespace Faxapp
             response.EnsureSuccessStatusCode();
             // Only access_token is kept; expiry and refresh token are dropped, so a long run
             // cannot renew the token.
-            string responseJson = JsonConvert.DeserializeObject<Faxapp.OauthToken>(await response.Content.ReadAsStringAsync()).access_token;
-            return responseJson;
+            return JsonConvert.DeserializeObject<Faxapp.OauthToken>(await response.Content.ReadAsStringAsync()).access_token;
         }
 
         private static async Task<List<object>> UploadDocumentsCall(Faxapp.JobSettings jobSettings)
@@ -76,12 +75,12 @@ namespace Faxapp
         //create json body for documents send
         private static string PrepareDocumentsCall(IEnumerable<object> documents, IEnumerable<object> recipients, string sender, string subject)
         {
-            List<object> t1 = new();
+            List<object> docInfo = new();
             // Dynamic access expects each item to be a list indexable by 0 and 1, as
             // UploadDocumentsCall builds it.
             foreach (dynamic document in documents)
             {
-                t1.Add(new
+                docInfo.Add(new
                 {
                     id = (string)document[0],
                     name = (string)document[1],
@@ -89,12 +88,12 @@ namespace Faxapp
                 });
             }
 
-            List<object> t2 = new();
+            List<object> recipientInfo = new();
             foreach (dynamic recipient in recipients)
             {
                 // Recipient arrays are ordered {to, toName, toCompanyName}, so index 1 is the name
                 // and index 0 the number.
-                t2.Add(new
+                recipientInfo.Add(new
                 {
                     toName = (string)recipient[1],
                     to = (string)recipient[0],
@@ -120,12 +119,12 @@ namespace Faxapp
                     isBroadcast = true,
                     isCoverPageExisted = true,
                     coverPage = "",
-                    recipientInfo = t2,
-                    docInfo = t1,
+                    recipientInfo,
+                    docInfo,
                     message = "",
                     saveContact = false
                 }
-            }).ToString();
+            });
         }
 
         //call to send message with documents
@@ -146,11 +145,11 @@ namespace Faxapp
                 string[] destinationgroup = { jobSettings.Destinations[i].to, jobSettings.Destinations[i].toName, jobSettings.Destinations[i].toCompanyName };
                 recipientList.Add(destinationgroup);
             }
-            StringContent queryString = new(PrepareDocumentsCall(documentsInfo, recipientList, senderFormattedName, jobSettings.Subject), Encoding.UTF8, "application/json");
+            StringContent messageBody = new(PrepareDocumentsCall(documentsInfo, recipientList, senderFormattedName, jobSettings.Subject), Encoding.UTF8, "application/json");
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/message/delegate")
             {
                 // What to send
-                Content = queryString
+                Content = messageBody
             };
             System.Net.Http.HttpResponseMessage response = client.Send(request);
             ////Make sure it return 200 code
@@ -172,7 +171,7 @@ namespace Faxapp
             {
                 // Every search filter is empty, so each page lists all users and the e-mail match
                 // is done on this side, 200 per page.
-                StringContent queryString = new(JsonConvert.SerializeObject(new { username = "", firstname = "", lastname = "", login = "", email = "", domain = "", zone = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageno } }).ToString(), Encoding.UTF8, "application/json");
+                StringContent queryString = new(JsonConvert.SerializeObject(new { username = "", firstname = "", lastname = "", login = "", email = "", domain = "", zone = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageno } }), Encoding.UTF8, "application/json");
                 System.Net.Http.HttpResponseMessage response = await client.PostAsync("api/user/search", queryString);
 
                 ////Make sure it return 200 code
@@ -204,7 +203,7 @@ namespace Faxapp
             bool hasMorePage = true;
             while (hasMorePage)
             {
-                StringContent queryString = new(JsonConvert.SerializeObject(new { addrBookID, searchType = "FAX", searchQuery = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageNo } }).ToString(), Encoding.UTF8, "application/json");
+                StringContent queryString = new(JsonConvert.SerializeObject(new { addrBookID, searchType = "FAX", searchQuery = "", pagination = new { requestToken = "", nItems = 200, pageNo = pageNo } }), Encoding.UTF8, "application/json");
                 System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/contact");
                 // What to send
                 request.Content = queryString;
@@ -231,14 +230,14 @@ namespace Faxapp
             return mfpContacts;
         }
 
-        private static int GetAddressID(string userName, string addressBook)
+        private static int GetAddressBookID(string userName, string addressBookName)
         {
-            string json = JsonConvert.SerializeObject(new { addrBookName = addressBook, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } }).ToString();
+            string json = JsonConvert.SerializeObject(new { addrBookName = addressBookName, login = userName, pagination = new { requestToken = "", nItems = 200, pageNo = 1 } });
 
             System.Net.Http.HttpRequestMessage request = new(System.Net.Http.HttpMethod.Post, "api/mfp/addressbook");
-            StringContent sc = new(json, Encoding.UTF8, "application/json");
+            StringContent queryString = new(json, Encoding.UTF8, "application/json");
             // What to send
-            request.Content = sc;
+            request.Content = queryString;
             System.Net.Http.HttpResponseMessage response = client.Send(request);
             ////Make sure it return 200 code
             response.EnsureSuccessStatusCode();
@@ -249,8 +248,8 @@ namespace Faxapp
         //method to exectue to get address book
         public static void GetAddressBook(Faxapp.ContactSettings contactSettings)
         {
-            string senderEmailAddress = contactSettings.ownerEmailAddress;
-            string userName = UserSearch(senderEmailAddress).Result;
+            string ownerEmailAddress = contactSettings.ownerEmailAddress;
+            string userName = UserSearch(ownerEmailAddress).Result;
             if (userName == "Error")
             {
                 Console.WriteLine("{\n\"code\": 1,\n\"message\": \"Unable to locate the user.\"\n}");
@@ -262,9 +261,9 @@ namespace Faxapp
             List<object> mfpContacts = new();
             // The address book is looked up by the fixed name "Domain" for the user that was
             // found.
-            mfpContacts = updateMFPContacts(GetAddressID(userName, "Domain"), mfpContacts);
+            mfpContacts = updateMFPContacts(GetAddressBookID(userName, "Domain"), mfpContacts);
 
-            Console.WriteLine(JsonConvert.SerializeObject(mfpContacts, Newtonsoft.Json.Formatting.Indented).ToString());
+            Console.WriteLine(JsonConvert.SerializeObject(mfpContacts, Newtonsoft.Json.Formatting.Indented));
         }
     }
 }
