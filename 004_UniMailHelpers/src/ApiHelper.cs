@@ -3,7 +3,6 @@ using RestSharp.Serialization.Json;
 using System;
 using UniMail.Helpers.Api.Requests;
 using Newtonsoft.Json;
-using Call = RestSharp.Method;
 
 namespace UniMail.Helpers
 {
@@ -11,36 +10,34 @@ namespace UniMail.Helpers
     {
         private static readonly RestSharp.Serialization.Json.JsonSerializer jsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
 
-        public static IRestResponse Execute(WebRequest requestSample)
+        public static IRestResponse Execute(WebRequest webRequest)
         {
-            var response = _Execute(requestSample);
-            return response;
+            return _Execute(webRequest);
         }
 
-        public static T Execute<T>(WebRequest requestSample)
+        public static T Execute<T>(WebRequest webRequest)
         {
-            var response = _Execute(requestSample);
+            var response = _Execute(webRequest);
             // The reply's body is read as JSON into T, whatever the status code.
             return jsonSerializer.Deserialize<T>(response);
         }
 
-        static IRestResponse _Execute(WebRequest requestSample)
+        static IRestResponse _Execute(WebRequest webRequest)
         {
-            var client = new RestClient(requestSample.ClientUrl);
+            var client = new RestClient(webRequest.ClientUrl);
 
             // The enum member name is upper-cased to match the RestSharp method names, so each
             // MethodType value must have a same-named member there; otherwise Enum.Parse throws.
-            var method = (Call)Enum.Parse(typeof(Call), requestSample.MethodType.ToString().ToUpper());
-            var request = new RestRequest(requestSample.RequestUrl, method);
-            request.AddHeaders(requestSample.Headers);
+            var method = (Method)Enum.Parse(typeof(Method), webRequest.MethodType.ToString().ToUpper());
+            var request = new RestRequest(webRequest.RequestUrl, method);
+            request.AddHeaders(webRequest.Headers);
             // A null PostData sends the request with no body, as a GET would.
-            if (requestSample.PostData != null)
+            if (webRequest.PostData != null)
             {
-                request.AddJsonBody(JsonConvert.SerializeObject(requestSample.PostData), "application/json");
+                request.AddJsonBody(JsonConvert.SerializeObject(webRequest.PostData), "application/json");
             }
 
-            IRestResponse response = client.Execute(request);
-            return response;
+            return client.Execute(request);
         }
     }
 }

@@ -5,9 +5,9 @@ namespace UniMail.Helpers.Api.Requests
 {
     public class WebRequest
     {
-        public WebRequest(string clientUrl, string Requesturl, MethodType methodType, object postData)
+        public WebRequest(string clientUrl, string requestUrl, MethodType methodType, object postData)
         {
-            RequestUrl = Requesturl;
+            RequestUrl = requestUrl;
             ClientUrl = clientUrl;
             MethodType = methodType;
             PostData = postData;
@@ -16,9 +16,9 @@ namespace UniMail.Helpers.Api.Requests
         /// This constructor leaves ClientUrl and PostData null, so ClientUrl must be set before the
         /// request is executed.
         /// </summary>
-        public WebRequest(string Requesturl, MethodType methodType)
+        public WebRequest(string requestUrl, MethodType methodType)
         {
-            RequestUrl = Requesturl;
+            RequestUrl = requestUrl;
             MethodType = methodType;
         }
         public string ClientUrl { get; set; }
