@@ -31,12 +31,12 @@ namespace UniMail.Providers
         ActionResponce CreateUser(UserDetails user);
 
         // Update a user.
-        ActionResponce UpdateUser(global::UniMail.Security.User user, string userId, UserUpdate users);
+        ActionResponce UpdateUser(global::UniMail.Security.User user, string userId, UserUpdate userUpdate);
         /// <summary>
         /// Overloads without a userId act on the user passed in, where the others take the target
         /// user's ID separately.
         /// </summary>
-        ActionResponce UpdateUser(global::UniMail.Security.User user, UserUpdate users);
+        ActionResponce UpdateUser(global::UniMail.Security.User user, UserUpdate userUpdate);
 
         // Delete a user.
         UserDelete DeleteUser(global::UniMail.Security.User user, string userId);

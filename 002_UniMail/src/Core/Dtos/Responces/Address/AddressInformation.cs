@@ -60,22 +60,22 @@ namespace UniMail.Core.Dtos.Responces.Address
         /// Copies every field into a new instance; tags and the object fields are shared
         /// references, not deep copies. It ignores this and reads only obj.
         /// </summary>
-        public AddressInformation Convert(AddressInformation obj)
+        public AddressInformation Convert(AddressInformation source)
         {
             return new AddressInformation
             {
-                success = obj.success,
-                id = obj.id,
-                name = obj.name,
-                address = obj.address,
-                user = obj.user,
-                tags = obj.tags,
-                metaData = obj.metaData,
-                internalData = obj.internalData,
-                main = obj.main,
-                created = obj.created,
-                code = obj.code,
-                error = obj.error
+                success = source.success,
+                id = source.id,
+                name = source.name,
+                address = source.address,
+                user = source.user,
+                tags = source.tags,
+                metaData = source.metaData,
+                internalData = source.internalData,
+                main = source.main,
+                created = source.created,
+                code = source.code,
+                error = source.error
             };
         }
     }
