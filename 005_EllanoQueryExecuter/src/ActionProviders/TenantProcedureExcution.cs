@@ -125,8 +125,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             // Narrows the shared request to one procedure by version guid, so this request is
             // changed in place.
             srequest.Filter(Exp.Eq(TenantProcedure.Property.VersionGuid.ToString(), VersionGuid));
-            SelectResponse<TenantProcedure> response = GetSingle<TenantProcedure>(srequest);
-            return response;
+            return GetSingle<TenantProcedure>(srequest);
         }
         public DataTable ExecuteScalar(string db)
         {
@@ -159,7 +158,7 @@ namespace Ellano.QueryExecuter.ActionProviders
                 {
                     conn.Open();
                     NpgsqlCommand command = new NpgsqlCommand(Query, conn);
-                    int i = command.ExecuteNonQuery();
+                    command.ExecuteNonQuery();
                     // Overwritten each time a database succeeds, so it only holds the last finish
                     // time.
                     endTime = DateTime.Now;
