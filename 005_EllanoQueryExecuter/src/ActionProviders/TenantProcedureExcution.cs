@@ -145,15 +145,15 @@ namespace Ellano.QueryExecuter.ActionProviders
         }
         public Dictionary<string, object> ExecuteNonqueryquery(ActionRequest request, List<string> dbs, DateTime StartDate)
         {
-            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            Dictionary<string, object> result = new Dictionary<string, object>();
             Dictionary<string, object> dbandmessage = new Dictionary<string, object>();
             DateTime endTime = new DateTime();
             List<string> completeddbs = new List<string>();
             // Each database uses its own connection, so one failure does not stop the others.
-            foreach (string d in dbs)
+            foreach (string db in dbs)
             {
-                string dconnectionstring = Connectionstring.Replace("{{DB}}", d);
-                NpgsqlConnection conn = new NpgsqlConnection(dconnectionstring);
+                string dbconnectionstring = Connectionstring.Replace("{{DB}}", db);
+                NpgsqlConnection conn = new NpgsqlConnection(dbconnectionstring);
                 try
                 {
                     conn.Open();
@@ -163,7 +163,7 @@ namespace Ellano.QueryExecuter.ActionProviders
                     // time.
                     endTime = DateTime.Now;
                     conn.Close();
-                    completeddbs.Add(d);
+                    completeddbs.Add(db);
                 }
                 catch (Exception e)
                 {
@@ -171,19 +171,19 @@ namespace Ellano.QueryExecuter.ActionProviders
                     conn.Close();
                     // A duplicate name in dbs would throw here, because Add does not replace an
                     // existing key.
-                    dbandmessage.Add(d, message);
+                    dbandmessage.Add(db, message);
                     // Each failure is also stored through the error form so it outlives this call.
-                    SaveQueryExecuterError(request, d, message);
+                    SaveQueryExecuterError(request, db, message);
                 }
             }
-            dictionary.Add("completeddbs", completeddbs);
-            dictionary.Add("faileddbs", dbandmessage);
-            return dictionary;
+            result.Add("completeddbs", completeddbs);
+            result.Add("faileddbs", dbandmessage);
+            return result;
         }
         public Dictionary<string, object> finalmethod(ActionRequest request,bool iscommon,TenantProcedure TenantInfo)
         {
             string postgres = "postgres";
-            Dictionary<string, object> dbandmessage = new Dictionary<string, object>();
+            Dictionary<string, object> result = new Dictionary<string, object>();
             List<string> tenantdbs = new List<string>();
             List<string> commondbs = new List<string>();
             if(postgres != null)
@@ -214,8 +214,8 @@ namespace Ellano.QueryExecuter.ActionProviders
                         ICommonManager commonManager = Dependency.DependencyConfig.Resolve<ICommonManager>();
                         // A new request with only the caller's identity, so the procedure filter
                         // set earlier is not carried over.
-                        ActionRequest request1 = new ActionRequest { Identity = request.Identity };
-                        SelectRequest srequest = SelectRequest.FromRequest(request1);
+                        ActionRequest identityRequest = new ActionRequest { Identity = request.Identity };
+                        SelectRequest srequest = SelectRequest.FromRequest(identityRequest);
                         srequest.IsCommonRequest = true;
                         Exp filter = srequest.Filter();
 
@@ -246,12 +246,12 @@ namespace Ellano.QueryExecuter.ActionProviders
                     dbstoexute = iscommon ? commondbs : tenantdbs;
 
                     // The start time is passed here but is not used.
-                    dbandmessage = ExecuteNonqueryquery(request, dbstoexute, DateTime.Now);
+                    result = ExecuteNonqueryquery(request, dbstoexute, DateTime.Now);
                 }
             }
 
 
-            return dbandmessage;
+            return result;
         }
 
 
@@ -264,7 +264,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             // The form is looked up by this fixed name; when it is missing or its id is 0, nothing
             // is saved.
             SelectResponse<Form> formResponse = formManager.GetForm(srequest, "Ellano_Platform_Apps_TenantProcedure_App_TenantProcedure_CreateQueryExecutionForm");
-            dynamic values = null;
+            dynamic saveResponse = null;
             dynamic vals = new ExpandoObject();
             if (formResponse.Result != null)
             {
@@ -277,13 +277,13 @@ namespace Ellano.QueryExecuter.ActionProviders
             if (formResponse.Result != null && formResponse.Result.FormId != 0)
             {
                 ActionRequest actionRequest = new ActionRequest { Identity = request.Identity };
-                values = formManager.SaveDynForm(actionRequest, formResponse.Result.FormId,vals);
+                saveResponse = formManager.SaveDynForm(actionRequest, formResponse.Result.FormId,vals);
                 
                 
             }
-            if (values != null && values.Status == ResponseStatus.Failed)
+            if (saveResponse != null && saveResponse.Status == ResponseStatus.Failed)
             {
-                return ActionResponse.CreateErrorResponse("417", values.Message.ToString());
+                return ActionResponse.CreateErrorResponse("417", saveResponse.Message.ToString());
             }
 
             return ActionResponse.CreateSuccessResponse("Saved Successfully.");
