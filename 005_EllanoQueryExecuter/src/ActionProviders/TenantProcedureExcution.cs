@@ -66,7 +66,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             }
         }
         /// <summary>
-        /// Filled by ExecuteScalar; ExecuteNonqueryquery relies on it, so it must run first.
+        /// Filled by ListDatabases; ExecuteNonqueryquery relies on it, so it must run first.
         /// </summary>
         public string Connectionstring { get; set; }
         public string defaultquery
@@ -101,11 +101,11 @@ namespace Ellano.QueryExecuter.ActionProviders
                     ProcedureAppId = response.Result.ProcedureAppId;
                     if (response.Result.ExecutionType == 2) // common
                     {
-                        finalmethod(request, true,null);
+                        ExecuteOnDatabases(request, true,null);
                     }
                     else if (response.Result.ExecutionType == 3) // tenant
                     {
-                        finalmethod(request, false, response.Result);
+                        ExecuteOnDatabases(request, false, response.Result);
 
                     }
                 }
@@ -127,7 +127,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             srequest.Filter(Exp.Eq(TenantProcedure.Property.VersionGuid.ToString(), VersionGuid));
             return GetSingle<TenantProcedure>(srequest);
         }
-        public DataTable ExecuteScalar(string db)
+        public DataTable ListDatabases(string db)
         {
             // Settings are reread from the JSON file on every call.
             var builder = new ConfigurationBuilder().AddJsonFile(@"appsettings.json");
@@ -180,7 +180,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             result.Add("faileddbs", dbandmessage);
             return result;
         }
-        public Dictionary<string, object> finalmethod(ActionRequest request,bool iscommon,TenantProcedure TenantInfo)
+        public Dictionary<string, object> ExecuteOnDatabases(ActionRequest request,bool iscommon,TenantProcedure TenantInfo)
         {
             string postgres = "postgres";
             Dictionary<string, object> result = new Dictionary<string, object>();
@@ -189,7 +189,7 @@ namespace Ellano.QueryExecuter.ActionProviders
             if(postgres != null)
             {
                 // Connects to the postgres maintenance database only to list the other databases.
-                DataTable dbs = ExecuteScalar(postgres);
+                DataTable dbs = ListDatabases(postgres);
                 if(dbs.Rows.Count>0)
                 {
                     List<string> dbstoexute;
