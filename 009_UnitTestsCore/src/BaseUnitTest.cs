@@ -68,8 +68,7 @@ namespace UnitTests.Core
             }
 
            // The lookup is always for tenant 1.
-           var identity = IdentityRegistry.GetIdentityByStaticSessionandTenantid(sessionid, 1);
-            return identity;
+            return IdentityRegistry.GetIdentityByStaticSessionandTenantid(sessionid, 1);
         }
 
         private AppIdentity BuildIdentity(string sessionid)
@@ -87,8 +86,7 @@ namespace UnitTests.Core
             {
               sessionid = "<static-session-id>";
             }
-           var identity = IdentityRegistry.GetIdentityByStaticSessionandTenantid(sessionid, 1);
-            return identity;
+            return IdentityRegistry.GetIdentityByStaticSessionandTenantid(sessionid, 1);
         }
 
         private AppIdentity BuildSalesPersonIdentity(string sessionid)
@@ -179,8 +177,7 @@ namespace UnitTests.Core
             // Permission is evaluated by the inherited BaseManager logic through this bare
             // subclass.
             var manager = new BaseUnitTestManager();
-            var permission = manager.CheckPermission(selectrequest);
-            return permission;
+            return manager.CheckPermission(selectrequest);
         }
     }
 
