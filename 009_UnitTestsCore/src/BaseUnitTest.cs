@@ -22,7 +22,7 @@ namespace UnitTests.Core
         private static AppIdentity _adminIdentity;
         private static AppIdentity _hrIdentity;
         private static AppIdentity _Identity;
-        private static bool _initialize;
+        private static bool _initialized;
 
         public AppIdentity GetAdminIdentity(string sessionid)
         {
@@ -47,16 +47,16 @@ namespace UnitTests.Core
         {
             // Registration runs once per process. Any later build reuses the container and
             // databases already set up.
-            if (!_initialize)
+            if (!_initialized)
             {
                 Initialize();
             }
 
-            var AppIdentity = new AppIdentity("",0);
+            var emptyIdentity = new AppIdentity("",0);
            
             var selectrequest = new SelectRequest()
             {
-                Identity = AppIdentity
+                Identity = emptyIdentity
             };
 
 
@@ -73,14 +73,14 @@ namespace UnitTests.Core
 
         private AppIdentity BuildIdentity(string sessionid)
         {
-            if (!_initialize)
+            if (!_initialized)
             {
                 Initialize();
             }
-            var AppIdentity = new AppIdentity("", 0);
+            var emptyIdentity = new AppIdentity("", 0);
             var selectrequest = new SelectRequest()
             {
-                Identity = AppIdentity
+                Identity = emptyIdentity
             };
             if (sessionid == null)
             {
@@ -109,9 +109,9 @@ namespace UnitTests.Core
         private bool Initialize()
         {
             var commonDb = "0";
-            var commonLogDb = "1";
+            var tenantDb = "1";
             var commondbConnString = "server=localhost;port=5432;Database=common_410;User id=postgres;Password=<password>";
-            var sampleConnString = "server=localhost;port=5432;Database=tenant_410;User id=postgres;Password=<password>";
+            var tenantdbConnString = "server=localhost;port=5432;Database=tenant_410;User id=postgres;Password=<password>";
             var container = DependencyConfig.GetContainer();
             DependencyConfig.Register();
 
@@ -128,15 +128,15 @@ namespace UnitTests.Core
             container.RegisterType<IDbContext, DbContext>();
 
             DbRegistry.RegisterDatabase(commonDb, commondbConnString);
-           DbRegistry.RegisterDatabase(commonLogDb, sampleConnString);
+           DbRegistry.RegisterDatabase(tenantDb, tenantdbConnString);
 
             var dbContext = DependencyConfig.Resolve<IDbContext>();
 
             // The flag is set only after every step above has finished. If any step throws, the
             // next build runs registration again from the start.
-            _initialize = true;
+            _initialized = true;
 
-            return _initialize;
+            return _initialized;
         }
         /// <summary>
         /// An empty or null form id, or a key that finds no form, still returns success without
