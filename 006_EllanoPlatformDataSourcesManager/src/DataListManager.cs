@@ -56,7 +56,7 @@ namespace Ellano.Platform.DataSources.Managers
 			}
 			else
 			{
-				DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList();
+				DataSources.Requests.DataList dataListRequest = new DataSources.Requests.DataList();
 				List<DataSources.Requests.DataListColumn> dataListColumns = new List<DataSources.Requests.DataListColumn>();
 				if (dataList.DataListColumns != null)
 				{
@@ -65,29 +65,29 @@ namespace Ellano.Platform.DataSources.Managers
 						dataListColumns.Add(dataListColumn);
 					}
 				}
-				dataList1.ContactColumns = dataList.ContactColumns;
-				dataList1.DataListName = dataList.DataListName;
-				dataList1.DataListTypeId = dataList.DataListType;
-				dataList1.UniqueId = dataList.UniqueId.ToString();
+				dataListRequest.ContactColumns = dataList.ContactColumns;
+				dataListRequest.DataListName = dataList.DataListName;
+				dataListRequest.DataListTypeId = dataList.DataListType;
+				dataListRequest.UniqueId = dataList.UniqueId.ToString();
 				SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-				dataList1.DataSourceId = dataList.DataSourceId;
-				dataList1.QueryString = dataList.QueryString;
-				dataList1.StartingDate = dataList.StartingDate;
-				dataList1.TenureType = dataList.TenureType;
-				dataList1.TenureValue = Convert.ToInt32(dataList.TenureValue);
-				dataList1.TenureTypeId = dataList.TenureTypeId;
-				dataList1.StoredProcedureName = dataList.StoredProcedureName;
-				dataList1.NextRunDate = dataList.NextRunDate;
-				dataList1.Scheduler = dataList.Scheduler;
-				dataList1.DataListColumns = dataListColumns;
-				SelectResponse<DataList> dataList2 = GetDataList(selectRequest, dataList1.UniqueId);
-				if (dataList2.Result != null)
+				dataListRequest.DataSourceId = dataList.DataSourceId;
+				dataListRequest.QueryString = dataList.QueryString;
+				dataListRequest.StartingDate = dataList.StartingDate;
+				dataListRequest.TenureType = dataList.TenureType;
+				dataListRequest.TenureValue = Convert.ToInt32(dataList.TenureValue);
+				dataListRequest.TenureTypeId = dataList.TenureTypeId;
+				dataListRequest.StoredProcedureName = dataList.StoredProcedureName;
+				dataListRequest.NextRunDate = dataList.NextRunDate;
+				dataListRequest.Scheduler = dataList.Scheduler;
+				dataListRequest.DataListColumns = dataListColumns;
+				SelectResponse<DataList> existingDataList = GetDataList(selectRequest, dataListRequest.UniqueId);
+				if (existingDataList.Result != null)
 				{
-					dataList1.DataListId = dataList2.Result.DataListId;
+					dataListRequest.DataListId = existingDataList.Result.DataListId;
 				}
-				dataList1.FlatTableName = dataList.FlatTableName;
-				dataList1.QueryTypeId = (int)dataList.QueryType;
-				result = SaveDataList(actionRequest, dataList1);
+				dataListRequest.FlatTableName = dataList.FlatTableName;
+				dataListRequest.QueryTypeId = (int)dataList.QueryType;
+				result = SaveDataList(actionRequest, dataListRequest);
 			}
 			return (ActionResponse<DataList>)result;
 		}
@@ -95,7 +95,7 @@ namespace Ellano.Platform.DataSources.Managers
 		public Ellano.Platform.DataSources.Providers.DataList ExportDataList(SelectRequest srequest, long DataListId)
 		{
 			SelectResponse<DataList> dataList = GetDataList(srequest, DataListId);
-			Ellano.Platform.DataSources.Providers.DataList dataList1 = new Ellano.Platform.DataSources.Providers.DataList()
+			Ellano.Platform.DataSources.Providers.DataList exportedDataList = new Ellano.Platform.DataSources.Providers.DataList()
 			{
 				DataListName = dataList.Result.DataListName,
 				DataListType = dataList.Result.DataListTypeId,
@@ -120,12 +120,12 @@ namespace Ellano.Platform.DataSources.Managers
 				ProviderClass = dataList.Result.ProviderClass
 			};
 			SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(SelectRequest.FromRequest(srequest), DataListId);
-			List<DataSources.Requests.DataListColumn> dataListColumns1 = new List<DataSources.Requests.DataListColumn>();
+			List<DataSources.Requests.DataListColumn> exportedColumns = new List<DataSources.Requests.DataListColumn>();
 			if (dataListColumns.Result.Count > 0)
 			{
 				foreach (DataListColumn result in dataListColumns.Result)
 				{
-					dataListColumns1.Add(new DataSources.Requests.DataListColumn()
+					exportedColumns.Add(new DataSources.Requests.DataListColumn()
 					{
 						ColumnName = result.ColumnName,
 						AliasName = result.AliasName,
@@ -133,9 +133,9 @@ namespace Ellano.Platform.DataSources.Managers
 						DataListId = result.DataListId
 					});
 				}
-				dataList1.DataListColumns = dataListColumns1;
+				exportedDataList.DataListColumns = exportedColumns;
 			}
-			return dataList1;
+			return exportedDataList;
 		}
 
 		[SelectMethod(ApiName = "get datalist by id", AppName = "platform", Description = "Get the datalist info by id", UniqueName = "ellano_datasources_datalists_getbyid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", HasIdValue = true)]
@@ -175,7 +175,7 @@ namespace Ellano.Platform.DataSources.Managers
 				List<Option> options = new List<Option>();
 				if (dataLists.Result.Count > 0)
 				{
-					options = dataLists.Result.Select<DataList, Option>(obj => new Option(obj.DataListName, obj.DataListId.ToString())).ToList<Option>();
+					options = dataLists.Result.Select<DataList, Option>(list => new Option(list.DataListName, list.DataListId.ToString())).ToList<Option>();
 				}
 				else
 				{
@@ -238,8 +238,8 @@ namespace Ellano.Platform.DataSources.Managers
 		{
 			Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] { Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId, Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId };
 			Exp exp = Exp.Eq(uniqueId[0].ToString(), UniqueId) & Exp.Eq(uniqueId[1].ToString(), DataSourceProviderId);
-			Exp exp1 = request.Filter();
-			exp = (exp1 == null ? exp : exp & exp1);
+			Exp filter = request.Filter();
+			exp = (filter == null ? exp : exp & filter);
 			request.Filter(exp);
 			return base.GetSingle<SourceSettingOption>(request);
 		}
@@ -292,20 +292,20 @@ namespace Ellano.Platform.DataSources.Managers
 		[ActionMethod(ApiName = "refresh datalists", AppName = "platform", Description = "Refresh DataList Providers", UniqueName = "ellano_datasources_datalists_refresh", MethodName = "refreshdatalists", ModuleName = "datasources", PackageName = "ellano")]
 		public ActionResponse RefreshDataLists(ActionRequest request)
 		{
-			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
-			foreach (Type type1 in type)
+			IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type providerType in providerTypes)
 			{
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(providerType, true);
 					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
 					long dataListId = (long)0;
 					if (dataList.Result != null)
 					{
 						dataListId = dataList.Result.DataListId;
 					}
-					DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList()
+					DataSources.Requests.DataList dataListRequest = new DataSources.Requests.DataList()
 					{
 						DataListId = dataListId,
 						UniqueId = instance.UniqueKey.ToString(),
@@ -323,7 +323,7 @@ namespace Ellano.Platform.DataSources.Managers
 						StartingDate = new DateTime(),
 						DataSourceId = (long)(int)instance.DataSource
 					};
-					ActionResponse<DataList> actionResponse = SaveDataList(request, dataList1);
+					ActionResponse<DataList> actionResponse = SaveDataList(request, dataListRequest);
 					if (requestTransaction.StartedLocal)
 					{
 						request.CommitTransaction(false);
@@ -335,13 +335,13 @@ namespace Ellano.Platform.DataSources.Managers
 
 		public ActionResponse RefreshDataLists_old(ActionRequest request)
 		{
-			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
-			foreach (Type type1 in type)
+			IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type providerType in providerTypes)
 			{
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(providerType, true);
 					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
 					DataListEntity dataListEntity = null;
 					if (dataList.Result == null)
@@ -390,15 +390,15 @@ namespace Ellano.Platform.DataSources.Managers
 			ActionResponse<DataSourceProvider> actionResponse;
 			try
 			{
-				IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataSourceProvider>(true);
+				IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataSourceProvider>(true);
 				DataSourceProviderEntity sourceProviderEntity = new DataSourceProviderEntity();
-				ActionResponse<DataSourceProviderEntity> actionResponse1 = new ActionResponse<DataSourceProviderEntity>();
+				ActionResponse<DataSourceProviderEntity> providerResponse = new ActionResponse<DataSourceProviderEntity>();
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					foreach (Type type1 in type)
+					foreach (Type providerType in providerTypes)
 					{
-						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(type1, true);
+						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(providerType, true);
 						SelectResponse<DataSourceProvider> dataSourceProvider = GetDataSourceProvider(SelectRequest.FromRequest(selectRequest), instance.UniqueId.ToString());
 						if (dataSourceProvider.Result == null)
 						{
@@ -421,7 +421,7 @@ namespace Ellano.Platform.DataSources.Managers
 						sourceProviderEntity.ProviderClass = instance.ClassPackage.ToString();
 						sourceProviderEntity.ProviderType = instance.ProviderType.ToString();
 						sourceProviderEntity.DataSourceProviderName = instance.DataSourceProviderName;
-						actionResponse1 = BaseManager._repository.Save<DataSourceProviderEntity>(request, sourceProviderEntity);
+						providerResponse = BaseManager._repository.Save<DataSourceProviderEntity>(request, sourceProviderEntity);
 						if (instance.Options != null)
 						{
 							SourceSettingOptionsEntity sourceSettingOptionsEntity = new SourceSettingOptionsEntity();
@@ -431,7 +431,7 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									SelectRequest optionRequest = SelectRequest.FromRequest(selectRequest);
 									optionRequest.Filter(Exp.Eq(SourceSettingOption.Property.Value.ToString(), value.ToString()));
-									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(optionRequest, option.UniqueId.ToString(), actionResponse1.Result.__Id);
+									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(optionRequest, option.UniqueId.ToString(), providerResponse.Result.__Id);
 									if (selectResponse.Result == null)
 									{
 										AppIdentity appIdentity = selectRequest.Identity;
@@ -452,21 +452,21 @@ namespace Ellano.Platform.DataSources.Managers
 									sourceSettingOptionsEntity.UniqueId = option.UniqueId.ToString();
 									sourceSettingOptionsEntity.Value = value.ToString();
 									sourceSettingOptionsEntity.SettingName = option.SettingName;
-									sourceSettingOptionsEntity.DataSourceProviderId = actionResponse1.Result.__Id;
+									sourceSettingOptionsEntity.DataSourceProviderId = providerResponse.Result.__Id;
 									ActionResponse<SourceSettingOptionsEntity> actionResponse2 = BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
 								}
 							}
 						}
 					}
-					if (actionResponse1.Status == ResponseStatus.Success)
+					if (providerResponse.Status == ResponseStatus.Success)
 					{
-						sourceProviderEntity = actionResponse1.Result;
-						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
+						sourceProviderEntity = providerResponse.Result;
+						SelectResponse<DataSourceProvider> savedProvider = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
 						if (requestTransaction.StartedLocal)
 						{
 							request.CommitTransaction();
 						}
-						actionResponse = ActionResponse<DataSourceProvider>.CreateSuccessResponse("DataSourceProviders Refreshed Successfuly", dataSourceProvider1.Result);
+						actionResponse = ActionResponse<DataSourceProvider>.CreateSuccessResponse("DataSourceProviders Refreshed Successfuly", savedProvider.Result);
 					}
 					else
 					{
@@ -491,8 +491,8 @@ namespace Ellano.Platform.DataSources.Managers
 			ActionResponse<DataList> actionResponse;
 			try
 			{
-				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
-				SelectResponse<DataList> dataList1 = new SelectResponse<DataList>();
+				IDocTypeManager docTypeManager = DependencyConfig.Resolve<IDocTypeManager>();
+				SelectResponse<DataList> savedDataList = new SelectResponse<DataList>();
 				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
 				{
 					DataListEntity dataListEntity = new DataListEntity();
@@ -511,23 +511,23 @@ namespace Ellano.Platform.DataSources.Managers
 						dataListEntity.__IsNewEntity = false;
 						dataListEntity.__Id = dataListEntity.__Id;
 					}
-					string str = "";
-					string str1 = "";
-					string lower = dataList.QueryString?.ToLower();
-					if (!string.IsNullOrEmpty(lower))
+					string columnString = "";
+					string replaceQueryString = "";
+					string lowerQuery = dataList.QueryString?.ToLower();
+					if (!string.IsNullOrEmpty(lowerQuery))
 					{
-						string str2 = "select";
-						string str3 = "from ";
-						int length = lower.IndexOf(str2) + str2.Length;
-						int num = lower.IndexOf(str3);
-						if (num <= -1)
+						string selectKeyword = "select";
+						string fromKeyword = "from ";
+						int columnsStart = lowerQuery.IndexOf(selectKeyword) + selectKeyword.Length;
+						int fromIndex = lowerQuery.IndexOf(fromKeyword);
+						if (fromIndex <= -1)
 						{
 							ActionResponse<DataList> actionResponse1 = ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
 							return actionResponse1;
 						}
-						string str4 = lower.Substring(num + str3.Length);
-						str = lower.Substring(length, num - length);
-						str1 = string.Concat(str2, " {{columns}} ", str3, str4);
+						string afterFrom = lowerQuery.Substring(fromIndex + fromKeyword.Length);
+						columnString = lowerQuery.Substring(columnsStart, fromIndex - columnsStart);
+						replaceQueryString = string.Concat(selectKeyword, " {{columns}} ", fromKeyword, afterFrom);
 					}
 					dataList.UniqueId = string.IsNullOrEmpty(dataList.UniqueId) ? string.Concat("ellano_", dataList.DataListName) : dataList.UniqueId;
 					dataListEntity.DataListName = dataList.DataListName;
@@ -535,8 +535,8 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.UniqueId = dataList.UniqueId;
 					dataListEntity.DataSourceId = dataList.DataSourceId;
 					dataListEntity.QueryString = dataList.QueryString;
-					dataListEntity.ColumnString = str;
-					dataListEntity.ReplaceQueryString = str1;
+					dataListEntity.ColumnString = columnString;
+					dataListEntity.ReplaceQueryString = replaceQueryString;
 					dataListEntity.QueryTypeId = dataList.QueryTypeId;
 					dataListEntity.SearchColumns = dataList.SearchColumns;
 					dataListEntity.Parameters = dataList.Parameters;
@@ -556,10 +556,10 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.NextRunDate = (!dataList.NextRunDate.HasValue ? new DateTime?(default(DateTime)) : dataList.NextRunDate);
 					dataListEntity.FlatTableName = dataList.FlatTableName;
 					dataListEntity.IsFlatTable = dataList.IsFlatTable;
-					ActionResponse<DataListEntity> actionResponse2 = BaseManager._repository.Save<DataListEntity>(actionRequest, dataListEntity);
-					if (!string.IsNullOrEmpty(str))
+					ActionResponse<DataListEntity> entityResponse = BaseManager._repository.Save<DataListEntity>(actionRequest, dataListEntity);
+					if (!string.IsNullOrEmpty(columnString))
 					{
-						UpdateDataListColumns(actionRequest, actionResponse2.Result.__Id, dataList.QueryString, str);
+						UpdateDataListColumns(actionRequest, entityResponse.Result.__Id, dataList.QueryString, columnString);
 					}
 					if (dataList.QueryTypeId == 1 && dataList.QueryRequest != null)
 					{
@@ -572,7 +572,7 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									DocTypeId = docTable.DocTypeId,
 									AliasName = docTable.AliasName,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
 								ActionResponse<DataListColumn> actionResponse3 = _SaveDataListTable(actionRequest, dataListTable);
 							}
@@ -581,31 +581,31 @@ namespace Ellano.Platform.DataSources.Managers
 						{
 							foreach (DataListColumn docProperty in dataList.QueryRequest.DocProperties)
 							{
-								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> property = dependency.GetProperty(selectRequest, docProperty.DocPropertyId);
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> property = docTypeManager.GetProperty(selectRequest, docProperty.DocPropertyId);
 								DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
 								{
 									DocPropertyId = property.Result.DocPropertyId,
 									DocTypeId = property.Result.DocTypeId,
 									ColumnName = property.Result.PropTableName + "." + property.Result.DocPropertyName,
 									AliasName = property.Result.DocPropertyName,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, actionResponse2.Result.__Id, dataListColumn);
+								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, entityResponse.Result.__Id, dataListColumn);
 							}
 						}
 						if (dataList.QueryRequest.DataListJoins.Count > 0)
 						{
 							foreach (DataListJoin dataListJoin in dataList.QueryRequest.DataListJoins)
 							{
-								DataSources.Requests.DataListJoin dataListJoin1 = new DataSources.Requests.DataListJoin()
+								DataSources.Requests.DataListJoin joinRequest = new DataSources.Requests.DataListJoin()
 								{
 									DataListJoinId = dataListJoin.DataListJoinId,
 									LeftDocPropertyId = dataListJoin.LeftDocPropertyId,
 									RightDocPropertyId = dataListJoin.RightDocPropertyId,
 									JoinTypeId = dataListJoin.JoinTypeId,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<Ellano.Platform.DataSources.Infos.DataListJoin> actionResponse5 = _SaveDataListJoins(actionRequest, dataListJoin1);
+								ActionResponse<Ellano.Platform.DataSources.Infos.DataListJoin> actionResponse5 = _SaveDataListJoins(actionRequest, joinRequest);
 							}
 						}
 						if (dataList.QueryRequest.ConditionGroups.Count > 0)
@@ -622,7 +622,7 @@ namespace Ellano.Platform.DataSources.Managers
 										ConditionType = condition.ConditionType,
 										ConditionValue = condition.ConditionValue,
 										RelationalOperatorType = condition.RelationalOperatorType,
-										DataListId = actionResponse2.Result.__Id
+										DataListId = entityResponse.Result.__Id
 									};
 									dataListConditions.Add(dataListCondition);
 								}
@@ -631,7 +631,7 @@ namespace Ellano.Platform.DataSources.Managers
 									DataListConditionGroupId = conditionGroup.DataListConditionGroupId,
 									LogicalOperatorType = conditionGroup.LogicalOperatorType,
 									GroupId = conditionGroup.GroupId,
-									DataListId = actionResponse2.Result.__Id,
+									DataListId = entityResponse.Result.__Id,
 									Conditions = dataListConditions
 								};
 								ActionResponse<Ellano.Platform.DataSources.Infos.DataListConditionGroup> actionResponse6 = _SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
@@ -641,9 +641,9 @@ namespace Ellano.Platform.DataSources.Managers
 					if (dataList.DataListTypeId == 4)
 					{
 						IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
-						SelectRequest selectRequest1 = SelectRequest.FromRequest(actionRequest);
+						SelectRequest reportRequest = SelectRequest.FromRequest(actionRequest);
 						long reportId = (long)0;
-						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(selectRequest1, dataList.DataListName);
+						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(reportRequest, dataList.DataListName);
 						if (reportsByReportName.Result != null)
 						{
 							reportId = reportsByReportName.Result.ReportId;
@@ -667,9 +667,9 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						actionRequest.CommitTransaction();
 					}
-					dataList1 = GetDataList(selectRequest, actionResponse2.Result.__Id);
+					savedDataList = GetDataList(selectRequest, entityResponse.Result.__Id);
 				}
-				actionResponse = ActionResponse<DataList>.CreateSuccessResponse("DataList Saved Successfully", dataList1.Result);
+				actionResponse = ActionResponse<DataList>.CreateSuccessResponse("DataList Saved Successfully", savedDataList.Result);
 			}
 			catch (Exception exception)
 			{
@@ -975,7 +975,7 @@ namespace Ellano.Platform.DataSources.Managers
 		{
 			try
 			{
-				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
+				IDocTypeManager docTypeManager = DependencyConfig.Resolve<IDocTypeManager>();
 				SelectRequest selectRequest = SelectRequest.FromRequest(request);
 				string selectString = "select ";
 				string fromString = " from ";
@@ -1030,7 +1030,7 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									relationalOperator = " = ";
 								}
-								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = dependency.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = docTypeManager.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
 								if (conditionCount > 1)
 								{
 									conditionType = " " + (ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true) + " ";
@@ -1433,38 +1433,38 @@ namespace Ellano.Platform.DataSources.Managers
 				Identity = areuqest.Identity
 			};
 			SelectRequest selectRequest1 = selectRequest;
-			string str = string.Concat(Querystring, " limit 0");
-			DataTable dataTable = GetDataTable(selectRequest1, str, null);
+			string schemaQuery = string.Concat(Querystring, " limit 0");
+			DataTable dataTable = GetDataTable(selectRequest1, schemaQuery, null);
 			if (dataTable != null)
 			{
 				DataColumnCollection columns = dataTable.Columns;
 				for (int i = 0; i < columns.Count; i++)
 				{
-					string str1 = "";
-					string str2 = "as ";
+					string sourceColumn = "";
+					string aliasKeyword = "as ";
 					if (ColumnString.Contains("*"))
 					{
-						str1 = columns[i].ColumnName;
+						sourceColumn = columns[i].ColumnName;
 					}
 					else
 					{
 						string columnName = GetColumnName(ColumnString.ToLower(), columns[i].ColumnName);
-						if (columnName.LastIndexOf(str2) <= -1)
+						if (columnName.LastIndexOf(aliasKeyword) <= -1)
 						{
-							str1 = columnName;
+							sourceColumn = columnName;
 						}
 						else
 						{
-							str1 = columnName.Substring(0, columnName.LastIndexOf(str2)).Trim();
+							sourceColumn = columnName.Substring(0, columnName.LastIndexOf(aliasKeyword)).Trim();
 						}
 					}
-					if (!string.IsNullOrEmpty(str1))
+					if (!string.IsNullOrEmpty(sourceColumn))
 					{
 						int dataTypeId = GetDataTypeId(columns[i].DataType.Name.ToString());
 						DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
 						{
 							DataListId = DataListId,
-							ColumnName = str1.Trim(),
+							ColumnName = sourceColumn.Trim(),
 							AliasName = columns[i].ColumnName,
 							DataTypeId = dataTypeId
 						};
