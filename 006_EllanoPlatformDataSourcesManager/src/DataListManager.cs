@@ -49,7 +49,7 @@ namespace Ellano.Platform.DataSources.Managers
 
 		public ActionResponse<DataList> ImportDataList(ActionRequest actionRequest, Providers.DataList dataList)
 		{
-			object result;
+			ActionResponse<DataList> result;
 			if (dataList == null)
 			{
 				result = ActionResponse<DataList>.CreateErrorResponse("1", "Data list cannot be null");
@@ -89,7 +89,7 @@ namespace Ellano.Platform.DataSources.Managers
 				dataListRequest.QueryTypeId = (int)dataList.QueryType;
 				result = SaveDataList(actionRequest, dataListRequest);
 			}
-			return (ActionResponse<DataList>)result;
+			return result;
 		}
 
 		public Ellano.Platform.DataSources.Providers.DataList ExportDataList(SelectRequest srequest, long DataListId)
@@ -108,8 +108,8 @@ namespace Ellano.Platform.DataSources.Managers
 				StartingDate = dataList.Result.StartingDate,
 				TenureType = dataList.Result.TenureType,
 				TenureTypeId = dataList.Result.TenureTypeId,
-				TenureValue = (long)dataList.Result.TenureValue,
-				NextRunDate = new DateTime?(dataList.Result.NextRunDate),
+				TenureValue = dataList.Result.TenureValue,
+				NextRunDate = dataList.Result.NextRunDate,
 				StoredProcedureName = dataList.Result.StoredProcedureName,
 				FlatTableName = dataList.Result.FlatTableName,
 				IsFlatTable = dataList.Result.IsFlatTable,
@@ -141,8 +141,7 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datalist by id", AppName = "platform", Description = "Get the datalist info by id", UniqueName = "ellano_datasources_datalists_getbyid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", HasIdValue = true)]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, long Id)
 		{
-			Ellano.Platform.DataSources.Infos.DataList.Property[] property = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.__Id };
-			Exp exp = Exp.Eq(property[0].ToString(), Id);
+			Exp exp = Exp.Eq(Ellano.Platform.DataSources.Infos.DataList.Property.__Id.ToString(), Id);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
 		}
@@ -150,9 +149,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datalist by uniqueid", AppName = "platform", Description = "uniqueid(string) is required", UniqueName = "ellano_datasources_datalists_getbyuniqueid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", ParamName1 = "uniqueid")]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, string UniqueId)
 		{
-			Ellano.Platform.DataSources.Infos.DataList.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.UniqueId };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(uniqueId[0].ToString(), UniqueId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataList.Property.UniqueId.ToString(), UniqueId);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
 		}
@@ -165,9 +163,8 @@ namespace Ellano.Platform.DataSources.Managers
 			{
 				if (!string.IsNullOrEmpty(term) && term != "undefined")
 				{
-					Ellano.Platform.DataSources.Infos.DataList.Property[] dataListName = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.DataListName };
 					Exp exp = srequest.Filter();
-					exp = exp & Exp.Like(dataListName[0].ToString(), term);
+					exp = exp & Exp.Like(Ellano.Platform.DataSources.Infos.DataList.Property.DataListName.ToString(), term);
 					srequest.Filter(exp);
 				}
 				srequest.SetPaging(0, 10);
@@ -181,12 +178,11 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					options.Add(new Option("No Data found", "0"));
 				}
-				SelectResponse<List<Option>> selectResponse1 = new SelectResponse<List<Option>>()
+				selectResponse = new SelectResponse<List<Option>>()
 				{
 					Result = options,
-					TotalRecords = (long)options.Count
+					TotalRecords = options.Count
 				};
-				selectResponse = selectResponse1;
 			}
 			catch (Exception exception)
 			{
@@ -201,9 +197,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataSourceProvider> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] property = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.UniqueId };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.UniqueId.ToString(), UniqueId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
 			}
@@ -220,9 +215,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataSourceProvider> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] dataSourceProviderId = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.__Id };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(dataSourceProviderId[0].ToString(), DataSourceProviderId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.__Id.ToString(), DataSourceProviderId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
 			}
@@ -236,8 +230,7 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get setting option by uniqueid and providerid", AppName = "platform", Description = "uniqueid(string) and providerid is required", UniqueName = "ellano_datasources_settingoptions_getbyuniqueidandProviderId", MethodName = "settingoptions", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "uniqueid", ParamName2 = "providerid")]
 		public SelectResponse<SourceSettingOption> GetSourceSettingOptions(SelectRequest request, string UniqueId, long DataSourceProviderId)
 		{
-			Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] { Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId, Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId };
-			Exp exp = Exp.Eq(uniqueId[0].ToString(), UniqueId) & Exp.Eq(uniqueId[1].ToString(), DataSourceProviderId);
+			Exp exp = Exp.Eq(Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId.ToString(), UniqueId) & Exp.Eq(Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId.ToString(), DataSourceProviderId);
 			Exp filter = request.Filter();
 			exp = (filter == null ? exp : exp & filter);
 			request.Filter(exp);
@@ -250,9 +243,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.UniqueId };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.UniqueId.ToString(), UniqueId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
 			}
@@ -266,9 +258,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datasource by id", AppName = "platform", Description = "Get the datasource by id", UniqueName = "ellano_datasources_getbyid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano")]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> GetDataSource(SelectRequest request, long DataSourceId)
 		{
-			Ellano.Platform.DataSources.Infos.DataSource.Property[] dataSourceId = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.__Id };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(dataSourceId[0].ToString(), DataSourceId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.__Id.ToString(), DataSourceId);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
 		}
@@ -282,9 +273,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datasources by providerid", AppName = "platform", Description = "providerid is required", UniqueName = "ellano_datasources_datasources_getbyproviderid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "providerid")]
 		public SelectResponse<List<Ellano.Platform.DataSources.Infos.DataSource>> GetDataSourcesByProviderId(SelectRequest request, long dataSourceProviderId)
 		{
-			Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.DataSourceProviderId };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(property[0].ToString(), dataSourceProviderId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.DataSourceProviderId.ToString(), dataSourceProviderId);
 			request.Filter(exp);
 			return base.GetList<Ellano.Platform.DataSources.Infos.DataSource>(request);
 		}
@@ -300,7 +290,7 @@ namespace Ellano.Platform.DataSources.Managers
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
 					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(providerType, true);
 					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
-					long dataListId = (long)0;
+					long dataListId = 0;
 					if (dataList.Result != null)
 					{
 						dataListId = dataList.Result.DataListId;
@@ -319,11 +309,11 @@ namespace Ellano.Platform.DataSources.Managers
 						SortBy = instance.SortBy,
 						IsStoredProcedure = instance.IsStoredProcedure,
 						ProviderClass = instance.ClassPackage.ToString(),
-						NextRunDate = new DateTime?(new DateTime()),
+						NextRunDate = new DateTime(),
 						StartingDate = new DateTime(),
-						DataSourceId = (long)(int)instance.DataSource
+						DataSourceId = (long)instance.DataSource
 					};
-					ActionResponse<DataList> actionResponse = SaveDataList(request, dataListRequest);
+					SaveDataList(request, dataListRequest);
 					if (requestTransaction.StartedLocal)
 					{
 						request.CommitTransaction(false);
@@ -353,7 +343,7 @@ namespace Ellano.Platform.DataSources.Managers
 							UniqueId = instance.UniqueKey.ToString(),
 							createdby = identity.UserId,
 							createddate = DateTime.UtcNow,
-							statusid = (byte)1
+							statusid = 1
 						};
 					}
 					else
@@ -371,10 +361,10 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.SortBy = instance.SortBy;
 					dataListEntity.IsStoredProcedure = instance.IsStoredProcedure;
 					dataListEntity.ProviderClass = instance.ClassPackage.ToString();
-					dataListEntity.NextRunDate = new DateTime?(default(DateTime));
-					dataListEntity.StartingDate = new DateTime?(default(DateTime));
+					dataListEntity.NextRunDate = default(DateTime);
+					dataListEntity.StartingDate = default(DateTime);
 					dataListEntity.DataSourceId = (int)instance.DataSource;
-					ActionResponse<DataListEntity> actionResponse = BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
+					BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						request.CommitTransaction(false);
@@ -408,7 +398,7 @@ namespace Ellano.Platform.DataSources.Managers
 								UniqueId = instance.UniqueId.ToString(),
 								createdby = identity.UserId,
 								createddate = DateTime.UtcNow,
-								statusid = (byte)1
+								statusid = 1
 							};
 							sourceProviderEntity.__IsNewEntity = true;
 						}
@@ -441,7 +431,7 @@ namespace Ellano.Platform.DataSources.Managers
 											UniqueId = option.UniqueId.ToString(),
 											createdby = appIdentity.UserId,
 											createddate = DateTime.UtcNow,
-											statusid = (byte)1
+											statusid = 1
 										};
 									}
 									else
@@ -453,7 +443,7 @@ namespace Ellano.Platform.DataSources.Managers
 									sourceSettingOptionsEntity.Value = value.ToString();
 									sourceSettingOptionsEntity.SettingName = option.SettingName;
 									sourceSettingOptionsEntity.DataSourceProviderId = providerResponse.Result.__Id;
-									ActionResponse<SourceSettingOptionsEntity> actionResponse2 = BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
+									BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
 								}
 							}
 						}
@@ -501,7 +491,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						_SaveFlatTable(actionRequest, dataList.DataListName, dataList.QueryString);
 					}
-					if (dataList.DataListId == (long)0)
+					if (dataList.DataListId == 0)
 					{
 						dataListEntity.__IsNewEntity = true;
 					}
@@ -509,7 +499,6 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						dataListEntity = BaseManager._repository.Get<DataListEntity>(selectRequest, dataList.DataListId);
 						dataListEntity.__IsNewEntity = false;
-						dataListEntity.__Id = dataListEntity.__Id;
 					}
 					string columnString = "";
 					string replaceQueryString = "";
@@ -522,8 +511,7 @@ namespace Ellano.Platform.DataSources.Managers
 						int fromIndex = lowerQuery.IndexOf(fromKeyword);
 						if (fromIndex <= -1)
 						{
-							ActionResponse<DataList> actionResponse1 = ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
-							return actionResponse1;
+							return ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
 						}
 						string afterFrom = lowerQuery.Substring(fromIndex + fromKeyword.Length);
 						columnString = lowerQuery.Substring(columnsStart, fromIndex - columnsStart);
@@ -547,9 +535,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						dataListEntity.ContactColumns = dataList.ContactColumns.Replace(",", "|");
 					}
-					DataListEntity dataListEntity1 = dataListEntity;
-					DateTime? nullable = dataList.StartingDate;
-					dataListEntity1.StartingDate = new DateTime?(nullable.GetValueOrDefault());
+					dataListEntity.StartingDate = dataList.StartingDate.GetValueOrDefault();
 					dataListEntity.TenureTypeId = dataList.TenureTypeId;
 					dataListEntity.TenureValue = dataList.TenureValue;
 					dataListEntity.TenureType = dataList.TenureType;
@@ -567,14 +553,13 @@ namespace Ellano.Platform.DataSources.Managers
 						{
 							foreach (DataListTable docTable in dataList.QueryRequest.DocTables)
 							{
-								SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable> selectResponse = new SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable>();
 								DataSources.Requests.DataListTable dataListTable = new DataSources.Requests.DataListTable()
 								{
 									DocTypeId = docTable.DocTypeId,
 									AliasName = docTable.AliasName,
 									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<DataListColumn> actionResponse3 = _SaveDataListTable(actionRequest, dataListTable);
+								_SaveDataListTable(actionRequest, dataListTable);
 							}
 						}
 						if (dataList.QueryRequest.DocProperties.Count > 0)
@@ -590,7 +575,7 @@ namespace Ellano.Platform.DataSources.Managers
 									AliasName = property.Result.DocPropertyName,
 									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, entityResponse.Result.__Id, dataListColumn);
+								_SaveDataListColumns(actionRequest, entityResponse.Result.__Id, dataListColumn);
 							}
 						}
 						if (dataList.QueryRequest.DataListJoins.Count > 0)
@@ -605,7 +590,7 @@ namespace Ellano.Platform.DataSources.Managers
 									JoinTypeId = dataListJoin.JoinTypeId,
 									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<Ellano.Platform.DataSources.Infos.DataListJoin> actionResponse5 = _SaveDataListJoins(actionRequest, joinRequest);
+								_SaveDataListJoins(actionRequest, joinRequest);
 							}
 						}
 						if (dataList.QueryRequest.ConditionGroups.Count > 0)
@@ -634,7 +619,7 @@ namespace Ellano.Platform.DataSources.Managers
 									DataListId = entityResponse.Result.__Id,
 									Conditions = dataListConditions
 								};
-								ActionResponse<Ellano.Platform.DataSources.Infos.DataListConditionGroup> actionResponse6 = _SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
+								_SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
 							}
 						}
 					}
@@ -642,7 +627,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
 						SelectRequest reportRequest = SelectRequest.FromRequest(actionRequest);
-						long reportId = (long)0;
+						long reportId = 0;
 						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(reportRequest, dataList.DataListName);
 						if (reportsByReportName.Result != null)
 						{
@@ -654,14 +639,14 @@ namespace Ellano.Platform.DataSources.Managers
 							ReportName = dataList.DataListName,
 							ReportTypeId = 1,
 							DataListId = dataListEntity.__Id,
-							ReportGroupId = (long)0,
+							ReportGroupId = 0,
 							ReportColumns = null,
 							ChartColumns = null,
 							ReportQuery = dataList.QueryString,
 							UniqueId = string.Concat("Galmelio_Platform_Analytics_Reports_", dataList.DataListName.Replace(' ', '_')),
 							SortColumns = "[{\"Name\":\"1\",\"Order\":\"Asc\"}]"
 						};
-						ActionResponse<Ellano.Platform.Analytics.Infos.Report> report1 = reportManager.SaveReport(actionRequest, report);
+						reportManager.SaveReport(actionRequest, report);
 					}
 					if (requestTransaction.StartedLocal)
 					{
@@ -688,7 +673,7 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					DataSourceEntity dataSourceEntity = new DataSourceEntity();
 					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-					if (dataSource.DataSourceId == (long)0)
+					if (dataSource.DataSourceId == 0)
 					{
 						dataSourceEntity.__IsNewEntity = true;
 						dataSourceEntity.UniqueId = string.Concat("EllanoDataSources_", dataSource.DataSourceName);
@@ -702,7 +687,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataSourceEntity.UserId = dataSource.UserId;
 					dataSourceEntity.Password = dataSource.Password;
 					dataSourceEntity.UserDeviceId = dataSource.UserDeviceId;
-					ActionResponse<DataSourceEntity> actionResponse = BaseManager._repository.Save<DataSourceEntity>(actionRequest, dataSourceEntity);
+					BaseManager._repository.Save<DataSourceEntity>(actionRequest, dataSourceEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -727,7 +712,7 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					DataSourceSettingEntity dataSourceSettingEntity = new DataSourceSettingEntity();
 					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-					if (dataSourceSetting.SettingId == (long)0)
+					if (dataSourceSetting.SettingId == 0)
 					{
 						dataSourceSettingEntity.__IsNewEntity = true;
 					}
@@ -738,7 +723,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataSourceSettingEntity.SettingName = dataSourceSetting.SettingName;
 					dataSourceSettingEntity.SettingValue = dataSourceSetting.SettingValue;
 					dataSourceSettingEntity.DataSourceProviderId = dataSourceSetting.DataSourceProviderId;
-					ActionResponse<DataSourceSettingEntity> actionResponse = BaseManager._repository.Save<DataSourceSettingEntity>(actionRequest, dataSourceSettingEntity);
+					BaseManager._repository.Save<DataSourceSettingEntity>(actionRequest, dataSourceSettingEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -784,7 +769,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListColumnEntity.ColumnName = column.ColumnName;
 					dataListColumnEntity.AliasName = column.AliasName;
 					dataListColumnEntity.DataTypeId = column.DataTypeId;
-					ActionResponse<DataListColumnEntity> actionResponse = BaseManager._repository.Save<DataListColumnEntity>(actionRequest, dataListColumnEntity);
+					BaseManager._repository.Save<DataListColumnEntity>(actionRequest, dataListColumnEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -817,7 +802,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListTableEntity.DataListId = dataListTable.DataListId;
 					dataListTableEntity.AliasName = dataListTable.AliasName;
 					dataListTableEntity.DocTypeId = dataListTable.DocTypeId;
-					ActionResponse<DataListTableEntity> actionResponse = BaseManager._repository.Save<DataListTableEntity>(actionRequest, dataListTableEntity);
+					BaseManager._repository.Save<DataListTableEntity>(actionRequest, dataListTableEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -853,7 +838,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListJoinEntity.JoinTypeId = join.JoinTypeId;
 					dataListJoinEntity.LeftDocTableAliasName = join.LeftDocTableAliasName;
 					dataListJoinEntity.RightDocTableAliasName = join.RightDocTableAliasName;
-					ActionResponse<DataListJoinEntity> actionResponse = BaseManager._repository.Save<DataListJoinEntity>(actionRequest, dataListJoinEntity);
+					BaseManager._repository.Save<DataListJoinEntity>(actionRequest, dataListJoinEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -889,7 +874,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListConditionsEntity.ConditionType = condition.ConditionType;
 					dataListConditionsEntity.ConditionValue = condition.ConditionValue;
 					dataListConditionsEntity.RelationalOperatorType = condition.RelationalOperatorType;
-					ActionResponse<DataListConditionsEntity> actionResponse = BaseManager._repository.Save<DataListConditionsEntity>(actionRequest, dataListConditionsEntity);
+					BaseManager._repository.Save<DataListConditionsEntity>(actionRequest, dataListConditionsEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -935,7 +920,7 @@ namespace Ellano.Platform.DataSources.Managers
 							dataListsCondition.ConditionType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true);
 							dataListsCondition.ConditionValue = condition.ConditionValue;
 							dataListsCondition.RelationalOperatorType = (int)(RelationalOperatorType)Enum.Parse(typeof(RelationalOperatorType), condition.RelationalOperatorType, true);
-							ActionResponse<DataListCondition> actionResponse1 = _SaveDataListConditions(actionRequest, dataListsCondition);
+							_SaveDataListConditions(actionRequest, dataListsCondition);
 						}
 					}
 					if (requestTransaction.StartedLocal)
@@ -960,7 +945,7 @@ namespace Ellano.Platform.DataSources.Managers
 					List<Ellano.Data.Parameter> parameters = new List<Ellano.Data.Parameter>();
 					parameters.Add(new Ellano.Data.Parameter("p_TableName", datalistName));
 					parameters.Add(new Ellano.Data.Parameter("p_QueryString", queryString));
-					ActionResponse actionResponse = BaseManager._repository.ExecuteProcedure(actionRequest, "sp_Create_Refresh_FlatTable", parameters);
+					BaseManager._repository.ExecuteProcedure(actionRequest, "sp_Create_Refresh_FlatTable", parameters);
 				}
 				return null;
 			}
@@ -1432,9 +1417,8 @@ namespace Ellano.Platform.DataSources.Managers
 			{
 				Identity = areuqest.Identity
 			};
-			SelectRequest selectRequest1 = selectRequest;
 			string schemaQuery = string.Concat(Querystring, " limit 0");
-			DataTable dataTable = GetDataTable(selectRequest1, schemaQuery, null);
+			DataTable dataTable = GetDataTable(selectRequest, schemaQuery, null);
 			if (dataTable != null)
 			{
 				DataColumnCollection columns = dataTable.Columns;
