@@ -547,7 +547,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						UpdateDataListColumns(actionRequest, entityResponse.Result.__Id, dataList.QueryString, columnString);
 					}
-					if (dataList.QueryTypeId == 1 && dataList.QueryRequest != null)
+					if (dataList.QueryTypeId == (int)QueryType.Designer && dataList.QueryRequest != null)
 					{
 						if (dataList.QueryRequest.DocTables.Count > 0)
 						{
@@ -623,7 +623,7 @@ namespace Ellano.Platform.DataSources.Managers
 							}
 						}
 					}
-					if (dataList.DataListTypeId == 4)
+					if (dataList.DataListTypeId == (int)DataListType.Report)
 					{
 						IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
 						SelectRequest reportRequest = SelectRequest.FromRequest(actionRequest);
@@ -1122,7 +1122,7 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataList> dataList = GetDataList(selectRequest, dataListId);
 			if (dataList.Result != null)
 			{
-				if (dataList.Result.QueryTypeId == 1)
+				if (dataList.Result.QueryTypeId == (int)QueryType.Designer)
 				{
 					DataSources.Requests.Query query = new DataSources.Requests.Query();
 					List<long> docTypeIds = new List<long>();
@@ -1360,7 +1360,7 @@ namespace Ellano.Platform.DataSources.Managers
 		{
 			Exp exp = request.Filter();
 			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
-			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), (int)DataListType.Report);
 			request.Filter(exp);
 			return base.GetList<DataList>(request);
 		}
@@ -1370,7 +1370,7 @@ namespace Ellano.Platform.DataSources.Managers
 			Exp exp = request.Filter();
 			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
 			exp = exp & Exp.Eq(DataList.Property.__Id.ToString(), DataListId);
-			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), (int)DataListType.Report);
 			request.Filter(exp);
 			return base.GetList<DataList>(request);
 		}
