@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ellano.Platform.Data;
+using Ellano.Platform.DataSources.Enums;
 
 namespace Ellano.Platform.DataSources.Requests
 {
@@ -51,7 +52,7 @@ namespace Ellano.Platform.DataSources.Requests
             if (string.IsNullOrEmpty(ModuleName)) errors.Add("ModuleName is required");
             if (string.IsNullOrEmpty(MethodName)) errors.Add("MethodName is required");
             if (RequestTypeId == 0) errors.Add("RequestTypeId is required");
-            if (ExecutionTypeId == 1 && MethodProviderId == 0) errors.Add("MethodProviderId is required");
+            if (ExecutionTypeId == (int)ExecutionType.Method && MethodProviderId == 0) errors.Add("MethodProviderId is required");
             if (errors.Count > 0)
             {
                 return new ActionResponse { Code = "1", Message = string.Join(", ", errors), Errors = errors, Status = ResponseStatus.Failure };
