@@ -123,14 +123,14 @@ namespace Ellano.Platform.DataSources.Managers
 			List<DataSources.Requests.DataListColumn> exportedColumns = new List<DataSources.Requests.DataListColumn>();
 			if (dataListColumns.Result.Count > 0)
 			{
-				foreach (DataListColumn result in dataListColumns.Result)
+				foreach (DataListColumn column in dataListColumns.Result)
 				{
 					exportedColumns.Add(new DataSources.Requests.DataListColumn()
 					{
-						ColumnName = result.ColumnName,
-						AliasName = result.AliasName,
-						DataTypeId = result.DataTypeId,
-						DataListId = result.DataListId
+						ColumnName = column.ColumnName,
+						AliasName = column.AliasName,
+						DataTypeId = column.DataTypeId,
+						DataListId = column.DataListId
 					});
 				}
 				exportedDataList.DataListColumns = exportedColumns;
