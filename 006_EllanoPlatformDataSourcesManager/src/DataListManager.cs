@@ -49,14 +49,14 @@ namespace Ellano.Platform.DataSources.Managers
 
 		public ActionResponse<DataList> ImportDataList(ActionRequest actionRequest, Providers.DataList dataList)
 		{
-			object result;
+			ActionResponse<DataList> result;
 			if (dataList == null)
 			{
 				result = ActionResponse<DataList>.CreateErrorResponse("1", "Data list cannot be null");
 			}
 			else
 			{
-				DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList();
+				DataSources.Requests.DataList dataListRequest = new DataSources.Requests.DataList();
 				List<DataSources.Requests.DataListColumn> dataListColumns = new List<DataSources.Requests.DataListColumn>();
 				if (dataList.DataListColumns != null)
 				{
@@ -65,37 +65,37 @@ namespace Ellano.Platform.DataSources.Managers
 						dataListColumns.Add(dataListColumn);
 					}
 				}
-				dataList1.ContactColumns = dataList.ContactColumns;
-				dataList1.DataListName = dataList.DataListName;
-				dataList1.DataListTypeId = dataList.DataListType;
-				dataList1.UniqueId = dataList.UniqueId.ToString();
+				dataListRequest.ContactColumns = dataList.ContactColumns;
+				dataListRequest.DataListName = dataList.DataListName;
+				dataListRequest.DataListTypeId = dataList.DataListType;
+				dataListRequest.UniqueId = dataList.UniqueId.ToString();
 				SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-				dataList1.DataSourceId = dataList.DataSourceId;
-				dataList1.QueryString = dataList.QueryString;
-				dataList1.StartingDate = dataList.StartingDate;
-				dataList1.TenureType = dataList.TenureType;
-				dataList1.TenureValue = Convert.ToInt32(dataList.TenureValue);
-				dataList1.TenureTypeId = dataList.TenureTypeId;
-				dataList1.StoredProcedureName = dataList.StoredProcedureName;
-				dataList1.NextRunDate = dataList.NextRunDate;
-				dataList1.Scheduler = dataList.Scheduler;
-				dataList1.DataListColumns = dataListColumns;
-				SelectResponse<DataList> dataList2 = GetDataList(selectRequest, dataList1.UniqueId);
-				if (dataList2.Result != null)
+				dataListRequest.DataSourceId = dataList.DataSourceId;
+				dataListRequest.QueryString = dataList.QueryString;
+				dataListRequest.StartingDate = dataList.StartingDate;
+				dataListRequest.TenureType = dataList.TenureType;
+				dataListRequest.TenureValue = Convert.ToInt32(dataList.TenureValue);
+				dataListRequest.TenureTypeId = dataList.TenureTypeId;
+				dataListRequest.StoredProcedureName = dataList.StoredProcedureName;
+				dataListRequest.NextRunDate = dataList.NextRunDate;
+				dataListRequest.Scheduler = dataList.Scheduler;
+				dataListRequest.DataListColumns = dataListColumns;
+				SelectResponse<DataList> existingDataList = GetDataList(selectRequest, dataListRequest.UniqueId);
+				if (existingDataList.Result != null)
 				{
-					dataList1.DataListId = dataList2.Result.DataListId;
+					dataListRequest.DataListId = existingDataList.Result.DataListId;
 				}
-				dataList1.FlatTableName = dataList.FlatTableName;
-				dataList1.QueryTypeId = (int)dataList.QueryType;
-				result = SaveDataList(actionRequest, dataList1);
+				dataListRequest.FlatTableName = dataList.FlatTableName;
+				dataListRequest.QueryTypeId = (int)dataList.QueryType;
+				result = SaveDataList(actionRequest, dataListRequest);
 			}
-			return (ActionResponse<DataList>)result;
+			return result;
 		}
 
 		public Ellano.Platform.DataSources.Providers.DataList ExportDataList(SelectRequest srequest, long DataListId)
 		{
 			SelectResponse<DataList> dataList = GetDataList(srequest, DataListId);
-			Ellano.Platform.DataSources.Providers.DataList dataList1 = new Ellano.Platform.DataSources.Providers.DataList()
+			Ellano.Platform.DataSources.Providers.DataList exportedDataList = new Ellano.Platform.DataSources.Providers.DataList()
 			{
 				DataListName = dataList.Result.DataListName,
 				DataListType = dataList.Result.DataListTypeId,
@@ -108,8 +108,8 @@ namespace Ellano.Platform.DataSources.Managers
 				StartingDate = dataList.Result.StartingDate,
 				TenureType = dataList.Result.TenureType,
 				TenureTypeId = dataList.Result.TenureTypeId,
-				TenureValue = (long)dataList.Result.TenureValue,
-				NextRunDate = new DateTime?(dataList.Result.NextRunDate),
+				TenureValue = dataList.Result.TenureValue,
+				NextRunDate = dataList.Result.NextRunDate,
 				StoredProcedureName = dataList.Result.StoredProcedureName,
 				FlatTableName = dataList.Result.FlatTableName,
 				IsFlatTable = dataList.Result.IsFlatTable,
@@ -120,29 +120,28 @@ namespace Ellano.Platform.DataSources.Managers
 				ProviderClass = dataList.Result.ProviderClass
 			};
 			SelectResponse<List<DataListColumn>> dataListColumns = _GetDataListColumns(SelectRequest.FromRequest(srequest), DataListId);
-			List<DataSources.Requests.DataListColumn> dataListColumns1 = new List<DataSources.Requests.DataListColumn>();
+			List<DataSources.Requests.DataListColumn> exportedColumns = new List<DataSources.Requests.DataListColumn>();
 			if (dataListColumns.Result.Count > 0)
 			{
-				foreach (DataListColumn result in dataListColumns.Result)
+				foreach (DataListColumn column in dataListColumns.Result)
 				{
-					dataListColumns1.Add(new DataSources.Requests.DataListColumn()
+					exportedColumns.Add(new DataSources.Requests.DataListColumn()
 					{
-						ColumnName = result.ColumnName,
-						AliasName = result.AliasName,
-						DataTypeId = result.DataTypeId,
-						DataListId = result.DataListId
+						ColumnName = column.ColumnName,
+						AliasName = column.AliasName,
+						DataTypeId = column.DataTypeId,
+						DataListId = column.DataListId
 					});
 				}
-				dataList1.DataListColumns = dataListColumns1;
+				exportedDataList.DataListColumns = exportedColumns;
 			}
-			return dataList1;
+			return exportedDataList;
 		}
 
 		[SelectMethod(ApiName = "get datalist by id", AppName = "platform", Description = "Get the datalist info by id", UniqueName = "ellano_datasources_datalists_getbyid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", HasIdValue = true)]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, long Id)
 		{
-			Ellano.Platform.DataSources.Infos.DataList.Property[] property = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.__Id };
-			Exp exp = Exp.Eq(property[0].ToString(), Id);
+			Exp exp = Exp.Eq(Ellano.Platform.DataSources.Infos.DataList.Property.__Id.ToString(), Id);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
 		}
@@ -150,9 +149,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datalist by uniqueid", AppName = "platform", Description = "uniqueid(string) is required", UniqueName = "ellano_datasources_datalists_getbyuniqueid", MethodName = "get", ModuleName = "datalists", PackageName = "ellano", ParamName1 = "uniqueid")]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataList> GetDataList(SelectRequest request, string UniqueId)
 		{
-			Ellano.Platform.DataSources.Infos.DataList.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.UniqueId };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(uniqueId[0].ToString(), UniqueId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataList.Property.UniqueId.ToString(), UniqueId);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataList>(request);
 		}
@@ -165,9 +163,8 @@ namespace Ellano.Platform.DataSources.Managers
 			{
 				if (!string.IsNullOrEmpty(term) && term != "undefined")
 				{
-					Ellano.Platform.DataSources.Infos.DataList.Property[] dataListName = new Ellano.Platform.DataSources.Infos.DataList.Property[] { Ellano.Platform.DataSources.Infos.DataList.Property.DataListName };
 					Exp exp = srequest.Filter();
-					exp = exp & Exp.Like(dataListName[0].ToString(), term);
+					exp = exp & Exp.Like(Ellano.Platform.DataSources.Infos.DataList.Property.DataListName.ToString(), term);
 					srequest.Filter(exp);
 				}
 				srequest.SetPaging(0, 10);
@@ -175,18 +172,17 @@ namespace Ellano.Platform.DataSources.Managers
 				List<Option> options = new List<Option>();
 				if (dataLists.Result.Count > 0)
 				{
-					options = dataLists.Result.Select<DataList, Option>(obj => new Option(obj.DataListName, obj.DataListId.ToString())).ToList<Option>();
+					options = dataLists.Result.Select<DataList, Option>(list => new Option(list.DataListName, list.DataListId.ToString())).ToList<Option>();
 				}
 				else
 				{
 					options.Add(new Option("No Data found", "0"));
 				}
-				SelectResponse<List<Option>> selectResponse1 = new SelectResponse<List<Option>>()
+				selectResponse = new SelectResponse<List<Option>>()
 				{
 					Result = options,
-					TotalRecords = (long)options.Count
+					TotalRecords = options.Count
 				};
-				selectResponse = selectResponse1;
 			}
 			catch (Exception exception)
 			{
@@ -201,9 +197,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataSourceProvider> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] property = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.UniqueId };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.UniqueId.ToString(), UniqueId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
 			}
@@ -220,9 +215,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataSourceProvider> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] dataSourceProviderId = new Ellano.Platform.DataSources.Infos.DataSourceProvider.Property[] { Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.__Id };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(dataSourceProviderId[0].ToString(), DataSourceProviderId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSourceProvider.Property.__Id.ToString(), DataSourceProviderId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSourceProvider>(request);
 			}
@@ -236,10 +230,9 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get setting option by uniqueid and providerid", AppName = "platform", Description = "uniqueid(string) and providerid is required", UniqueName = "ellano_datasources_settingoptions_getbyuniqueidandProviderId", MethodName = "settingoptions", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "uniqueid", ParamName2 = "providerid")]
 		public SelectResponse<SourceSettingOption> GetSourceSettingOptions(SelectRequest request, string UniqueId, long DataSourceProviderId)
 		{
-			Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] uniqueId = new Ellano.Platform.DataSources.Infos.SourceSettingOption.Property[] { Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId, Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId };
-			Exp exp = Exp.Eq(uniqueId[0].ToString(), UniqueId) & Exp.Eq(uniqueId[1].ToString(), DataSourceProviderId);
-			Exp exp1 = request.Filter();
-			exp = (exp1 == null ? exp : exp & exp1);
+			Exp exp = Exp.Eq(Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.UniqueId.ToString(), UniqueId) & Exp.Eq(Ellano.Platform.DataSources.Infos.SourceSettingOption.Property.DataSourceProviderId.ToString(), DataSourceProviderId);
+			Exp filter = request.Filter();
+			exp = (filter == null ? exp : exp & filter);
 			request.Filter(exp);
 			return base.GetSingle<SourceSettingOption>(request);
 		}
@@ -250,9 +243,8 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> selectResponse;
 			try
 			{
-				Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.UniqueId };
 				Exp exp = request.Filter();
-				exp = exp & Exp.Eq(property[0].ToString(), UniqueId);
+				exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.UniqueId.ToString(), UniqueId);
 				request.Filter(exp);
 				selectResponse = base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
 			}
@@ -266,9 +258,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datasource by id", AppName = "platform", Description = "Get the datasource by id", UniqueName = "ellano_datasources_getbyid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano")]
 		public SelectResponse<Ellano.Platform.DataSources.Infos.DataSource> GetDataSource(SelectRequest request, long DataSourceId)
 		{
-			Ellano.Platform.DataSources.Infos.DataSource.Property[] dataSourceId = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.__Id };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(dataSourceId[0].ToString(), DataSourceId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.__Id.ToString(), DataSourceId);
 			request.Filter(exp);
 			return base.GetSingle<Ellano.Platform.DataSources.Infos.DataSource>(request);
 		}
@@ -282,9 +273,8 @@ namespace Ellano.Platform.DataSources.Managers
 		[SelectMethod(ApiName = "get datasources by providerid", AppName = "platform", Description = "providerid is required", UniqueName = "ellano_datasources_datasources_getbyproviderid", MethodName = "get", ModuleName = "datasources", PackageName = "ellano", ParamName1 = "providerid")]
 		public SelectResponse<List<Ellano.Platform.DataSources.Infos.DataSource>> GetDataSourcesByProviderId(SelectRequest request, long dataSourceProviderId)
 		{
-			Ellano.Platform.DataSources.Infos.DataSource.Property[] property = new Ellano.Platform.DataSources.Infos.DataSource.Property[] { Ellano.Platform.DataSources.Infos.DataSource.Property.DataSourceProviderId };
 			Exp exp = request.Filter();
-			exp = exp & Exp.Eq(property[0].ToString(), dataSourceProviderId);
+			exp = exp & Exp.Eq(Ellano.Platform.DataSources.Infos.DataSource.Property.DataSourceProviderId.ToString(), dataSourceProviderId);
 			request.Filter(exp);
 			return base.GetList<Ellano.Platform.DataSources.Infos.DataSource>(request);
 		}
@@ -292,20 +282,20 @@ namespace Ellano.Platform.DataSources.Managers
 		[ActionMethod(ApiName = "refresh datalists", AppName = "platform", Description = "Refresh DataList Providers", UniqueName = "ellano_datasources_datalists_refresh", MethodName = "refreshdatalists", ModuleName = "datasources", PackageName = "ellano")]
 		public ActionResponse RefreshDataLists(ActionRequest request)
 		{
-			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
-			foreach (Type type1 in type)
+			IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type providerType in providerTypes)
 			{
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(providerType, true);
 					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
-					long dataListId = (long)0;
+					long dataListId = 0;
 					if (dataList.Result != null)
 					{
 						dataListId = dataList.Result.DataListId;
 					}
-					DataSources.Requests.DataList dataList1 = new DataSources.Requests.DataList()
+					DataSources.Requests.DataList dataListRequest = new DataSources.Requests.DataList()
 					{
 						DataListId = dataListId,
 						UniqueId = instance.UniqueKey.ToString(),
@@ -319,11 +309,11 @@ namespace Ellano.Platform.DataSources.Managers
 						SortBy = instance.SortBy,
 						IsStoredProcedure = instance.IsStoredProcedure,
 						ProviderClass = instance.ClassPackage.ToString(),
-						NextRunDate = new DateTime?(new DateTime()),
+						NextRunDate = new DateTime(),
 						StartingDate = new DateTime(),
-						DataSourceId = (long)(int)instance.DataSource
+						DataSourceId = (long)instance.DataSource
 					};
-					ActionResponse<DataList> actionResponse = SaveDataList(request, dataList1);
+					SaveDataList(request, dataListRequest);
 					if (requestTransaction.StartedLocal)
 					{
 						request.CommitTransaction(false);
@@ -335,13 +325,13 @@ namespace Ellano.Platform.DataSources.Managers
 
 		public ActionResponse RefreshDataLists_old(ActionRequest request)
 		{
-			IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
-			foreach (Type type1 in type)
+			IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataListProvider>(true);
+			foreach (Type providerType in providerTypes)
 			{
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(type1, true);
+					IDataListProvider instance = (IDataListProvider)Activator.CreateInstance(providerType, true);
 					SelectResponse<DataList> dataList = GetDataList(selectRequest, instance.UniqueKey.ToString());
 					DataListEntity dataListEntity = null;
 					if (dataList.Result == null)
@@ -353,7 +343,7 @@ namespace Ellano.Platform.DataSources.Managers
 							UniqueId = instance.UniqueKey.ToString(),
 							createdby = identity.UserId,
 							createddate = DateTime.UtcNow,
-							statusid = (byte)1
+							statusid = 1
 						};
 					}
 					else
@@ -371,10 +361,10 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.SortBy = instance.SortBy;
 					dataListEntity.IsStoredProcedure = instance.IsStoredProcedure;
 					dataListEntity.ProviderClass = instance.ClassPackage.ToString();
-					dataListEntity.NextRunDate = new DateTime?(default(DateTime));
-					dataListEntity.StartingDate = new DateTime?(default(DateTime));
+					dataListEntity.NextRunDate = default(DateTime);
+					dataListEntity.StartingDate = default(DateTime);
 					dataListEntity.DataSourceId = (int)instance.DataSource;
-					ActionResponse<DataListEntity> actionResponse = BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
+					BaseManager._repository.Save<DataListEntity>(request, dataListEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						request.CommitTransaction(false);
@@ -390,15 +380,15 @@ namespace Ellano.Platform.DataSources.Managers
 			ActionResponse<DataSourceProvider> actionResponse;
 			try
 			{
-				IEnumerable<Type> type = _reflectionhelper.FindClassesOfType<IDataSourceProvider>(true);
+				IEnumerable<Type> providerTypes = _reflectionhelper.FindClassesOfType<IDataSourceProvider>(true);
 				DataSourceProviderEntity sourceProviderEntity = new DataSourceProviderEntity();
-				ActionResponse<DataSourceProviderEntity> actionResponse1 = new ActionResponse<DataSourceProviderEntity>();
+				ActionResponse<DataSourceProviderEntity> providerResponse = new ActionResponse<DataSourceProviderEntity>();
 				using (RequestTransaction requestTransaction = request.BeginTransaction())
 				{
 					SelectRequest selectRequest = SelectRequest.FromRequest(request);
-					foreach (Type type1 in type)
+					foreach (Type providerType in providerTypes)
 					{
-						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(type1, true);
+						IDataSourceProvider instance = (IDataSourceProvider)Activator.CreateInstance(providerType, true);
 						SelectResponse<DataSourceProvider> dataSourceProvider = GetDataSourceProvider(SelectRequest.FromRequest(selectRequest), instance.UniqueId.ToString());
 						if (dataSourceProvider.Result == null)
 						{
@@ -408,7 +398,7 @@ namespace Ellano.Platform.DataSources.Managers
 								UniqueId = instance.UniqueId.ToString(),
 								createdby = identity.UserId,
 								createddate = DateTime.UtcNow,
-								statusid = (byte)1
+								statusid = 1
 							};
 							sourceProviderEntity.__IsNewEntity = true;
 						}
@@ -421,7 +411,7 @@ namespace Ellano.Platform.DataSources.Managers
 						sourceProviderEntity.ProviderClass = instance.ClassPackage.ToString();
 						sourceProviderEntity.ProviderType = instance.ProviderType.ToString();
 						sourceProviderEntity.DataSourceProviderName = instance.DataSourceProviderName;
-						actionResponse1 = BaseManager._repository.Save<DataSourceProviderEntity>(request, sourceProviderEntity);
+						providerResponse = BaseManager._repository.Save<DataSourceProviderEntity>(request, sourceProviderEntity);
 						if (instance.Options != null)
 						{
 							SourceSettingOptionsEntity sourceSettingOptionsEntity = new SourceSettingOptionsEntity();
@@ -431,7 +421,7 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									SelectRequest optionRequest = SelectRequest.FromRequest(selectRequest);
 									optionRequest.Filter(Exp.Eq(SourceSettingOption.Property.Value.ToString(), value.ToString()));
-									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(optionRequest, option.UniqueId.ToString(), actionResponse1.Result.__Id);
+									SelectResponse<SourceSettingOption> selectResponse = GetSourceSettingOptions(optionRequest, option.UniqueId.ToString(), providerResponse.Result.__Id);
 									if (selectResponse.Result == null)
 									{
 										AppIdentity appIdentity = selectRequest.Identity;
@@ -441,7 +431,7 @@ namespace Ellano.Platform.DataSources.Managers
 											UniqueId = option.UniqueId.ToString(),
 											createdby = appIdentity.UserId,
 											createddate = DateTime.UtcNow,
-											statusid = (byte)1
+											statusid = 1
 										};
 									}
 									else
@@ -452,21 +442,21 @@ namespace Ellano.Platform.DataSources.Managers
 									sourceSettingOptionsEntity.UniqueId = option.UniqueId.ToString();
 									sourceSettingOptionsEntity.Value = value.ToString();
 									sourceSettingOptionsEntity.SettingName = option.SettingName;
-									sourceSettingOptionsEntity.DataSourceProviderId = actionResponse1.Result.__Id;
-									ActionResponse<SourceSettingOptionsEntity> actionResponse2 = BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
+									sourceSettingOptionsEntity.DataSourceProviderId = providerResponse.Result.__Id;
+									BaseManager._repository.Save<SourceSettingOptionsEntity>(request, sourceSettingOptionsEntity);
 								}
 							}
 						}
 					}
-					if (actionResponse1.Status == ResponseStatus.Success)
+					if (providerResponse.Status == ResponseStatus.Success)
 					{
-						sourceProviderEntity = actionResponse1.Result;
-						SelectResponse<DataSourceProvider> dataSourceProvider1 = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
+						sourceProviderEntity = providerResponse.Result;
+						SelectResponse<DataSourceProvider> savedProvider = GetDataSourceProvider(selectRequest, sourceProviderEntity.__Id);
 						if (requestTransaction.StartedLocal)
 						{
 							request.CommitTransaction();
 						}
-						actionResponse = ActionResponse<DataSourceProvider>.CreateSuccessResponse("DataSourceProviders Refreshed Successfuly", dataSourceProvider1.Result);
+						actionResponse = ActionResponse<DataSourceProvider>.CreateSuccessResponse("DataSourceProviders Refreshed Successfuly", savedProvider.Result);
 					}
 					else
 					{
@@ -491,8 +481,8 @@ namespace Ellano.Platform.DataSources.Managers
 			ActionResponse<DataList> actionResponse;
 			try
 			{
-				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
-				SelectResponse<DataList> dataList1 = new SelectResponse<DataList>();
+				IDocTypeManager docTypeManager = DependencyConfig.Resolve<IDocTypeManager>();
+				SelectResponse<DataList> savedDataList = new SelectResponse<DataList>();
 				using (RequestTransaction requestTransaction = actionRequest.BeginTransaction())
 				{
 					DataListEntity dataListEntity = new DataListEntity();
@@ -501,7 +491,7 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						_SaveFlatTable(actionRequest, dataList.DataListName, dataList.QueryString);
 					}
-					if (dataList.DataListId == (long)0)
+					if (dataList.DataListId == 0)
 					{
 						dataListEntity.__IsNewEntity = true;
 					}
@@ -509,25 +499,23 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						dataListEntity = BaseManager._repository.Get<DataListEntity>(selectRequest, dataList.DataListId);
 						dataListEntity.__IsNewEntity = false;
-						dataListEntity.__Id = dataListEntity.__Id;
 					}
-					string str = "";
-					string str1 = "";
-					string lower = dataList.QueryString?.ToLower();
-					if (!string.IsNullOrEmpty(lower))
+					string columnString = "";
+					string replaceQueryString = "";
+					string lowerQuery = dataList.QueryString?.ToLower();
+					if (!string.IsNullOrEmpty(lowerQuery))
 					{
-						string str2 = "select";
-						string str3 = "from ";
-						int length = lower.IndexOf(str2) + str2.Length;
-						int num = lower.IndexOf(str3);
-						if (num <= -1)
+						string selectKeyword = "select";
+						string fromKeyword = "from ";
+						int columnsStart = lowerQuery.IndexOf(selectKeyword) + selectKeyword.Length;
+						int fromIndex = lowerQuery.IndexOf(fromKeyword);
+						if (fromIndex <= -1)
 						{
-							ActionResponse<DataList> actionResponse1 = ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
-							return actionResponse1;
+							return ActionResponse<DataList>.CreateErrorResponse("417", "'From' doesn't exist in your datalist");
 						}
-						string str4 = lower.Substring(num + str3.Length);
-						str = lower.Substring(length, num - length);
-						str1 = string.Concat(str2, " {{columns}} ", str3, str4);
+						string afterFrom = lowerQuery.Substring(fromIndex + fromKeyword.Length);
+						columnString = lowerQuery.Substring(columnsStart, fromIndex - columnsStart);
+						replaceQueryString = string.Concat(selectKeyword, " {{columns}} ", fromKeyword, afterFrom);
 					}
 					dataList.UniqueId = string.IsNullOrEmpty(dataList.UniqueId) ? string.Concat("ellano_", dataList.DataListName) : dataList.UniqueId;
 					dataListEntity.DataListName = dataList.DataListName;
@@ -535,8 +523,8 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListEntity.UniqueId = dataList.UniqueId;
 					dataListEntity.DataSourceId = dataList.DataSourceId;
 					dataListEntity.QueryString = dataList.QueryString;
-					dataListEntity.ColumnString = str;
-					dataListEntity.ReplaceQueryString = str1;
+					dataListEntity.ColumnString = columnString;
+					dataListEntity.ReplaceQueryString = replaceQueryString;
 					dataListEntity.QueryTypeId = dataList.QueryTypeId;
 					dataListEntity.SearchColumns = dataList.SearchColumns;
 					dataListEntity.Parameters = dataList.Parameters;
@@ -547,65 +535,62 @@ namespace Ellano.Platform.DataSources.Managers
 					{
 						dataListEntity.ContactColumns = dataList.ContactColumns.Replace(",", "|");
 					}
-					DataListEntity dataListEntity1 = dataListEntity;
-					DateTime? nullable = dataList.StartingDate;
-					dataListEntity1.StartingDate = new DateTime?(nullable.GetValueOrDefault());
+					dataListEntity.StartingDate = dataList.StartingDate.GetValueOrDefault();
 					dataListEntity.TenureTypeId = dataList.TenureTypeId;
 					dataListEntity.TenureValue = dataList.TenureValue;
 					dataListEntity.TenureType = dataList.TenureType;
 					dataListEntity.NextRunDate = (!dataList.NextRunDate.HasValue ? new DateTime?(default(DateTime)) : dataList.NextRunDate);
 					dataListEntity.FlatTableName = dataList.FlatTableName;
 					dataListEntity.IsFlatTable = dataList.IsFlatTable;
-					ActionResponse<DataListEntity> actionResponse2 = BaseManager._repository.Save<DataListEntity>(actionRequest, dataListEntity);
-					if (!string.IsNullOrEmpty(str))
+					ActionResponse<DataListEntity> entityResponse = BaseManager._repository.Save<DataListEntity>(actionRequest, dataListEntity);
+					if (!string.IsNullOrEmpty(columnString))
 					{
-						UpdateDataListColumns(actionRequest, actionResponse2.Result.__Id, dataList.QueryString, str);
+						UpdateDataListColumns(actionRequest, entityResponse.Result.__Id, dataList.QueryString, columnString);
 					}
-					if (dataList.QueryTypeId == 1 && dataList.QueryRequest != null)
+					if (dataList.QueryTypeId == (int)QueryType.Designer && dataList.QueryRequest != null)
 					{
 						if (dataList.QueryRequest.DocTables.Count > 0)
 						{
 							foreach (DataListTable docTable in dataList.QueryRequest.DocTables)
 							{
-								SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable> selectResponse = new SelectResponse<Ellano.Platform.DataSources.Infos.DataListTable>();
 								DataSources.Requests.DataListTable dataListTable = new DataSources.Requests.DataListTable()
 								{
 									DocTypeId = docTable.DocTypeId,
 									AliasName = docTable.AliasName,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<DataListColumn> actionResponse3 = _SaveDataListTable(actionRequest, dataListTable);
+								_SaveDataListTable(actionRequest, dataListTable);
 							}
 						}
 						if (dataList.QueryRequest.DocProperties.Count > 0)
 						{
 							foreach (DataListColumn docProperty in dataList.QueryRequest.DocProperties)
 							{
-								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> property = dependency.GetProperty(selectRequest, docProperty.DocPropertyId);
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> property = docTypeManager.GetProperty(selectRequest, docProperty.DocPropertyId);
 								DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
 								{
 									DocPropertyId = property.Result.DocPropertyId,
 									DocTypeId = property.Result.DocTypeId,
 									ColumnName = property.Result.PropTableName + "." + property.Result.DocPropertyName,
 									AliasName = property.Result.DocPropertyName,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<DataListColumn> actionResponse4 = _SaveDataListColumns(actionRequest, actionResponse2.Result.__Id, dataListColumn);
+								_SaveDataListColumns(actionRequest, entityResponse.Result.__Id, dataListColumn);
 							}
 						}
 						if (dataList.QueryRequest.DataListJoins.Count > 0)
 						{
 							foreach (DataListJoin dataListJoin in dataList.QueryRequest.DataListJoins)
 							{
-								DataSources.Requests.DataListJoin dataListJoin1 = new DataSources.Requests.DataListJoin()
+								DataSources.Requests.DataListJoin joinRequest = new DataSources.Requests.DataListJoin()
 								{
 									DataListJoinId = dataListJoin.DataListJoinId,
 									LeftDocPropertyId = dataListJoin.LeftDocPropertyId,
 									RightDocPropertyId = dataListJoin.RightDocPropertyId,
 									JoinTypeId = dataListJoin.JoinTypeId,
-									DataListId = actionResponse2.Result.__Id
+									DataListId = entityResponse.Result.__Id
 								};
-								ActionResponse<Ellano.Platform.DataSources.Infos.DataListJoin> actionResponse5 = _SaveDataListJoins(actionRequest, dataListJoin1);
+								_SaveDataListJoins(actionRequest, joinRequest);
 							}
 						}
 						if (dataList.QueryRequest.ConditionGroups.Count > 0)
@@ -622,7 +607,7 @@ namespace Ellano.Platform.DataSources.Managers
 										ConditionType = condition.ConditionType,
 										ConditionValue = condition.ConditionValue,
 										RelationalOperatorType = condition.RelationalOperatorType,
-										DataListId = actionResponse2.Result.__Id
+										DataListId = entityResponse.Result.__Id
 									};
 									dataListConditions.Add(dataListCondition);
 								}
@@ -631,19 +616,19 @@ namespace Ellano.Platform.DataSources.Managers
 									DataListConditionGroupId = conditionGroup.DataListConditionGroupId,
 									LogicalOperatorType = conditionGroup.LogicalOperatorType,
 									GroupId = conditionGroup.GroupId,
-									DataListId = actionResponse2.Result.__Id,
+									DataListId = entityResponse.Result.__Id,
 									Conditions = dataListConditions
 								};
-								ActionResponse<Ellano.Platform.DataSources.Infos.DataListConditionGroup> actionResponse6 = _SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
+								_SaveDataListConditionGroups(actionRequest, dataListsConditionGroup);
 							}
 						}
 					}
-					if (dataList.DataListTypeId == 4)
+					if (dataList.DataListTypeId == (int)DataListType.Report)
 					{
 						IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
-						SelectRequest selectRequest1 = SelectRequest.FromRequest(actionRequest);
-						long reportId = (long)0;
-						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(selectRequest1, dataList.DataListName);
+						SelectRequest reportRequest = SelectRequest.FromRequest(actionRequest);
+						long reportId = 0;
+						SelectResponse<Ellano.Platform.Analytics.Infos.Report> reportsByReportName = reportManager.GetReportsByReportName(reportRequest, dataList.DataListName);
 						if (reportsByReportName.Result != null)
 						{
 							reportId = reportsByReportName.Result.ReportId;
@@ -654,22 +639,22 @@ namespace Ellano.Platform.DataSources.Managers
 							ReportName = dataList.DataListName,
 							ReportTypeId = 1,
 							DataListId = dataListEntity.__Id,
-							ReportGroupId = (long)0,
+							ReportGroupId = 0,
 							ReportColumns = null,
 							ChartColumns = null,
 							ReportQuery = dataList.QueryString,
 							UniqueId = string.Concat("Galmelio_Platform_Analytics_Reports_", dataList.DataListName.Replace(' ', '_')),
 							SortColumns = "[{\"Name\":\"1\",\"Order\":\"Asc\"}]"
 						};
-						ActionResponse<Ellano.Platform.Analytics.Infos.Report> report1 = reportManager.SaveReport(actionRequest, report);
+						reportManager.SaveReport(actionRequest, report);
 					}
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
 					}
-					dataList1 = GetDataList(selectRequest, actionResponse2.Result.__Id);
+					savedDataList = GetDataList(selectRequest, entityResponse.Result.__Id);
 				}
-				actionResponse = ActionResponse<DataList>.CreateSuccessResponse("DataList Saved Successfully", dataList1.Result);
+				actionResponse = ActionResponse<DataList>.CreateSuccessResponse("DataList Saved Successfully", savedDataList.Result);
 			}
 			catch (Exception exception)
 			{
@@ -688,7 +673,7 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					DataSourceEntity dataSourceEntity = new DataSourceEntity();
 					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-					if (dataSource.DataSourceId == (long)0)
+					if (dataSource.DataSourceId == 0)
 					{
 						dataSourceEntity.__IsNewEntity = true;
 						dataSourceEntity.UniqueId = string.Concat("EllanoDataSources_", dataSource.DataSourceName);
@@ -702,7 +687,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataSourceEntity.UserId = dataSource.UserId;
 					dataSourceEntity.Password = dataSource.Password;
 					dataSourceEntity.UserDeviceId = dataSource.UserDeviceId;
-					ActionResponse<DataSourceEntity> actionResponse = BaseManager._repository.Save<DataSourceEntity>(actionRequest, dataSourceEntity);
+					BaseManager._repository.Save<DataSourceEntity>(actionRequest, dataSourceEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -727,7 +712,7 @@ namespace Ellano.Platform.DataSources.Managers
 				{
 					DataSourceSettingEntity dataSourceSettingEntity = new DataSourceSettingEntity();
 					SelectRequest selectRequest = SelectRequest.FromRequest(actionRequest);
-					if (dataSourceSetting.SettingId == (long)0)
+					if (dataSourceSetting.SettingId == 0)
 					{
 						dataSourceSettingEntity.__IsNewEntity = true;
 					}
@@ -738,7 +723,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataSourceSettingEntity.SettingName = dataSourceSetting.SettingName;
 					dataSourceSettingEntity.SettingValue = dataSourceSetting.SettingValue;
 					dataSourceSettingEntity.DataSourceProviderId = dataSourceSetting.DataSourceProviderId;
-					ActionResponse<DataSourceSettingEntity> actionResponse = BaseManager._repository.Save<DataSourceSettingEntity>(actionRequest, dataSourceSettingEntity);
+					BaseManager._repository.Save<DataSourceSettingEntity>(actionRequest, dataSourceSettingEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -784,7 +769,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListColumnEntity.ColumnName = column.ColumnName;
 					dataListColumnEntity.AliasName = column.AliasName;
 					dataListColumnEntity.DataTypeId = column.DataTypeId;
-					ActionResponse<DataListColumnEntity> actionResponse = BaseManager._repository.Save<DataListColumnEntity>(actionRequest, dataListColumnEntity);
+					BaseManager._repository.Save<DataListColumnEntity>(actionRequest, dataListColumnEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -817,7 +802,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListTableEntity.DataListId = dataListTable.DataListId;
 					dataListTableEntity.AliasName = dataListTable.AliasName;
 					dataListTableEntity.DocTypeId = dataListTable.DocTypeId;
-					ActionResponse<DataListTableEntity> actionResponse = BaseManager._repository.Save<DataListTableEntity>(actionRequest, dataListTableEntity);
+					BaseManager._repository.Save<DataListTableEntity>(actionRequest, dataListTableEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -853,7 +838,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListJoinEntity.JoinTypeId = join.JoinTypeId;
 					dataListJoinEntity.LeftDocTableAliasName = join.LeftDocTableAliasName;
 					dataListJoinEntity.RightDocTableAliasName = join.RightDocTableAliasName;
-					ActionResponse<DataListJoinEntity> actionResponse = BaseManager._repository.Save<DataListJoinEntity>(actionRequest, dataListJoinEntity);
+					BaseManager._repository.Save<DataListJoinEntity>(actionRequest, dataListJoinEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -889,7 +874,7 @@ namespace Ellano.Platform.DataSources.Managers
 					dataListConditionsEntity.ConditionType = condition.ConditionType;
 					dataListConditionsEntity.ConditionValue = condition.ConditionValue;
 					dataListConditionsEntity.RelationalOperatorType = condition.RelationalOperatorType;
-					ActionResponse<DataListConditionsEntity> actionResponse = BaseManager._repository.Save<DataListConditionsEntity>(actionRequest, dataListConditionsEntity);
+					BaseManager._repository.Save<DataListConditionsEntity>(actionRequest, dataListConditionsEntity);
 					if (requestTransaction.StartedLocal)
 					{
 						actionRequest.CommitTransaction();
@@ -935,7 +920,7 @@ namespace Ellano.Platform.DataSources.Managers
 							dataListsCondition.ConditionType = (int)(ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true);
 							dataListsCondition.ConditionValue = condition.ConditionValue;
 							dataListsCondition.RelationalOperatorType = (int)(RelationalOperatorType)Enum.Parse(typeof(RelationalOperatorType), condition.RelationalOperatorType, true);
-							ActionResponse<DataListCondition> actionResponse1 = _SaveDataListConditions(actionRequest, dataListsCondition);
+							_SaveDataListConditions(actionRequest, dataListsCondition);
 						}
 					}
 					if (requestTransaction.StartedLocal)
@@ -960,7 +945,7 @@ namespace Ellano.Platform.DataSources.Managers
 					List<Ellano.Data.Parameter> parameters = new List<Ellano.Data.Parameter>();
 					parameters.Add(new Ellano.Data.Parameter("p_TableName", datalistName));
 					parameters.Add(new Ellano.Data.Parameter("p_QueryString", queryString));
-					ActionResponse actionResponse = BaseManager._repository.ExecuteProcedure(actionRequest, "sp_Create_Refresh_FlatTable", parameters);
+					BaseManager._repository.ExecuteProcedure(actionRequest, "sp_Create_Refresh_FlatTable", parameters);
 				}
 				return null;
 			}
@@ -975,7 +960,7 @@ namespace Ellano.Platform.DataSources.Managers
 		{
 			try
 			{
-				IDocTypeManager dependency = DependencyConfig.Resolve<IDocTypeManager>();
+				IDocTypeManager docTypeManager = DependencyConfig.Resolve<IDocTypeManager>();
 				SelectRequest selectRequest = SelectRequest.FromRequest(request);
 				string selectString = "select ";
 				string fromString = " from ";
@@ -1030,7 +1015,7 @@ namespace Ellano.Platform.DataSources.Managers
 								{
 									relationalOperator = " = ";
 								}
-								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = dependency.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
+								SelectResponse<Ellano.Platform.Forms.Infos.DocProperty> docProperty = docTypeManager.GetDocPropertybyId(selectRequest, condition.DocPropertyId);
 								if (conditionCount > 1)
 								{
 									conditionType = " " + (ConditionType)Enum.Parse(typeof(ConditionType), condition.ConditionType, true) + " ";
@@ -1137,7 +1122,7 @@ namespace Ellano.Platform.DataSources.Managers
 			SelectResponse<DataList> dataList = GetDataList(selectRequest, dataListId);
 			if (dataList.Result != null)
 			{
-				if (dataList.Result.QueryTypeId == 1)
+				if (dataList.Result.QueryTypeId == (int)QueryType.Designer)
 				{
 					DataSources.Requests.Query query = new DataSources.Requests.Query();
 					List<long> docTypeIds = new List<long>();
@@ -1375,7 +1360,7 @@ namespace Ellano.Platform.DataSources.Managers
 		{
 			Exp exp = request.Filter();
 			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
-			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), (int)DataListType.Report);
 			request.Filter(exp);
 			return base.GetList<DataList>(request);
 		}
@@ -1385,7 +1370,7 @@ namespace Ellano.Platform.DataSources.Managers
 			Exp exp = request.Filter();
 			exp = exp & Exp.Eq(DataList.Property.DataSourceId.ToString(), Id);
 			exp = exp & Exp.Eq(DataList.Property.__Id.ToString(), DataListId);
-			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), 4);
+			exp = exp & !Exp.Eq(DataList.Property.DataListTypeId.ToString(), (int)DataListType.Report);
 			request.Filter(exp);
 			return base.GetList<DataList>(request);
 		}
@@ -1432,39 +1417,38 @@ namespace Ellano.Platform.DataSources.Managers
 			{
 				Identity = areuqest.Identity
 			};
-			SelectRequest selectRequest1 = selectRequest;
-			string str = string.Concat(Querystring, " limit 0");
-			DataTable dataTable = GetDataTable(selectRequest1, str, null);
+			string schemaQuery = string.Concat(Querystring, " limit 0");
+			DataTable dataTable = GetDataTable(selectRequest, schemaQuery, null);
 			if (dataTable != null)
 			{
 				DataColumnCollection columns = dataTable.Columns;
 				for (int i = 0; i < columns.Count; i++)
 				{
-					string str1 = "";
-					string str2 = "as ";
+					string sourceColumn = "";
+					string aliasKeyword = "as ";
 					if (ColumnString.Contains("*"))
 					{
-						str1 = columns[i].ColumnName;
+						sourceColumn = columns[i].ColumnName;
 					}
 					else
 					{
 						string columnName = GetColumnName(ColumnString.ToLower(), columns[i].ColumnName);
-						if (columnName.LastIndexOf(str2) <= -1)
+						if (columnName.LastIndexOf(aliasKeyword) <= -1)
 						{
-							str1 = columnName;
+							sourceColumn = columnName;
 						}
 						else
 						{
-							str1 = columnName.Substring(0, columnName.LastIndexOf(str2)).Trim();
+							sourceColumn = columnName.Substring(0, columnName.LastIndexOf(aliasKeyword)).Trim();
 						}
 					}
-					if (!string.IsNullOrEmpty(str1))
+					if (!string.IsNullOrEmpty(sourceColumn))
 					{
 						int dataTypeId = GetDataTypeId(columns[i].DataType.Name.ToString());
 						DataSources.Requests.DataListColumn dataListColumn = new DataSources.Requests.DataListColumn()
 						{
 							DataListId = DataListId,
-							ColumnName = str1.Trim(),
+							ColumnName = sourceColumn.Trim(),
 							AliasName = columns[i].ColumnName,
 							DataTypeId = dataTypeId
 						};
