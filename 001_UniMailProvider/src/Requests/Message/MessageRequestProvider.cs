@@ -26,8 +26,7 @@ namespace UniMailProvider.Requests.Message
             draft = obj.draft;
             expires = obj.expires;
             // metaData is always replaced with an empty instance; the DTO's metaData is not read.
-            UniMailProvider.Responces.Message.metaData meta = new UniMailProvider.Responces.Message.metaData();
-            metaData= meta;
+            metaData = new UniMailProvider.Responces.Message.metaData();
             return this;
         }
     }
@@ -66,88 +65,88 @@ namespace UniMailProvider.Requests.Message
             draft = obj.draft;
             flagged = obj.flagged;
             raw = obj.raw;
-            AddressDetails ad = new UniMailProvider.Requests.Message.AddressDetails();
+            AddressDetails sender = new UniMailProvider.Requests.Message.AddressDetails();
             if (obj.from != null)
             {
-                ad.name = obj.from.name; 
-                ad.address = obj.from.address;
-                from = ad;
+                sender.name = obj.from.name; 
+                sender.address = obj.from.address;
+                from = sender;
             }
-            List<AddressDetails> ar = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            List<AddressDetails> toList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if (obj.to != null)
             {
                 foreach (var item in obj.to)
                 {
-                    AddressDetails ad0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    ad0.name = item.name;
-                    ad0.address = item.address;
-                    ar.Add(ad0);
+                    AddressDetails toAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    toAddress.name = item.name;
+                    toAddress.address = item.address;
+                    toList.Add(toAddress);
                 }
             }
-            to = ar;
-            List<AddressDetails> Lcc = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            to = toList;
+            List<AddressDetails> ccList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if (obj.cc!=null)
             {
                 foreach (var item in obj.cc)
                 {
-                    AddressDetails Lcc0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    Lcc0.name = item.name;
-                    Lcc0.address = item.address;
-                    Lcc.Add(Lcc0);
+                    AddressDetails ccAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    ccAddress.name = item.name;
+                    ccAddress.address = item.address;
+                    ccList.Add(ccAddress);
                 }
-                cc = Lcc;
+                cc = ccList;
             }
-            else cc = Lcc;
+            else cc = ccList;
 
-            List<AddressDetails> Lbcc = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            List<AddressDetails> bccList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if(obj.bcc!=null)
             {
                 foreach (var item in obj.bcc)
                 {
-                    AddressDetails Lbcc0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    Lbcc0.name = item.name;
-                    Lbcc0.address = item.address;
-                    Lbcc.Add(Lbcc0);
+                    AddressDetails bccAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    bccAddress.name = item.name;
+                    bccAddress.address = item.address;
+                    bccList.Add(bccAddress);
                 }
-                bcc = Lbcc;
+                bcc = bccList;
             }
-            else bcc = Lbcc;
+            else bcc = bccList;
             subject = obj.subject;
             text = obj.text;
             // flagged is assigned a second time with the same value.
             flagged = obj.flagged;
             html = obj.html;
-            List<Headers> lH = new List<UniMailProvider.Requests.Message.Headers>();
+            List<Headers> headerList = new List<UniMailProvider.Requests.Message.Headers>();
             if (obj.headers!=null)
             {
                 foreach (var item in obj.headers)
                 {
-                    Headers lH0 = new UniMailProvider.Requests.Message.Headers();
-                    lH0.key = item.key;
-                    lH0.value = item.value;
-                    lH.Add(lH0);
+                    Headers header = new UniMailProvider.Requests.Message.Headers();
+                    header.key = item.key;
+                    header.value = item.value;
+                    headerList.Add(header);
                 }
-                headers = lH;
+                headers = headerList;
             }
-            else headers = lH;
+            else headers = headerList;
 
             files = obj.files;
-            List<Attachments> lAtt = new List<UniMailProvider.Requests.Message.Attachments>();
+            List<Attachments> attachmentList = new List<UniMailProvider.Requests.Message.Attachments>();
             if(obj.attachments!=null)
             {
                 
                 foreach (var item in obj.attachments)
                 {
-                    Attachments Latt0 = new UniMailProvider.Requests.Message.Attachments();
-                    Latt0.content = item.content;
-                    Latt0.filename = item.filename;
-                    Latt0.contentType = item.contentType;
-                    Latt0.cid = item.cid;
-                    lAtt.Add(Latt0);
+                    Attachments attachment = new UniMailProvider.Requests.Message.Attachments();
+                    attachment.content = item.content;
+                    attachment.filename = item.filename;
+                    attachment.contentType = item.contentType;
+                    attachment.cid = item.cid;
+                    attachmentList.Add(attachment);
                 }
-                attachments = lAtt;
+                attachments = attachmentList;
             }
-            else attachments = lAtt;
+            else attachments = attachmentList;
             metaData = obj.metaData;
             sess = obj.sess;
             return this;
