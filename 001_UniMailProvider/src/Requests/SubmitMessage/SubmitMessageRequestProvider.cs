@@ -36,117 +36,117 @@ namespace UniMailProvider.Requests.SubmitMessage
         /// </summary>
         public SubmitMessageFordelivery Convert(UniMail.Core.Dtos.Requests.SubmitMessage.SubmitMessageFordelivery obj)
         {
-            MessageReferences m = new UniMailProvider.Requests.SubmitMessage.MessageReferences();
+            MessageReferences messageReference = new UniMailProvider.Requests.SubmitMessage.MessageReferences();
             if (obj.reference != null)
             {
-                m.id = obj.reference.id;
-                m.mailbox = obj.reference.mailbox;
-                m.action = obj.reference.action;
-                reference = m;
+                messageReference.id = obj.reference.id;
+                messageReference.mailbox = obj.reference.mailbox;
+                messageReference.action = obj.reference.action;
+                reference = messageReference;
             }
-            else reference = m;
+            else reference = messageReference;
             mailbox = obj.mailbox;
             uploadOnly = obj.uploadOnly;
             isDraft = obj.isDraft;
             sendTime = obj.sendTime;
 
-            UniMailProvider.Requests.SubmitMessage.Envelope oo = new UniMailProvider.Requests.SubmitMessage.Envelope();
+            UniMailProvider.Requests.SubmitMessage.Envelope envelope = new UniMailProvider.Requests.SubmitMessage.Envelope();
             // When Envelope is set, its from and to must both be non-null, because they are read
             // without checks.
             if (obj.Envelope != null)
             {
-                UniMailProvider.Requests.Message.AddressDetails af = new UniMailProvider.Requests.Message.AddressDetails();
-                af.name = obj.Envelope.from.name;
-                af.address = obj.Envelope.from.address;
+                UniMailProvider.Requests.Message.AddressDetails envelopeFrom = new UniMailProvider.Requests.Message.AddressDetails();
+                envelopeFrom.name = obj.Envelope.from.name;
+                envelopeFrom.address = obj.Envelope.from.address;
 
-                oo.from = af;
-                List<UniMailProvider.Requests.Message.AddressDetails> ty = new List<UniMailProvider.Requests.Message.AddressDetails>();
+                envelope.from = envelopeFrom;
+                List<UniMailProvider.Requests.Message.AddressDetails> envelopeTo = new List<UniMailProvider.Requests.Message.AddressDetails>();
                 foreach (var item in obj.Envelope.to)
                 {
-                    UniMailProvider.Requests.Message.AddressDetails m0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    m0.name = item.name;
-                    m0.address = item.address;
-                    ty.Add(m0);
+                    UniMailProvider.Requests.Message.AddressDetails recipient = new UniMailProvider.Requests.Message.AddressDetails();
+                    recipient.name = item.name;
+                    recipient.address = item.address;
+                    envelopeTo.Add(recipient);
                 }
-                oo.to = ty;
-                Envelope = oo;
+                envelope.to = envelopeTo;
+                Envelope = envelope;
             }
-            else Envelope = oo;
+            else Envelope = envelope;
 
 
 			// obj.from is required, since it is dereferenced without a null check.
-			UniMailProvider.Requests.Message.AddressDetails misc = new UniMailProvider.Requests.Message.AddressDetails();
-            misc.name = obj.from.name;
-            misc.address = obj.from.address;
-            from = misc;
-            List<UniMailProvider.Requests.Message.AddressDetails> ab = new List<UniMailProvider.Requests.Message.AddressDetails>();
+			UniMailProvider.Requests.Message.AddressDetails sender = new UniMailProvider.Requests.Message.AddressDetails();
+            sender.name = obj.from.name;
+            sender.address = obj.from.address;
+            from = sender;
+            List<UniMailProvider.Requests.Message.AddressDetails> toList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if (obj.to != null)
             {
                 foreach (var item in obj.to)
                 {
-                    UniMailProvider.Requests.Message.AddressDetails misc0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    misc0.name = item.name;
-                    misc0.address = item.address;
-                    ab.Add(misc0);
+                    UniMailProvider.Requests.Message.AddressDetails toAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    toAddress.name = item.name;
+                    toAddress.address = item.address;
+                    toList.Add(toAddress);
                 }
-                to = ab;
+                to = toList;
             }
-            else to = ab;
-            List<UniMailProvider.Requests.Message.AddressDetails> abcc = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            else to = toList;
+            List<UniMailProvider.Requests.Message.AddressDetails> ccList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if (obj.cc != null)
             {
                 foreach (var item in obj.cc)
                 {
-                    UniMailProvider.Requests.Message.AddressDetails misc0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    misc0.name = item.name;
-                    misc0.address = item.address;
-                    abcc.Add(misc0);
+                    UniMailProvider.Requests.Message.AddressDetails ccAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    ccAddress.name = item.name;
+                    ccAddress.address = item.address;
+                    ccList.Add(ccAddress);
                 }
-                cc = abcc;
+                cc = ccList;
             }
-            else cc = abcc;
-            List<UniMailProvider.Requests.Message.AddressDetails> abbcc = new List<UniMailProvider.Requests.Message.AddressDetails>();
+            else cc = ccList;
+            List<UniMailProvider.Requests.Message.AddressDetails> bccList = new List<UniMailProvider.Requests.Message.AddressDetails>();
             if (obj.bcc != null)
             {
                 foreach (var item in obj.bcc)
                 {
-                    UniMailProvider.Requests.Message.AddressDetails misc0 = new UniMailProvider.Requests.Message.AddressDetails();
-                    misc0.name = item.name;
-                    misc0.address = item.address;
-                    abbcc.Add(misc0);
+                    UniMailProvider.Requests.Message.AddressDetails bccAddress = new UniMailProvider.Requests.Message.AddressDetails();
+                    bccAddress.name = item.name;
+                    bccAddress.address = item.address;
+                    bccList.Add(bccAddress);
                 }
-                bcc = abbcc;
+                bcc = bccList;
             }
-            else bcc = abbcc;
+            else bcc = bccList;
             subject = obj.subject;
             text = obj.text;
             html = obj.html;
-            List<UniMailProvider.Requests.Message.Headers> nm = new List<UniMailProvider.Requests.Message.Headers>();
+            List<UniMailProvider.Requests.Message.Headers> headerList = new List<UniMailProvider.Requests.Message.Headers>();
             if (obj.headers != null)
             {
                 foreach (var item in obj.headers)
                 {
-                    UniMailProvider.Requests.Message.Headers nm0 = new UniMailProvider.Requests.Message.Headers();
-                    nm0.key = item.key;
-                    nm0.value = item.value;
-                    nm.Add(nm0);
+                    UniMailProvider.Requests.Message.Headers header = new UniMailProvider.Requests.Message.Headers();
+                    header.key = item.key;
+                    header.value = item.value;
+                    headerList.Add(header);
                 }
-                headers = nm;
+                headers = headerList;
             }
-            else headers = nm;
+            else headers = headerList;
             if (obj.attachments != null)
             {
-                List<UniMailProvider.Requests.Message.Attachments> ac = new List<UniMailProvider.Requests.Message.Attachments>();
+                List<UniMailProvider.Requests.Message.Attachments> attachmentList = new List<UniMailProvider.Requests.Message.Attachments>();
                 foreach (var item in obj.attachments)
                 {
-                    UniMailProvider.Requests.Message.Attachments ac0 = new UniMailProvider.Requests.Message.Attachments();
-                    ac0.content = item.content;
-                    ac0.filename = item.filename;
-                    ac0.contentType = item.contentType;
-                    ac0.cid = item.cid;
-                    ac.Add(ac0);
+                    UniMailProvider.Requests.Message.Attachments attachment = new UniMailProvider.Requests.Message.Attachments();
+                    attachment.content = item.content;
+                    attachment.filename = item.filename;
+                    attachment.contentType = item.contentType;
+                    attachment.cid = item.cid;
+                    attachmentList.Add(attachment);
                 }
-                attachments = ac;
+                attachments = attachmentList;
             }
             else attachments = new List<UniMailProvider.Requests.Message.Attachments>();
 
