@@ -104,16 +104,16 @@ namespace UniMailProvider.Requests.User
             // mailboxes is never null after Convert. With no input it carries the default folder
             // names, and with input each folder is taken from obj even when null, replacing the
             // default.
-            EMailBoxes em = new UniMailProvider.Requests.User.EMailBoxes();
+            EMailBoxes folders = new UniMailProvider.Requests.User.EMailBoxes();
             if (obj.mailboxes != null)
             {
-                em.sent = obj.mailboxes.sent;
-                em.junk = obj.mailboxes.junk;
-                em.drafts = obj.mailboxes.drafts;
-                em.trash = obj.mailboxes.trash;
-                mailboxes = em;
+                folders.sent = obj.mailboxes.sent;
+                folders.junk = obj.mailboxes.junk;
+                folders.drafts = obj.mailboxes.drafts;
+                folders.trash = obj.mailboxes.trash;
+                mailboxes = folders;
             }
-            else mailboxes = em;
+            else mailboxes = folders;
             disabledScopes = obj.disabledScopes;
             fromWhitelist = obj.fromWhitelist;
             sess = obj.sess;
