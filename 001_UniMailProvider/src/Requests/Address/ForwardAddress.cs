@@ -24,29 +24,27 @@ namespace UniMailProvider.Requests.Address
             this.tags = obj.tags;
             this.forwards = obj.forwards;
             this.allowWildcard = obj.allowWildcard;
-            metaDataFA metaData1 = new metaDataFA();
-            this.metaData = metaData1;
-            internalFAData internalData1 = new internalFAData();
-            this.internalData = internalData1;
+            this.metaData = new metaDataFA();
+            this.internalData = new internalFAData();
             // A default auto-reply is always attached, so the outgoing request never carries a
             // null autoreply.
-            AutoReplay autoreply1 = new AutoReplay();
+            AutoReplay reply = new AutoReplay();
             // With no source auto-reply, the default keeps status false and every text field as an
             // empty string.
             if(obj.autoreply != null)
             {
-                autoreply1.status = obj.autoreply.status;
-                autoreply1.start = obj.autoreply.start;
-                autoreply1.end = obj.autoreply.end;
-                autoreply1.name = obj.autoreply.name;
-                autoreply1.subject = obj.autoreply.subject;
-                autoreply1.text = obj.autoreply.text;
-                autoreply1.html = obj.autoreply.html;
-                this.autoreply = autoreply1;
+                reply.status = obj.autoreply.status;
+                reply.start = obj.autoreply.start;
+                reply.end = obj.autoreply.end;
+                reply.name = obj.autoreply.name;
+                reply.subject = obj.autoreply.subject;
+                reply.text = obj.autoreply.text;
+                reply.html = obj.autoreply.html;
+                this.autoreply = reply;
             }
             else
             {
-                this.autoreply = autoreply1;
+                this.autoreply = reply;
             }
             return this;
         }

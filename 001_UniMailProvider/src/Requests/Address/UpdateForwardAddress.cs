@@ -17,31 +17,29 @@ namespace UniMailProvider.Requests.Address
         /// Metadata and internal data are always fresh empty objects, discarding any values on the
         /// source.
         /// </summary>
-        public UpdateForwardAddress Convert2(UniMail.Core.Dtos.Requests.Address.UpdateForwardAddress obj)
+        public UpdateForwardAddress Convert(UniMail.Core.Dtos.Requests.Address.UpdateForwardAddress obj)
         {
             this.address = obj.address;
             this.name = obj.name;
             this.forwards = obj.forwards;
             this.tags = obj.tags;
             this.forwardedDisabled = obj.forwardedDisabled;
-            metaDataFA metaData1 = new metaDataFA();
-            this.metaData = metaData1;
-            internalFAData internalData1 = new internalFAData();
-            this.internalData = internalData1;
+            this.metaData = new metaDataFA();
+            this.internalData = new internalFAData();
             // The auto-reply is always set, falling back to defaults with status false when the
             // source has none.
-            AutoReplay autoreply1 = new AutoReplay();
+            AutoReplay reply = new AutoReplay();
             if(obj.autoreply != null)
             {
-                autoreply1.status = obj.autoreply.status;
-                autoreply1.start = obj.autoreply.start;
-                autoreply1.end = obj.autoreply.end;
-                autoreply1.name = obj.autoreply.name;
-                autoreply1.subject = obj.autoreply.subject;
-                autoreply1.text = obj.autoreply.text;
-                autoreply1.html = obj.autoreply.html;
+                reply.status = obj.autoreply.status;
+                reply.start = obj.autoreply.start;
+                reply.end = obj.autoreply.end;
+                reply.name = obj.autoreply.name;
+                reply.subject = obj.autoreply.subject;
+                reply.text = obj.autoreply.text;
+                reply.html = obj.autoreply.html;
             }
-            this.autoreply = autoreply1;
+            this.autoreply = reply;
 
             return this;
         }

@@ -216,7 +216,7 @@ namespace UniMail.Providers.MailProviders
                 if (requestObj.Identity == null)
                     return new ActionResponce { success = false, error = "UserName and Password Required" };
                 var addressJson = new global::UniMailProvider.Requests.Address.UpdateForwardAddress();
-                addressJson = addressJson.Convert2(forwardAddress);
+                addressJson = addressJson.Convert(forwardAddress);
                 var url = $"addresses/forwarded/{addressId}";
                 var req = BuildRequest(requestObj, url, MethodType.PUT, addressJson);
                 var responce = ApiHelper.Execute<Responce>(req);
