@@ -27,28 +27,28 @@ namespace UniMailProvider.Responces.Address
 			model.nextCursor = obj.nextCursor;
 
 			// results is never null on the returned model; a missing list becomes an empty one.
-			List<UniMail.Core.Dtos.Responces.Address.AddressList> lr = new List<UniMail.Core.Dtos.Responces.Address.AddressList>();
+			List<UniMail.Core.Dtos.Responces.Address.AddressList> resultList = new List<UniMail.Core.Dtos.Responces.Address.AddressList>();
 			if (obj.results != null)
             {
 				foreach (var item in obj.results)
 				{
-					UniMail.Core.Dtos.Responces.Address.AddressList l = new UniMail.Core.Dtos.Responces.Address.AddressList();
-					l.id = item.id;
-					l.name = item.name;
-					l.address = item.address;
-					l.user = item.user;
-					l.forwarded = item.forwarded;
-					l.forwardedDisabled = item.forwardedDisabled;
-					l.tags = item.tags;
-					l.main = item.main;
-					l.created = item.created;
-					lr.Add(l);
+					UniMail.Core.Dtos.Responces.Address.AddressList entry = new UniMail.Core.Dtos.Responces.Address.AddressList();
+					entry.id = item.id;
+					entry.name = item.name;
+					entry.address = item.address;
+					entry.user = item.user;
+					entry.forwarded = item.forwarded;
+					entry.forwardedDisabled = item.forwardedDisabled;
+					entry.tags = item.tags;
+					entry.main = item.main;
+					entry.created = item.created;
+					resultList.Add(entry);
 				}
-				model.results = lr;
+				model.results = resultList;
 			}
             else
             {
-				model.results = lr;
+				model.results = resultList;
 			}
 
 
@@ -111,16 +111,16 @@ namespace UniMailProvider.Responces.Address
 				// the core field stays unset.
 				if(obj.internalData!=null)
                 {
-					UniMail.Core.Dtos.Responces.Address.internalD m = new UniMail.Core.Dtos.Responces.Address.internalD();
-					m.ValueKind = obj.internalData.ValueKind;
-					model.internalData=m;
+					UniMail.Core.Dtos.Responces.Address.internalD internalData = new UniMail.Core.Dtos.Responces.Address.internalD();
+					internalData.ValueKind = obj.internalData.ValueKind;
+					model.internalData=internalData;
 				}
 
                 if (obj.metaData != null)
                 {
-					UniMail.Core.Dtos.Responces.Address.metaD m = new UniMail.Core.Dtos.Responces.Address.metaD();
-					m.ValueKind = obj.metaData.ValueKind;
-					model.metaData = m;
+					UniMail.Core.Dtos.Responces.Address.metaD metaData = new UniMail.Core.Dtos.Responces.Address.metaD();
+					metaData.ValueKind = obj.metaData.ValueKind;
+					model.metaData = metaData;
 				}
 
 				return model;
@@ -197,22 +197,22 @@ namespace UniMailProvider.Responces.Address
 
 			model.success = obj.success;
 
-			List<UniMail.Core.Dtos.Responces.Address.CRAddress> lr = new List<UniMail.Core.Dtos.Responces.Address.CRAddress>();
+			List<UniMail.Core.Dtos.Responces.Address.CRAddress> resultList = new List<UniMail.Core.Dtos.Responces.Address.CRAddress>();
 			if(obj.results!=null)
             {
 				foreach (var item in obj.results)
 				{
-					UniMail.Core.Dtos.Responces.Address.CRAddress l = new UniMail.Core.Dtos.Responces.Address.CRAddress();
-					l.id = item.id;
-					l.name = item.name;
-					l.address = item.address;
-					lr.Add(l);
+					UniMail.Core.Dtos.Responces.Address.CRAddress entry = new UniMail.Core.Dtos.Responces.Address.CRAddress();
+					entry.id = item.id;
+					entry.name = item.name;
+					entry.address = item.address;
+					resultList.Add(entry);
 				}
-				model.results = lr;
+				model.results = resultList;
 			}
             else
             {
-				model.results = lr;
+				model.results = resultList;
 			}
 
 			model.code = obj.code;
@@ -256,42 +256,40 @@ namespace UniMailProvider.Responces.Address
 			// without a null check.
 			if (obj.limits != null)
 			{
-				UniMail.Core.Dtos.Responces.Address.LimitsFa lem = new UniMail.Core.Dtos.Responces.Address.LimitsFa();
+				UniMail.Core.Dtos.Responces.Address.LimitsFa limits = new UniMail.Core.Dtos.Responces.Address.LimitsFa();
 
-				UniMail.Core.Dtos.Responces.Address.ForwardsFa forw = new UniMail.Core.Dtos.Responces.Address.ForwardsFa();
-				forw.used = obj.limits.forwards.used;
-				forw.allowed = obj.limits.forwards.allowed;
-				forw.ttl = obj.limits.forwards.ttl;
+				UniMail.Core.Dtos.Responces.Address.ForwardsFa forwards = new UniMail.Core.Dtos.Responces.Address.ForwardsFa();
+				forwards.used = obj.limits.forwards.used;
+				forwards.allowed = obj.limits.forwards.allowed;
+				forwards.ttl = obj.limits.forwards.ttl;
 
-				lem.forwards = forw;
+				limits.forwards = forwards;
 
-				model.limits = lem;
+				model.limits = limits;
 			}
 
             // autoreply is a request-namespace type, and it maps into the core request AutoReplay
             // type.
             if (obj.autoreply != null)
             {
-				UniMail.Core.Dtos.Requests.Address.AutoReplay autorep = new UniMail.Core.Dtos.Requests.Address.AutoReplay();
+				UniMail.Core.Dtos.Requests.Address.AutoReplay autoReply = new UniMail.Core.Dtos.Requests.Address.AutoReplay();
 
-				autorep.status = obj.autoreply.status;
-				autorep.start = obj.autoreply.start;
-				autorep.end = obj.autoreply.end;
-				autorep.name = obj.autoreply.name;
-				autorep.subject = obj.autoreply.subject;
-				autorep.text = obj.autoreply.text;
-				autorep.html = obj.autoreply.html;
-				model.autoreply = autorep;
+				autoReply.status = obj.autoreply.status;
+				autoReply.start = obj.autoreply.start;
+				autoReply.end = obj.autoreply.end;
+				autoReply.name = obj.autoreply.name;
+				autoReply.subject = obj.autoreply.subject;
+				autoReply.text = obj.autoreply.text;
+				autoReply.html = obj.autoreply.html;
+				model.autoreply = autoReply;
 			}
 			
 			model.tags = obj.tags;
 			model.created = obj.created;
 
 			// metaData and internalData are always set to new instances and never filled from obj.
-			UniMail.Core.Dtos.Requests.Address.metaDataFA me = new UniMail.Core.Dtos.Requests.Address.metaDataFA(); //THIS IS EMPTY!!!!!!
-			model.metaData = me;
-			UniMail.Core.Dtos.Requests.Address.internalFAData ide = new UniMail.Core.Dtos.Requests.Address.internalFAData(); //THIS IS EMPTY!!!!!!
-			model.internalData = ide;
+			model.metaData = new UniMail.Core.Dtos.Requests.Address.metaDataFA(); //THIS IS EMPTY!!!!!!
+			model.internalData = new UniMail.Core.Dtos.Requests.Address.internalFAData(); //THIS IS EMPTY!!!!!!
 			model.code = obj.code;
 			model.error = obj.error;
 			return model;
