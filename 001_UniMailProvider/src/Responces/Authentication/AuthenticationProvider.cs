@@ -24,21 +24,21 @@ namespace UniMailProvider.Responces.Authentication
             public string code { get; set; }
 
 		/// <summary>
-		/// Reads only from Obj; the instance it is called on is ignored. Obj must not be null.
+		/// Reads only from obj; the instance it is called on is ignored. obj must not be null.
 		/// </summary>
-		public UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce Convert(AuthenticateUserResponce Obj)
+		public UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce Convert(AuthenticateUserResponce obj)
         {
-			UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce re = new UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce();
-			re.success = Obj.success;
-			re.id = Obj.id;
-			re.username = Obj.username;
-			re.scope = Obj.scope;
-			re.require2fa = Obj.require2fa;
-			re.requirePasswordChange = Obj.requirePasswordChange;
-			re.token = Obj.token;
-			re.code = Obj.code;
-			re.error = Obj.error;
-			return re;
+			UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce model = new UniMail.Core.Dtos.Responces.Authentication.AuthenticateUserResponce();
+			model.success = obj.success;
+			model.id = obj.id;
+			model.username = obj.username;
+			model.scope = obj.scope;
+			model.require2fa = obj.require2fa;
+			model.requirePasswordChange = obj.requirePasswordChange;
+			model.token = obj.token;
+			model.code = obj.code;
+			model.error = obj.error;
+			return model;
         }
     
 }

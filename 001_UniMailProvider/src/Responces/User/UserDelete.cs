@@ -18,23 +18,23 @@ namespace UniMailProvider.Responces.User
         /// Addresses is null on the core object when the reply had none; the other fields are
         /// copied unchanged.
         /// </summary>
-        public UniMail.Core.Dtos.Responces.User.UserDelete Convert(UserDelete Obj)
+        public UniMail.Core.Dtos.Responces.User.UserDelete Convert(UserDelete obj)
         {
             UniMail.Core.Dtos.Responces.User.UserDelete userDelete = new UniMail.Core.Dtos.Responces.User.UserDelete();
-            userDelete.success = Obj.success;
-            userDelete.user = Obj.user;
-            if (Obj.addresses != null)
+            userDelete.success = obj.success;
+            userDelete.user = obj.user;
+            if (obj.addresses != null)
             {
                 UniMail.Core.Dtos.Responces.User.Addresses addresses = new UniMail.Core.Dtos.Responces.User.Addresses()
                 {
-                    deleted = Obj.addresses.deleted
+                    deleted = obj.addresses.deleted
                 };
                 userDelete.addresses = addresses;
             }
-            userDelete.deleteAfter = Obj.deleteAfter;
-            userDelete.task = Obj.task;
-            userDelete.code = Obj.code;
-            userDelete.error = Obj.error;
+            userDelete.deleteAfter = obj.deleteAfter;
+            userDelete.task = obj.task;
+            userDelete.code = obj.code;
+            userDelete.error = obj.error;
             return userDelete;
         }
 
