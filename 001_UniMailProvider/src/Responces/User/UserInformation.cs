@@ -58,38 +58,24 @@ namespace UniMailProvider.Responces.User
 
             // Always an empty object, whatever the reply contained, so callers never see null
             // here.
-            UniMail.Core.Dtos.Responces.User.MetaData metaData = new UniMail.Core.Dtos.Responces.User.MetaData()
-            {
-            };
-            userInformation.metaData = metaData;
-            UniMail.Core.Dtos.Responces.User.InternalData internalData = new UniMail.Core.Dtos.Responces.User.InternalData()
-            {
-            };
-            userInformation.internalData = internalData;
+            userInformation.metaData = new UniMail.Core.Dtos.Responces.User.MetaData();
+            userInformation.internalData = new UniMail.Core.Dtos.Responces.User.InternalData();
             userInformation.targets = obj.targets;
 
             UniMail.Core.Dtos.Responces.User.Limits limits = new UniMail.Core.Dtos.Responces.User.Limits();
             if (obj.limits != null)
             {
-                var item = obj.limits;
+                var replyLimits = obj.limits;
                 // A quota the reply leaves out stays null.
-                UniMail.Core.Dtos.Responces.User.Quota quota1 = ConvertQuota(item.quota);
-                limits.quota = quota1;
-                UniMail.Core.Dtos.Responces.User.Quota recipients = ConvertQuota(item.recipients);
-                limits.recipients = recipients;
-                UniMail.Core.Dtos.Responces.User.Quota forwards = ConvertQuota(item.forwards);
-                limits.forwards = forwards;
-                limits.received = ConvertQuota(item.received);
-                UniMail.Core.Dtos.Responces.User.Quota imapUpload = ConvertQuota(item.imapUpload);
-                limits.imapUpload = imapUpload;
-                UniMail.Core.Dtos.Responces.User.Quota imapDownload = ConvertQuota(item.imapDownload);
-                limits.imapDownload = imapDownload;
-                UniMail.Core.Dtos.Responces.User.Quota pop3Download = ConvertQuota(item.pop3Download);
-                limits.pop3Download = pop3Download;
-                UniMail.Core.Dtos.Responces.User.Quota pop3MaxMessages = ConvertQuota(item.pop3MaxMessages);
-                limits.pop3MaxMessages = pop3MaxMessages;
-                UniMail.Core.Dtos.Responces.User.Quota imapMaxConnections = ConvertQuota(item.imapMaxConnections);
-                limits.imapMaxConnections = imapMaxConnections;
+                limits.quota = ConvertQuota(replyLimits.quota);
+                limits.recipients = ConvertQuota(replyLimits.recipients);
+                limits.forwards = ConvertQuota(replyLimits.forwards);
+                limits.received = ConvertQuota(replyLimits.received);
+                limits.imapUpload = ConvertQuota(replyLimits.imapUpload);
+                limits.imapDownload = ConvertQuota(replyLimits.imapDownload);
+                limits.pop3Download = ConvertQuota(replyLimits.pop3Download);
+                limits.pop3MaxMessages = ConvertQuota(replyLimits.pop3MaxMessages);
+                limits.imapMaxConnections = ConvertQuota(replyLimits.imapMaxConnections);
                 userInformation.limits = limits;
             }
             else
@@ -126,11 +112,11 @@ namespace UniMailProvider.Responces.User
         internal static UniMail.Core.Dtos.Responces.User.Quota ConvertQuota(Quota quota) {
             if (quota == null)
                 return null;
-            UniMail.Core.Dtos.Responces.User.Quota quota1 = new UniMail.Core.Dtos.Responces.User.Quota();
-            quota1.allowed = quota.allowed;
-            quota1.used = quota.used;
-            quota1.ttl = quota.ttl;
-            return quota1;
+            UniMail.Core.Dtos.Responces.User.Quota copy = new UniMail.Core.Dtos.Responces.User.Quota();
+            copy.allowed = quota.allowed;
+            copy.used = quota.used;
+            copy.ttl = quota.ttl;
+            return copy;
             }
     }
 
