@@ -15,7 +15,6 @@ using UniMailProvider.Responces.User;
 using UniMailProvider.Responces.Address;
 using UniMailProvider.Responces.Authentication;
 using UniMailProvider.Responces.MailBox;
-using UniMail.Core.Dtos.Responces.User;
 using UniMail.Core.Dtos.Responces.Address;
 using UniMail.Core.Dtos.Responces.Authentication;
 using UniMail.Core.Dtos.Requests.Authentication;
@@ -32,7 +31,6 @@ using UniMailProvider.Responces.SubmiMessage;
 using UniMailProvider.Requests.MailBox;
 using UniMailProvider.Requests.Message;
 using UniMailProvider.Requests.SubmitMessage;
-using UniMail.Helpers.Api.Requests;
 
 namespace UniMail.Providers.MailProviders
 {
@@ -76,8 +74,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/addresses/{addressId}";
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.AddressInformation>(req);
-                    var addeessISJson = new global::UniMailProvider.Responces.Address.AddressInformation();
-                    var jsonResponce = addeessISJson.Convert(responce);
+                    var addressJson = new global::UniMailProvider.Responces.Address.AddressInformation();
+                    var jsonResponce = addressJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
@@ -155,8 +153,8 @@ namespace UniMail.Providers.MailProviders
                 }
                 var req = BuildRequest(requestObj, url, MethodType.GET);
                 var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.AddressesList>(req);
-                var addeessISJson = new global::UniMailProvider.Responces.Address.AddressesList();
-                var jsonResponce = addeessISJson.Convert(responce);
+                var addressJson = new global::UniMailProvider.Responces.Address.AddressesList();
+                var jsonResponce = addressJson.Convert(responce);
                 return jsonResponce;
             }
             catch (Exception ex)
@@ -176,8 +174,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"addresses/resolve/{addressId}";
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.AddressInfo>(req);
-                    var addeessISJson = new global::UniMailProvider.Responces.Address.AddressInfo();
-                    var jsonResponce = addeessISJson.Convert(responce);
+                    var addressJson = new global::UniMailProvider.Responces.Address.AddressInfo();
+                    var jsonResponce = addressJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
@@ -240,8 +238,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"addresses/forwarded/{addressId}";
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.ForwardAddressInformation>(req);
-                    var addeessISJson = new global::UniMailProvider.Responces.Address.ForwardAddressInformation();
-                    var jsonResponce = addeessISJson.Convert(responce);
+                    var addressJson = new global::UniMailProvider.Responces.Address.ForwardAddressInformation();
+                    var jsonResponce = addressJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
@@ -317,8 +315,8 @@ namespace UniMail.Providers.MailProviders
 
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Address.CRAddressesResp>(req);
-                    var addeessISJson = new global::UniMailProvider.Responces.Address.CRAddressesResp();
-                    var jsonResponce = addeessISJson.Convert(responce);
+                    var addressJson = new global::UniMailProvider.Responces.Address.CRAddressesResp();
+                    var jsonResponce = addressJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
@@ -480,16 +478,16 @@ namespace UniMail.Providers.MailProviders
             {
                 if (user != null)
                 {
-                    var isMailbox = GetMailbox(user, mailBoxName);
-                    if (isMailbox.success)
+                    var mailBoxInfo = GetMailbox(user, mailBoxName);
+                    if (mailBoxInfo.success)
                     {
                         var requestObj = _GetRequest(user);
                         if (requestObj.Identity != null)
-                            return UpdateMailbox(user, requestObj.Identity.UserId, isMailbox.id, mailBox);
+                            return UpdateMailbox(user, requestObj.Identity.UserId, mailBoxInfo.id, mailBox);
                     }
                     else
                     {
-                        return new ActionResponce { success = false, error = isMailbox.error };
+                        return new ActionResponce { success = false, error = mailBoxInfo.error };
                     }
                 }
                 return new ActionResponce { success = false, error = "Username and Password Required" };
@@ -528,16 +526,16 @@ namespace UniMail.Providers.MailProviders
             {
                 if (user != null)
                 {
-                    var isMailbox = GetMailbox(user, mailBoxName);
-                    if (isMailbox.success)
+                    var mailBoxInfo = GetMailbox(user, mailBoxName);
+                    if (mailBoxInfo.success)
                     {
                         var requestObj = _GetRequest(user);
                         if (requestObj.Identity != null)
-                            return DeleteMailBox(user, requestObj.Identity.UserId, isMailbox.id);
+                            return DeleteMailBox(user, requestObj.Identity.UserId, mailBoxInfo.id);
                     }
                     else
                     {
-                        return new ActionResponce { success = false, error = isMailbox.error };
+                        return new ActionResponce { success = false, error = mailBoxInfo.error };
                     }
                 }
                 return new ActionResponce { success = false, error = "Username and Password Required" };
@@ -559,8 +557,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/mailboxes";
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.MailBox.ListMailBoxes>(req);
-                    var listMailBoxjsonjson = new global::UniMailProvider.Responces.MailBox.ListMailBoxes();
-                    var jsonResponce = listMailBoxjsonjson.Convert(responce);
+                    var listMailBoxJson = new global::UniMailProvider.Responces.MailBox.ListMailBoxes();
+                    var jsonResponce = listMailBoxJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
@@ -604,8 +602,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/mailboxes/{mailBoxId}/messages";
                     var req = BuildRequest(requestObj, url, MethodType.POST, uploadMessageJson);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Message.UploadMessageReponse>(req);
-                    var uploadMesageJson = new global::UniMailProvider.Responces.Message.UploadMessageReponse();
-                    var jsonResponce = uploadMesageJson.Convert(responce);
+                    var uploadResponceJson = new global::UniMailProvider.Responces.Message.UploadMessageReponse();
+                    var jsonResponce = uploadResponceJson.Convert(responce);
                     return jsonResponce;
                 }
                 return new UniMail.Core.Dtos.Responces.Message.UploadMessageReponse { success = false, error = "User Id or MailBoxId Can't be Empty" };
@@ -650,8 +648,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/mailboxes/{mailBoxId}/messages/{messageId}";
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Message.MessageInformation>(req);
-                    var messageSinfo = new global::UniMailProvider.Responces.Message.MessageInformation();
-                    var jsonResponce = messageSinfo.Convert(responce);
+                    var messageJson = new global::UniMailProvider.Responces.Message.MessageInformation();
+                    var jsonResponce = messageJson.Convert(responce);
                     return jsonResponce;
                 }
                 return new UniMail.Core.Dtos.Responces.Message.MessageInformation { success = false, error = "User Id  or Mail Box Id  or messageId Can't be Empty" };
@@ -704,8 +702,8 @@ namespace UniMail.Providers.MailProviders
                     }
                     var req = BuildRequest(requestObj, url, MethodType.GET);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Message.ListMesagesInMailBox>(req);
-                    var messageSinfo = new global::UniMailProvider.Responces.Message.ListMesagesInMailBox();
-                    var jsonResponce = messageSinfo.Convert(responce);
+                    var messageJson = new global::UniMailProvider.Responces.Message.ListMesagesInMailBox();
+                    var jsonResponce = messageJson.Convert(responce);
                     return jsonResponce;
                 }
                 return new UniMail.Core.Dtos.Responces.Message.ListMesagesInMailBox { success = false, error = "User Id  or addressId  Can't be Empty" };
@@ -775,13 +773,13 @@ namespace UniMail.Providers.MailProviders
                     return new UniMail.Core.Dtos.Responces.Message.UpdateMessageResponse { success = false, error = "UserName and Password Required" };
                 if (userId != null && mailBoxId != null)
                 {
-                    var updtaeMessageJson = new global::UniMailProvider.Requests.Message.UpdateMessage();
-                    updtaeMessageJson = updtaeMessageJson.Convert(updateMessage);
+                    var updateMessageJson = new global::UniMailProvider.Requests.Message.UpdateMessage();
+                    updateMessageJson = updateMessageJson.Convert(updateMessage);
                     var url = $"users/{userId}/mailboxes/{mailBoxId}/messages";
-                    var req = BuildRequest(requestObj, url, MethodType.PUT, updtaeMessageJson);
+                    var req = BuildRequest(requestObj, url, MethodType.PUT, updateMessageJson);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.Message.UpdateMessageResponse>(req);
-                    var mesageSinfo = new global::UniMailProvider.Responces.Message.UpdateMessageResponse();
-                    var jsonResponce = mesageSinfo.Convert(responce);
+                    var messageJson = new global::UniMailProvider.Responces.Message.UpdateMessageResponse();
+                    var jsonResponce = messageJson.Convert(responce);
                     return jsonResponce;
                 }
                 return new UniMail.Core.Dtos.Responces.Message.UpdateMessageResponse { success = false, error = "User Id Can't be Empty" };
@@ -871,8 +869,8 @@ namespace UniMail.Providers.MailProviders
                     var url = $"users/{userId}/submit";
                     var req = BuildRequest(requestObj, url, MethodType.POST, submitMessageJson);
                     var responce = ApiHelper.Execute<global::UniMailProvider.Responces.SubmiMessage.SubmitMessage>(req);
-                    var submitMesageJson = new global::UniMailProvider.Responces.SubmiMessage.SubmitMessage();
-                    var jsonResponce = submitMesageJson.Convert(responce);
+                    var submitResponceJson = new global::UniMailProvider.Responces.SubmiMessage.SubmitMessage();
+                    var jsonResponce = submitResponceJson.Convert(responce);
                     return jsonResponce;
                 }
                 else
