@@ -1,3 +1,4 @@
-// DataApiManager.2, .3, .8 and .9 import both Infos and Requests and name the cached-API type
-// DataApiOptions bare: it is the Infos one (the element type of DataApiList).
+// DataApiManager.Refresh, .RefreshOld, .LogsAndExport and .ImportAndQueue import both Infos and
+// Requests and name the cached-API type DataApiOptions bare: it is the Infos one (the element type
+// of DataApiList).
 global using DataApiOptions = Ellano.Platform.DataSources.Infos.DataApiOptions;
