@@ -13,6 +13,8 @@ using Ellano.Platform.DataSources.Infos;
 using Ellano.Platform.DataSources.Managers;
 using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.DataSources.Attributes;
+using Ellano.Platform.DataSources.Enums;
+using Ellano.Platform.Enums;
 
 namespace Ellano.Platform.DataSources.Managers
 {
@@ -30,7 +32,7 @@ namespace Ellano.Platform.DataSources.Managers
         /// </summary>
         public ActionResponse RefreshDataApis(ActionRequest request, string Manager)
         {
-            var ErrorCommand = new List<String>();
+            var errors = new List<String>();
             // An unqualified name resolves only against the calling assembly and the core library,
             // and any other name returns null.
             var type = Type.GetType(Manager);
@@ -40,35 +42,35 @@ namespace Ellano.Platform.DataSources.Managers
                 MethodInfo[] methods = type.GetMethods();
                 foreach (MethodInfo method in methods)
                 {
-                    int RequestType = 0;
+                    int requestTypeId = 0;
                     object attribute = null;
                     IEnumerable<Attribute> attributes = method.GetCustomAttributes();
                     // The checks run in order select, action, delete, so a method marked with more
-                    // than one attribute is registered under the first match. RequestType is 2, 3
-                    // or 5 to match.
-                    Attribute atr = attributes.Where(x=> x is SelectMethodAttribute).Select(x => x).FirstOrDefault();
-                    if (atr != null)
+                    // than one attribute is registered under the first match. The request type is
+                    // Select, Action or Delete to match.
+                    Attribute methodAttribute = attributes.Where(x=> x is SelectMethodAttribute).Select(x => x).FirstOrDefault();
+                    if (methodAttribute != null)
                     {
 
-                        attribute = atr as SelectMethodAttribute;
-                        RequestType = 2;
+                        attribute = methodAttribute as SelectMethodAttribute;
+                        requestTypeId = (int)RequestType.Select;
 
 
                     }
-                    else if (atr == null)
+                    else if (methodAttribute == null)
                     {
-                        atr = attributes.Where(x => x is ActionMethodAttribute).Select(x => x).FirstOrDefault();
-                        attribute = atr as  ActionMethodAttribute;
-                        RequestType = 3;
+                        methodAttribute = attributes.Where(x => x is ActionMethodAttribute).Select(x => x).FirstOrDefault();
+                        attribute = methodAttribute as  ActionMethodAttribute;
+                        requestTypeId = (int)RequestType.Action;
                     }
-                    if (atr == null)
+                    if (methodAttribute == null)
                     {
-                        atr = attributes.Where(x => x is DeleteMethodAttribute).Select(x => x).FirstOrDefault();
-                        attribute = atr as DeleteMethodAttribute;
-                        RequestType = 5;
+                        methodAttribute = attributes.Where(x => x is DeleteMethodAttribute).Select(x => x).FirstOrDefault();
+                        attribute = methodAttribute as DeleteMethodAttribute;
+                        requestTypeId = (int)RequestType.Delete;
                     }
 
-                    if (atr != null)
+                    if (methodAttribute != null)
                     {
                         using (RequestTransaction transaction = request.BeginTransaction())
                         {
@@ -81,43 +83,42 @@ namespace Ellano.Platform.DataSources.Managers
                             if (String.IsNullOrEmpty(uniqueName))
                                 uniqueName = type.FullName + method.Name + "_" + ((dynamic)attribute).ApiName.Replace(" ", "");
 
-                            ParameterInfo[] param1 = method.GetParameters();
-                            Dictionary<string, string> ParamTypes = new Dictionary<string, string>();
-                            Dictionary<string, string> ParamRequests = new Dictionary<string, string>();
-                            Dictionary<string, string> ParamRequests2 = new Dictionary<string, string>();
-                            List<string> Params = new List<string>();
-                            Params.Add(((dynamic)attribute).ParamName1 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName2 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName3 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName4 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName5 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName6 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName7 ?? "");
-                            Params.Add(((dynamic)attribute).ParamName8 ?? "");
+                            ParameterInfo[] parameters = method.GetParameters();
+                            Dictionary<string, string> paramTypes = new Dictionary<string, string>();
+                            Dictionary<string, string> requestProperties = new Dictionary<string, string>();
+                            Dictionary<string, string> paramMappings = new Dictionary<string, string>();
+                            List<string> paramNames = new List<string>();
+                            paramNames.Add(((dynamic)attribute).ParamName1 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName2 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName3 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName4 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName5 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName6 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName7 ?? "");
+                            paramNames.Add(((dynamic)attribute).ParamName8 ?? "");
 
-                            List<string> Paramss = Params;
                             // paramIndex advances only for plain parameters, so request-type
                             // parameters do not use up a ParamName slot. A ninth plain parameter
                             // indexes past the eight slots, and the catch below records that as a
                             // failure.
                             int paramIndex = 0;
-                            foreach (ParameterInfo item in param1)
+                            foreach (ParameterInfo parameter in parameters)
                             {
-                                if (item.ParameterType != typeof(ActionRequest) & item.ParameterType != typeof(SelectRequest))
+                                if (parameter.ParameterType != typeof(ActionRequest) & parameter.ParameterType != typeof(SelectRequest))
                                 {
                                     // Only direct subclasses of BaseRequest match here. They need
                                     // a parameterless constructor, and their public properties
                                     // become the request shape. If two such parameters share a
                                     // property name, Add throws and the method is recorded as
                                     // failed.
-                                    if (item.ParameterType.BaseType == typeof(BaseRequest))
+                                    if (parameter.ParameterType.BaseType == typeof(BaseRequest))
                                     {
-                                        ParamTypes.Add(item.Name, item.ParameterType.FullName + "," + item.ParameterType.Assembly);
-                                        object BaseRequest = Activator.CreateInstance(item.ParameterType);
-                                        PropertyInfo[] properties = BaseRequest.GetType().GetProperties();
-                                        foreach (PropertyInfo p1 in properties)
+                                        paramTypes.Add(parameter.Name, parameter.ParameterType.FullName + "," + parameter.ParameterType.Assembly);
+                                        object requestInstance = Activator.CreateInstance(parameter.ParameterType);
+                                        PropertyInfo[] properties = requestInstance.GetType().GetProperties();
+                                        foreach (PropertyInfo property in properties)
                                         {
-                                            ParamRequests.Add(p1.Name, p1.PropertyType.FullName + "," + p1.PropertyType.Assembly);
+                                            requestProperties.Add(property.Name, property.PropertyType.FullName + "," + property.PropertyType.Assembly);
                                         }
                                     }
                                     else
@@ -128,8 +129,8 @@ namespace Ellano.Platform.DataSources.Managers
                                         // "orderId" with ParamName1 "id" maps orderId to id, but
                                         // with ParamName1 "OrderID" nothing is stored.
                                         if (((dynamic)attribute).HasIdValue == false)
-                                            if (!String.IsNullOrEmpty(Paramss[paramIndex]) && item.Name.ToLower() != Paramss[paramIndex].ToLower()) ParamRequests2.Add(item.Name, Paramss[paramIndex]);
-                                        ParamTypes.Add(item.Name, item.ParameterType.FullName + "," + item.ParameterType.Assembly);
+                                            if (!String.IsNullOrEmpty(paramNames[paramIndex]) && parameter.Name.ToLower() != paramNames[paramIndex].ToLower()) paramMappings.Add(parameter.Name, paramNames[paramIndex]);
+                                        paramTypes.Add(parameter.Name, parameter.ParameterType.FullName + "," + parameter.ParameterType.Assembly);
                                         paramIndex++;
                                     }
                                 }
@@ -137,39 +138,39 @@ namespace Ellano.Platform.DataSources.Managers
 
 
 
-                            string Request2 = JsonSerializer.Serialize(ParamTypes);
-                            string Request3 = JsonSerializer.Serialize(ParamRequests);
-                            string Request4 = JsonSerializer.Serialize(ParamRequests2);
+                            string paramTypesJson = JsonSerializer.Serialize(paramTypes);
+                            string requestJson = JsonSerializer.Serialize(requestProperties);
+                            string mappingJson = JsonSerializer.Serialize(paramMappings);
 
                             Requests.MethodProvider methodProvider = new Requests.MethodProvider()
                             {
                                 MethodName = method.Name,
                                 UniqueId = uniqueName,
-                                RequestTypeId = RequestType,
-                                ParamTypes = Request2,
+                                RequestTypeId = requestTypeId,
+                                ParamTypes = paramTypesJson,
                                 SystemName = type.AssemblyQualifiedName,
-                                RequestJson = Request3
+                                RequestJson = requestJson
                             };
 
                             // The method provider is saved first because the data API entry needs
                             // its id.
-                            ActionResponse<Infos.MethodProvider> response1 = SaveMethodProvider(request, methodProvider);
-                            if (response1.Status == ResponseStatus.Success)
+                            ActionResponse<Infos.MethodProvider> methodProviderResponse = SaveMethodProvider(request, methodProvider);
+                            if (methodProviderResponse.Status == ResponseStatus.Success)
                             {
                                 // A zero id means no save happened. Nothing is committed or rolled
                                 // back here, and no error is recorded.
-                                if (response1.Result.MethodProviderId != 0)
+                                if (methodProviderResponse.Result.MethodProviderId != 0)
                                     {
                                         // An existing entry with the same unique name keeps its
                                         // DataApiId, so the save updates it. Otherwise the id is 0
                                         // and a new entry is created.
-                                        var result2 = this.GetDataApi(selectRequest, uniqueName);
-                                        Requests.DataApi info2 = new Requests.DataApi()
+                                        var existingDataApi = this.GetDataApi(selectRequest, uniqueName);
+                                        Requests.DataApi dataApi = new Requests.DataApi()
                                         {
-                                            DataApiId = result2.Result?.DataApiId ?? 0,
-                                            MethodProviderId = response1.Result.MethodProviderId,
+                                            DataApiId = existingDataApi.Result?.DataApiId ?? 0,
+                                            MethodProviderId = methodProviderResponse.Result.MethodProviderId,
                                             UniqueId = uniqueName,
-                                            RequestTypeId = RequestType,
+                                            RequestTypeId = requestTypeId,
                                             PackageName = ((dynamic)attribute).PackageName,
                                             ApiName = ((dynamic)attribute).ApiName,
                                             AppName = ((dynamic)attribute).AppName,
@@ -184,16 +185,16 @@ namespace Ellano.Platform.DataSources.Managers
                                             ParamName6 = ((dynamic)attribute).ParamName6 ?? "",
                                             ParamName7 = ((dynamic)attribute).ParamName7 ?? "",
                                             ParamName8 = ((dynamic)attribute).ParamName8 ?? "",
-                                            ExecutionTypeId = 1,
+                                            ExecutionTypeId = (int)ExecutionType.Method,
                                             IsDefault = true,
                                             HasIdValue = ((dynamic)attribute).HasIdValue,
-                                            MappingJson = Request4,
-                                            ApiTypeId = 1,
+                                            MappingJson = mappingJson,
+                                            ApiTypeId = (int)ApiType.DataApi,
                                             EnableLog = ((dynamic)attribute).EnableLog
                                         };
 
-                                    ActionResponse<Infos.DataApi> response2 = SaveDataApi(request, info2);
-                                    if (response2.Status == ResponseStatus.Success)
+                                    ActionResponse<Infos.DataApi> dataApiResponse = SaveDataApi(request, dataApi);
+                                    if (dataApiResponse.Status == ResponseStatus.Success)
                                     {
                                         // Commit and rollback happen only when this transaction
                                         // was started here. An outer transaction is left for its
@@ -203,7 +204,7 @@ namespace Ellano.Platform.DataSources.Managers
                                     else
                                     {
                                         if (transaction.StartedLocal) request.RollbackTransaction();
-                                        ErrorCommand.Add(type.Name + " - " + method.Name);
+                                        errors.Add(type.Name + " - " + method.Name);
                                     }
 
                                 }
@@ -211,12 +212,12 @@ namespace Ellano.Platform.DataSources.Managers
                             else
                             {
                                 if (transaction.StartedLocal) request.RollbackTransaction();
-                                    ErrorCommand.Add(type.Name + " - " + method.Name);
+                                    errors.Add(type.Name + " - " + method.Name);
                             }
                         }
                         catch (Exception)
                         {
-                            ErrorCommand.Add(type.Name + " - " + method.Name);
+                            errors.Add(type.Name + " - " + method.Name);
                             if (transaction.StartedLocal) request.RollbackTransaction();
                             continue;
                         }
@@ -225,13 +226,12 @@ namespace Ellano.Platform.DataSources.Managers
                 }
             }
             else
-                ErrorCommand.Add(Manager + " - Not Found");
+                errors.Add(Manager + " - Not Found");
 
             // The list is replaced even when some methods failed to register.
             DataApiList = new List<DataApiOptions>();
 
-            ActionResponse result = ErrorCommand.Count == 0 ? ActionResponse.CreateSuccessResponse("Refreshed") : ActionResponse.CreateErrorResponse("Refreshed", ErrorCommand);
-            return result;
+            return errors.Count == 0 ? ActionResponse.CreateSuccessResponse("Refreshed") : ActionResponse.CreateErrorResponse("Refreshed", errors);
         }
     }
 }

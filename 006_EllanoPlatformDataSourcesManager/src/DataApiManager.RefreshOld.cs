@@ -26,7 +26,7 @@ namespace Ellano.Platform.DataSources.Managers
         /// </summary>
         public ActionResponse RefreshDataApis_Old(ActionRequest request, string Manager)
         {
-            var Errors = new List<string>();
+            var errors = new List<string>();
             // Type.GetType returns null when the name cannot be resolved. Outside the calling
             // assembly and the core library this means Manager must be an assembly-qualified name.
             // A null result is reported as "Not Found" and no method is scanned.
@@ -348,32 +348,32 @@ namespace Ellano.Platform.DataSources.Managers
 
                         if (deleteTryMethod != null)
                         {
-                            var selectMethod = deleteTryMethod as DeleteMethodAttribute;
-                            var selectUniqueId = selectMethod.UniqueName;
+                            var deleteMethod = deleteTryMethod as DeleteMethodAttribute;
+                            var deleteUniqueId = deleteMethod.UniqueName;
 
                             // Same default-id rule, with the prefix "delete_".
-                            if (string.IsNullOrEmpty(selectUniqueId))
-                                selectUniqueId = "delete_" + managerType.FullName + "_" + selectMethod.ApiName.Replace(" ", "");
+                            if (string.IsNullOrEmpty(deleteUniqueId))
+                                deleteUniqueId = "delete_" + managerType.FullName + "_" + deleteMethod.ApiName.Replace(" ", "");
 
-                            var selectParams = item.GetParameters();
-                            var selectMethodParams = new Dictionary<string, string>();
-                            var selectReqParams = new Dictionary<string, string>();
-                            var selectMapKeyValues = new Dictionary<string, string>();
+                            var deleteParams = item.GetParameters();
+                            var deleteMethodParams = new Dictionary<string, string>();
+                            var deleteReqParams = new Dictionary<string, string>();
+                            var deleteMapKeyValues = new Dictionary<string, string>();
 
-                            var selectParamNames = new List<string>()
+                            var deleteParamNames = new List<string>()
                             {
-                                string.IsNullOrEmpty(selectMethod.ParamName1)?"":selectMethod.ParamName1,
-                                string.IsNullOrEmpty(selectMethod.ParamName2)?"":selectMethod.ParamName2,
-                                string.IsNullOrEmpty(selectMethod.ParamName3)?"":selectMethod.ParamName3,
-                                string.IsNullOrEmpty(selectMethod.ParamName4)?"":selectMethod.ParamName4,
-                                string.IsNullOrEmpty(selectMethod.ParamName5)?"":selectMethod.ParamName5,
-                                string.IsNullOrEmpty(selectMethod.ParamName6)?"":selectMethod.ParamName6,
-                                string.IsNullOrEmpty(selectMethod.ParamName7)?"":selectMethod.ParamName7,
-                                string.IsNullOrEmpty(selectMethod.ParamName8)?"":selectMethod.ParamName8
+                                string.IsNullOrEmpty(deleteMethod.ParamName1)?"":deleteMethod.ParamName1,
+                                string.IsNullOrEmpty(deleteMethod.ParamName2)?"":deleteMethod.ParamName2,
+                                string.IsNullOrEmpty(deleteMethod.ParamName3)?"":deleteMethod.ParamName3,
+                                string.IsNullOrEmpty(deleteMethod.ParamName4)?"":deleteMethod.ParamName4,
+                                string.IsNullOrEmpty(deleteMethod.ParamName5)?"":deleteMethod.ParamName5,
+                                string.IsNullOrEmpty(deleteMethod.ParamName6)?"":deleteMethod.ParamName6,
+                                string.IsNullOrEmpty(deleteMethod.ParamName7)?"":deleteMethod.ParamName7,
+                                string.IsNullOrEmpty(deleteMethod.ParamName8)?"":deleteMethod.ParamName8
                             };
 
-                            int selectIndex = 0;
-                            foreach (var parm in selectParams)
+                            int deleteIndex = 0;
+                            foreach (var parm in deleteParams)
                             {
                                 // Here only ActionRequest parameters are skipped. Every other
                                 // parameter, including request types, is recorded and uses up a
@@ -381,65 +381,65 @@ namespace Ellano.Platform.DataSources.Managers
                                 // properties are collected.
                                 if (parm.ParameterType != typeof(ActionRequest))
                                 {
-                                    if (!selectMethod.HasIdValue)
+                                    if (!deleteMethod.HasIdValue)
                                     {
-                                        if (!string.IsNullOrEmpty(selectParamNames[selectIndex]) && parm.Name.ToLower() != selectParamNames[selectIndex].ToLower())
-                                            selectMapKeyValues.Add(parm.Name, selectParamNames[selectIndex]);
+                                        if (!string.IsNullOrEmpty(deleteParamNames[deleteIndex]) && parm.Name.ToLower() != deleteParamNames[deleteIndex].ToLower())
+                                            deleteMapKeyValues.Add(parm.Name, deleteParamNames[deleteIndex]);
                                     }
-                                    selectMethodParams.Add(parm.Name, parm.ParameterType.FullName + "," + parm.ParameterType.Assembly?.ToString());
-                                    selectIndex++;
+                                    deleteMethodParams.Add(parm.Name, parm.ParameterType.FullName + "," + parm.ParameterType.Assembly?.ToString());
+                                    deleteIndex++;
                                 }
                             }
 
-                            var selectParamTypes = JsonSerializer.Serialize(selectMethodParams);
-                            var selectRequestJson = JsonSerializer.Serialize(selectReqParams);
-                            var selectMapValues = JsonSerializer.Serialize(selectMapKeyValues);
-                            var selectDataApiMethodProivder = new Requests.MethodProvider()
+                            var deleteParamTypes = JsonSerializer.Serialize(deleteMethodParams);
+                            var deleteRequestJson = JsonSerializer.Serialize(deleteReqParams);
+                            var deleteMapValues = JsonSerializer.Serialize(deleteMapKeyValues);
+                            var deleteDataApiMethodProivder = new Requests.MethodProvider()
                             {
                                 MethodName = item.Name,
-                                UniqueId = selectUniqueId,
+                                UniqueId = deleteUniqueId,
                                 RequestTypeId = (int)RequestTypes.Delete,
-                                ParamTypes = selectParamTypes,
+                                ParamTypes = deleteParamTypes,
                                 SystemName = managerType.AssemblyQualifiedName,
-                                RequestJson = selectRequestJson
+                                RequestJson = deleteRequestJson
                             };
 
-                            var selectIsmethodValid = SaveMethodProvider(request, selectDataApiMethodProivder);
-                            if (selectIsmethodValid.Status == ResponseStatus.Success)
+                            var deleteIsmethodValid = SaveMethodProvider(request, deleteDataApiMethodProivder);
+                            if (deleteIsmethodValid.Status == ResponseStatus.Success)
                             {
-                                if (selectIsmethodValid.Result.MethodProviderId != 0)
+                                if (deleteIsmethodValid.Result.MethodProviderId != 0)
                                 {
-                                    var selectDataApiResponse = GetDataApi(selectRequest, selectUniqueId);
-                                    var selectDataApiRequest = new Requests.DataApi()
+                                    var deleteDataApiResponse = GetDataApi(selectRequest, deleteUniqueId);
+                                    var deleteDataApiRequest = new Requests.DataApi()
                                     {
-                                        DataApiId = selectDataApiResponse.Result == null ? 0 : selectDataApiResponse.Result.DataApiId,
-                                        MethodProviderId = selectIsmethodValid.Result.MethodProviderId,
-                                        UniqueId = selectUniqueId,
+                                        DataApiId = deleteDataApiResponse.Result == null ? 0 : deleteDataApiResponse.Result.DataApiId,
+                                        MethodProviderId = deleteIsmethodValid.Result.MethodProviderId,
+                                        UniqueId = deleteUniqueId,
                                         RequestTypeId = (int)RequestTypes.Delete,
-                                        PackageName = selectMethod.PackageName,
-                                        ApiName = selectMethod.ApiName,
-                                        AppName = selectMethod.AppName,
-                                        Description = selectMethod.Description,
-                                        ModuleName = selectMethod.ModuleName,
-                                        MethodName = selectMethod.MethodName,
-                                        ParamName1 = selectMethod.ParamName1 == null ? "" : selectMethod.ParamName1,
-                                        ParamName2 = selectMethod.ParamName2 == null ? "" : selectMethod.ParamName2,
-                                        ParamName3 = selectMethod.ParamName3 == null ? "" : selectMethod.ParamName3,
-                                        ParamName4 = selectMethod.ParamName4 == null ? "" : selectMethod.ParamName4,
-                                        ParamName5 = selectMethod.ParamName5 == null ? "" : selectMethod.ParamName5,
-                                        ParamName6 = selectMethod.ParamName6 == null ? "" : selectMethod.ParamName6,
-                                        ParamName7 = selectMethod.ParamName7 == null ? "" : selectMethod.ParamName7,
-                                        ParamName8 = selectMethod.ParamName8 == null ? "" : selectMethod.ParamName8,
+                                        PackageName = deleteMethod.PackageName,
+                                        ApiName = deleteMethod.ApiName,
+                                        AppName = deleteMethod.AppName,
+                                        Description = deleteMethod.Description,
+                                        ModuleName = deleteMethod.ModuleName,
+                                        MethodName = deleteMethod.MethodName,
+                                        ParamName1 = deleteMethod.ParamName1 == null ? "" : deleteMethod.ParamName1,
+                                        ParamName2 = deleteMethod.ParamName2 == null ? "" : deleteMethod.ParamName2,
+                                        ParamName3 = deleteMethod.ParamName3 == null ? "" : deleteMethod.ParamName3,
+                                        ParamName4 = deleteMethod.ParamName4 == null ? "" : deleteMethod.ParamName4,
+                                        ParamName5 = deleteMethod.ParamName5 == null ? "" : deleteMethod.ParamName5,
+                                        ParamName6 = deleteMethod.ParamName6 == null ? "" : deleteMethod.ParamName6,
+                                        ParamName7 = deleteMethod.ParamName7 == null ? "" : deleteMethod.ParamName7,
+                                        ParamName8 = deleteMethod.ParamName8 == null ? "" : deleteMethod.ParamName8,
                                         ExecutionTypeId = (int)ExecutionTypes.Default,
                                         IsDefault = true,
-                                        HasIdValue = selectMethod.HasIdValue,
-                                        MappingJson = selectMapValues,
+                                        HasIdValue = deleteMethod.HasIdValue,
+                                        MappingJson = deleteMapValues,
                                         ApiTypeId = (int)DataApiTypes.DataApi,
-                                        EnableLog = selectMethod.EnableLog
+                                        EnableLog = deleteMethod.EnableLog
                                     };
 
-                                    var selectDataApiIsValid = SaveDataApi(request, selectDataApiRequest);
-                                    if (selectDataApiIsValid.Status == ResponseStatus.Success)
+                                    var deleteDataApiIsValid = SaveDataApi(request, deleteDataApiRequest);
+                                    if (deleteDataApiIsValid.Status == ResponseStatus.Success)
                                     {
                                         if (tscope.StartedLocal)
                                             request.CommitTransaction();
@@ -471,7 +471,7 @@ namespace Ellano.Platform.DataSources.Managers
                         // more than eight mapped parameters, or a request type without a
                         // parameterless constructor. The entry is "TypeName - MethodName" and the
                         // loop moves on to the next method.
-                        Errors.Add($"{managerType.Name} - {item.Name}");
+                        errors.Add($"{managerType.Name} - {item.Name}");
                         if (tscope.StartedLocal)
                             request.RollbackTransaction();
                         continue;
@@ -479,7 +479,7 @@ namespace Ellano.Platform.DataSources.Managers
                 }
             }
             else
-                Errors.Add($"{Manager} - Not Found");
+                errors.Add($"{Manager} - Not Found");
 
             // The cache is cleared even when errors occurred or the type was not found, so later
             // reads rebuild it from the stored registrations.
@@ -487,10 +487,10 @@ namespace Ellano.Platform.DataSources.Managers
 
             // Both outcomes carry the message "Refreshed". Only the error response carries the
             // list of failed methods.
-            if (Errors.Count == 0)
+            if (errors.Count == 0)
                 return ActionResponse.CreateSuccessResponse("Refreshed");
             else
-                return ActionResponse.CreateErrorResponse("Refreshed", Errors);
+                return ActionResponse.CreateErrorResponse("Refreshed", errors);
         }
     }
 }

@@ -42,11 +42,11 @@ namespace Ellano.Platform.DataSources.Managers
                     entity.SystemName = obj.SystemName;
                     entity.RequestJson = obj.RequestJson;
 
-                    var _entityResponse = _repository.Save(request, entity);
+                    var saveResponse = _repository.Save(request, entity);
 
-                    if (_entityResponse.Status == ResponseStatus.Success)
+                    if (saveResponse.Status == ResponseStatus.Success)
                     {
-                        entity = _entityResponse.Result;
+                        entity = saveResponse.Result;
                         // Re-read through the same select request so the response holds the record
                         // as stored, inside the still-open transaction.
                         var response = GetMethodProvider(selectRequest, entity.__Id);
@@ -133,10 +133,10 @@ namespace Ellano.Platform.DataSources.Managers
                 entity.HasIdValue = obj.HasIdValue;
                 entity.ApiTypeId = obj.ApiTypeId;
                 entity.EnableLog = obj.EnableLog;
-                var _entityResponse = _repository.Save(request, entity);
-                if (_entityResponse.Status == ResponseStatus.Success)
+                var saveResponse = _repository.Save(request, entity);
+                if (saveResponse.Status == ResponseStatus.Success)
                 {
-                    entity = _entityResponse.Result;
+                    entity = saveResponse.Result;
                     var response = GetDataApi(selectRequest, entity.__Id);
                     if (transaction.StartedLocal) request.CommitTransaction();
                     return ActionResponse<DataApi>.CreateSuccessResponse("Data Api saved Successfuly", response.Result);

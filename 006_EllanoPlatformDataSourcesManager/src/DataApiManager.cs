@@ -12,6 +12,7 @@ using Ellano.Platform.Analytics.Managers;
 using Ellano.Core.Helpers.AutoComplete;
 using Ellano.Platform.Data;
 using Ellano.Platform.DataSources.Attributes;
+using Ellano.Platform.DataSources.Enums;
 using Ellano.Platform.DataSources.Entities;
 using Ellano.Platform.DataSources.Infos;
 using Ellano.Platform.Forms.Infos;
@@ -78,7 +79,7 @@ namespace Ellano.Platform.DataSources.Managers
                 // When ExecutionTypeId is 3, IdValue is read as a form id; when it is 2, as a
                 // report id. Any other value returns the record without added names. A null
                 // IdValue converts to 0, and non-numeric text throws.
-                if (response.Result.ExecutionTypeId == 3)
+                if (response.Result.ExecutionTypeId == (int)ExecutionType.Form)
                 {
                     SelectResponse<Form> formresponse = formManager.GetForm(request, Convert.ToInt64(response.Result.IdValue));
                     // When the form or report is not found, the names stay unset and the response
@@ -89,7 +90,7 @@ namespace Ellano.Platform.DataSources.Managers
                         response.Result.FormUniqueId = formresponse.Result.FormUniqueId;
                     }
                 }
-                else if (response.Result.ExecutionTypeId == 2)
+                else if (response.Result.ExecutionTypeId == (int)ExecutionType.Report)
                 {
                     SelectResponse<Report> reportResponse = reportManager.GetReport(request, Convert.ToInt64(response.Result.IdValue));
                     if (reportResponse.Result != null)
@@ -253,11 +254,10 @@ namespace Ellano.Platform.DataSources.Managers
             List<Option> options = new List<Option>();
             // An empty result becomes a single "No Data found" option with value "0".
             if (response.Result.Count > 0)
-                options = providers.Select(obj => new Option(obj.MethodName + "(" + obj.ParamTypes + ")", obj.MethodProviderId.ToString())).ToList();
+                options = providers.Select(provider => new Option(provider.MethodName + "(" + provider.ParamTypes + ")", provider.MethodProviderId.ToString())).ToList();
             else
                 options.Add(new Option("No Data found", "0"));
-            SelectResponse<List<Option>> result = new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
-            return result;
+            return new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
         }
 
         [SelectMethod(ApiName = "get method providers autocomplete by requesttypeid", AppName = "platform", Description = "to get method providers by requesttypeid", UniqueName = "ellano_platform_dataapis_getmethodprovidersautocompletebyrequesttypeid", MethodName = "methodproviderautocompletebyrequesttype", ModuleName = "dataapis", PackageName = "ellano", ParamName1 = "requesttypeid", ParamName2 = "systemname", ParamName3 = "term", ParamName4 = "authtoken")]
@@ -268,8 +268,7 @@ namespace Ellano.Platform.DataSources.Managers
             // its own term filter onto it, so both apply.
             exp &= Exp.Eq(MethodProvider.Property.RequestTypeId.ToString(), requesttypeid);
             srequest.Filter(exp);
-            SelectResponse<List<Option>> response = MethodProviderAutoComplete(srequest, systemname, term, authtoken);
-            return response;
+            return MethodProviderAutoComplete(srequest, systemname, term, authtoken);
         }
 
         [SelectMethod(ApiName = "Get Managers", PackageName = "ellano", AppName = "platform", ModuleName = "dataapis", MethodName = "getmanagers", Description = "To get all managers using systemname", UniqueName = "ellano_platform_dataapis_getmanagers")]
@@ -308,45 +307,43 @@ namespace Ellano.Platform.DataSources.Managers
             // ten options can come back.
             srequest.SetPaging(0, 10);
             SelectResponse<List<MethodProvider>> response = GetList<MethodProvider>(srequest);
-            var managername = response.Result.Select(a => a.SystemName).Distinct();
+            var managerNames = response.Result.Select(provider => provider.SystemName).Distinct();
 
             List<Option> options = new List<Option>();
-            if (response.Result.Count > 0) options = managername.Select(obj => new Option(obj, obj)).ToList();
+            if (response.Result.Count > 0) options = managerNames.Select(name => new Option(name, name)).ToList();
             else options.Add(new Option("No Data found", "0"));
 
             foreach (var option in options)
             {
-                string[] namesplit = option.SelectText.Split(',');
-                string[] namesplit1 = namesplit[0].Split('.');
+                string[] nameParts = option.SelectText.Split(',');
+                string[] typeNameParts = nameParts[0].Split('.');
                 // SystemName is read as a dotted type name followed by a comma, so
                 // "A.B.FooManager, A.B" shows as "FooManager" while the option value keeps the
                 // full string. The "No Data found" entry has no comma or dot and passes through
                 // unchanged.
-                option.SelectText = namesplit1[namesplit1.Length - 1];
+                option.SelectText = typeNameParts[typeNameParts.Length - 1];
             }
-            SelectResponse<List<Option>> result = new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
-            return result;
+            return new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
         }
 
         [SelectMethod(ApiName = "Get IManager AutoComplete", AppName = "platform", Description = "To IManager AutoComplete", UniqueName = "ellano_platform_dataapis_getimanagerautocomplete", MethodName = "imanagerautocomplete", ModuleName = "dataapis", PackageName = "ellano", ParamName1 = "term", ParamName2 = "authtoken")]
         public SelectResponse<List<Option>> IManagerAutoComplete(SelectRequest srequest, string term, string authtoken)
         {
-            var systemnames = _reflectionHelper.FindClassesOfType<IManager>(true);
+            var managerTypes = _reflectionHelper.FindClassesOfType<IManager>(true);
 
             if (!String.IsNullOrEmpty(term) && term != "undefined")
             {
                 // The match is case-insensitive and can fall anywhere in the full type name.
                 // Unlike the other pick lists, no paging limits the result.
-                systemnames = systemnames.Where(obj => obj.FullName.Contains(term, StringComparison.OrdinalIgnoreCase)).ToList();
+                managerTypes = managerTypes.Where(type => type.FullName.Contains(term, StringComparison.OrdinalIgnoreCase)).ToList();
             }
 
             List<Option> options = new List<Option>();
             // Text and value are both the full type name; the assembly-qualified name is passed as
             // the third option argument.
-            if (systemnames.ToList().Count > 0) options = systemnames.Select(obj => new Option(obj.FullName, obj.FullName, obj.AssemblyQualifiedName)).ToList();
+            if (managerTypes.ToList().Count > 0) options = managerTypes.Select(type => new Option(type.FullName, type.FullName, type.AssemblyQualifiedName)).ToList();
             else options.Add(new Option("No Data found", "0"));
-            SelectResponse<List<Option>> result = new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
-            return result;
+            return new SelectResponse<List<Option>>() { Result = options, TotalRecords = options.Count };
         }
 
         /// <summary>
@@ -357,11 +354,11 @@ namespace Ellano.Platform.DataSources.Managers
         {
             IEnumerable<Type> managers = _reflectionHelper.FindClassesOfType<IManager>(true);
             IEnumerable<string> errors = new List<string>();
-            foreach (Type man in managers)
+            foreach (Type managerType in managers)
             {
                 // Each manager type is refreshed on its own, and a failing one does not stop the
                 // rest; its errors are gathered.
-                ActionResponse response = RefreshDataApis(request, man.AssemblyQualifiedName);
+                ActionResponse response = RefreshDataApis(request, managerType.AssemblyQualifiedName);
                 if (response.Status == ResponseStatus.Error) errors = errors.Concat(response.Errors);
             }
                 // DataApiList is replaced with an empty list after all types are processed,
