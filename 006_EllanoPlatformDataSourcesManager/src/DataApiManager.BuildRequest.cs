@@ -19,7 +19,7 @@ namespace Ellano.Platform.DataSources.Managers
     {
         public List<FileInfo> GetFilePath(SelectRequest request, dynamic Files)
         {
-            List<FileInfo> _paths = new List<FileInfo>();
+            List<FileInfo> paths = new List<FileInfo>();
             string path;
             string fileName = "";
             foreach (var file in Files)
@@ -35,43 +35,43 @@ namespace Ellano.Platform.DataSources.Managers
                     string filePath = Path.Combine(fullPath, name);
                     using var stream = new FileStream(filePath, FileMode.Create);
                     file.CopyTo(stream);
-                    _paths.Add(new FileInfo(filePath));
+                    paths.Add(new FileInfo(filePath));
                 }
             }
-            return _paths;
+            return paths;
         }
 
-        private SelectResponse<Infos.DataApiOptions> BuildRequest(SelectRequest request, Requests.DataApiOptions obj)
+        private SelectResponse<Infos.DataApiOptions> BuildRequest(SelectRequest request, Requests.DataApiOptions requestOptions)
         {
-            var _return = new Infos.DataApiOptions
+            var apiOptions = new Infos.DataApiOptions
             {
-                ParamTypes = obj.ParamTypes,
-                RequestParameters = (List<object>)obj.RequestParameters,
-                SetOptions = obj.SetOptions,
-                GetOptions = obj.GetOptions,
+                ParamTypes = requestOptions.ParamTypes,
+                RequestParameters = requestOptions.RequestParameters,
+                SetOptions = requestOptions.SetOptions,
+                GetOptions = requestOptions.GetOptions,
             };
-            var aliasNames = obj.AliasNames;
-            var setOptionsData = (obj.SetOptions == null ? null : obj.SetOptions.Data) as ExpandoObject;
-            IDictionary<string, object> parameters = obj.GetOptions != null ? obj.GetOptions.Parameters : obj.SetOptions.Parameters as IDictionary<string, object>;
-            var idValue = obj.GetOptions != null ? obj.GetOptions.IdValue : obj.SetOptions.IdValue;
-            foreach (var item in obj.DataTypes as Dictionary<string, string>)
+            var aliasNames = requestOptions.AliasNames;
+            var setOptionsData = requestOptions.SetOptions == null ? null : requestOptions.SetOptions.Data;
+            IDictionary<string, object> parameters = requestOptions.GetOptions != null ? requestOptions.GetOptions.Parameters : requestOptions.SetOptions.Parameters;
+            var idValue = requestOptions.GetOptions != null ? requestOptions.GetOptions.IdValue : requestOptions.SetOptions.IdValue;
+            foreach (var item in requestOptions.DataTypes as Dictionary<string, string>)
             {
                 var dataType = System.Type.GetType(item.Value.ToString(), true, true);
                 if (dataType != null)
                 {
-                    _return.ParamTypes.Add(dataType);
+                    apiOptions.ParamTypes.Add(dataType);
                     if (dataType.BaseType == typeof(BaseRequest))
                     {
                         if (aliasNames != null)
                         {
                             var dictSetParams = new ExpandoObject();
-                            foreach (var option in obj.SetOptions.Data)
+                            foreach (var option in requestOptions.SetOptions.Data)
                             {
                                 var alias = aliasNames == null ? null : aliasNames.Count == 0 ? null : aliasNames.FirstOrDefault(x => x.Value.ToString() == option.Key.ToString()).Key;
                                 alias ??= option.Key.ToString();
                                 ((IDictionary<string, object>)dictSetParams)[alias] = option.Value;
                             }
-                            _return.SetOptions.Data = setOptionsData = dictSetParams;
+                            apiOptions.SetOptions.Data = setOptionsData = dictSetParams;
                         }
 
                         var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(setOptionsData, typeof(ExpandoObject));
@@ -80,29 +80,27 @@ namespace Ellano.Platform.DataSources.Managers
                             PropertyNameCaseInsensitive = true
                         });
 
-                        _return.RequestParameters.Add(baseRequest);
+                        apiOptions.RequestParameters.Add(baseRequest);
                     }
                     else if (dataType == typeof(List<FileInfo>))
                     {
-                        List<FileInfo> _paths = new List<FileInfo>();
-                        _paths = GetFilePath(request, ((ApiOptions)obj.SetOptions).FormCollection);
-                        _return.RequestParameters.Add(_paths);
+                        List<FileInfo> paths = GetFilePath(request, requestOptions.SetOptions.FormCollection);
+                        apiOptions.RequestParameters.Add(paths);
                     }
                     else if (dataType == typeof(FileInfo))
                     {
-                        List<FileInfo> _paths = new List<FileInfo>();
-                        _paths = GetFilePath(request, ((ApiOptions)obj.SetOptions).FormCollection);
-                        _return.RequestParameters.Add(_paths.FirstOrDefault());
+                        List<FileInfo> paths = GetFilePath(request, requestOptions.SetOptions.FormCollection);
+                        apiOptions.RequestParameters.Add(paths.FirstOrDefault());
                     }
                     else if (dataType.IsGenericType)
                     {
-                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(obj.SetOptions.ListData, typeof(List<ExpandoObject>));
+                        var dataJsonExp = System.Text.Json.JsonSerializer.Serialize(requestOptions.SetOptions.ListData, typeof(List<ExpandoObject>));
                         var baseRequest = System.Text.Json.JsonSerializer.Deserialize(dataJsonExp, dataType, new System.Text.Json.JsonSerializerOptions());
-                        _return.RequestParameters.Add(baseRequest);
+                        apiOptions.RequestParameters.Add(baseRequest);
                     }
                     else if (dataType == typeof(ExpandoObject))
                     {
-                        _return.RequestParameters.Add((setOptionsData as ExpandoObject));
+                        apiOptions.RequestParameters.Add(setOptionsData);
                     }
                     else
                     {
@@ -124,13 +122,13 @@ namespace Ellano.Platform.DataSources.Managers
                         }
                         TypeConverter converter = TypeDescriptor.GetConverter(dataType);
                         object finalValue = converter.ConvertFromString(stringValue);
-                        _return.RequestParameters.Add(finalValue);
+                        apiOptions.RequestParameters.Add(finalValue);
                     }
                 }
             }
             return new SelectResponse<Infos.DataApiOptions>
             {
-                Result = _return
+                Result = apiOptions
             };
 
         }

@@ -18,10 +18,12 @@ using Ellano.Platform.Analytics.Managers;
 using Ellano.Platform.Analytics.Objects;
 using Ellano.Platform.Analytics.Requests;
 using Ellano.Platform.Data;
+using Ellano.Platform.DataSources.Enums;
 using Ellano.Platform.DataSources.Infos;
 using Ellano.Platform.DataSources.Objects;
 using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.FileHandling.Requests;
+using Ellano.Platform.Enums;
 using Ellano.Platform.Managers;
 using Ellano.Platform.Selectors.Requests;
 using Ellano.Platform.Infos;
@@ -47,26 +49,24 @@ namespace Ellano.Platform.DataSources.Managers
 
         public SelectResponse Get(SelectRequest request, GetApiOptions options)
         {
-            SelectResponse response;
-            bool oLogEnabledx = false;
-            bool bIsIntegration = options.IsIntegration;
-            if (bIsIntegration) { oLogEnabledx = true; }
+            bool logEnabled = false;
+            bool isIntegration = options.IsIntegration;
+            if (isIntegration) { logEnabled = true; }
 
             if (request.Identity == null)
             {
-                response = SelectResponse.CreateErrorResponse("417", "User Authentication Failed");
-                return response;
+                return SelectResponse.CreateErrorResponse("417", "User Authentication Failed");
             }
 
-            ActionRequest request1 = new ActionRequest { Identity = request.Identity };
-            DataApiLog oDataApiLogRequest = new DataApiLog { RequestUrl = options.RequestUrl, RefId = options.RefId, DataApiLogId = options.DataApiLogId};
+            ActionRequest actionRequest = new ActionRequest { Identity = request.Identity };
+            DataApiLog dataApiLog = new DataApiLog { RequestUrl = options.RequestUrl, RefId = options.RefId, DataApiLogId = options.DataApiLogId};
             try
             {
-                dynamic resultx = null;
+                dynamic result = null;
 
                 var incomingRequest = SelectRequest.FromRequest(request);
 
-                 Infos.DataApiOptions option = DataApiList.Where(a => a.GetOptions != null && a.RequestTypeId == 2 && a.TenantId == request.Identity.TenantId).ToList().Where(a =>
+                 Infos.DataApiOptions api = DataApiList.Where(a => a.GetOptions != null && a.RequestTypeId == (int)RequestType.Select && a.TenantId == request.Identity.TenantId).ToList().Where(a =>
                 a.GetOptions.DataApiId == options.DataApiId &&
                 a.GetOptions.PackageName == options.PackageName &&
                 a.GetOptions.AppName == options.AppName &&
@@ -77,41 +77,40 @@ namespace Ellano.Platform.DataSources.Managers
 
                 #region build constructor
 
-                if (option != null)
+                if (api != null)
                 {
-                    if (option.EnableLog) { oLogEnabledx = true; }
+                    if (api.EnableLog) { logEnabled = true; }
 
-                    oDataApiLogRequest.DataApiId = option.DataApiId;
-                    oDataApiLogRequest.ApiName = option.ApiName;
-                    oDataApiLogRequest.StatusCode = 0;
-                    oDataApiLogRequest.RequestUrl = options.RequestUrl;
-                    oDataApiLogRequest.ApiTypeId = option.ApiTypeId;
-                    oDataApiLogRequest.RequestTypeId = options.RequestTypeId;
+                    dataApiLog.DataApiId = api.DataApiId;
+                    dataApiLog.ApiName = api.ApiName;
+                    dataApiLog.StatusCode = (int)ResponseStatus.Success;
+                    dataApiLog.RequestUrl = options.RequestUrl;
+                    dataApiLog.ApiTypeId = api.ApiTypeId;
+                    dataApiLog.RequestTypeId = options.RequestTypeId;
 
-                    bool equalArray = !string.IsNullOrEmpty(option.GetOptions.IdValue) ? option.GetOptions.IdValue == options.IdValue : option.GetOptions.Parameters == null || option.GetOptions.Parameters.SequenceEqual(options.Parameters);
-                    if (!equalArray)
+                    bool sameParameters = !string.IsNullOrEmpty(api.GetOptions.IdValue) ? api.GetOptions.IdValue == options.IdValue : api.GetOptions.Parameters == null || api.GetOptions.Parameters.SequenceEqual(options.Parameters);
+                    if (!sameParameters)
                     {
-                        var requestDatax = new Requests.DataApiOptions { AliasNames = option.AliasNames, DataTypes = option.DataTypes, RequestParameters = new List<object> { incomingRequest }, ParamTypes = new List<Type> { typeof(SelectRequest) }, GetOptions = options };
-                        var response1 = BuildRequest(incomingRequest, requestDatax);
+                        var apiRequest = new Requests.DataApiOptions { AliasNames = api.AliasNames, DataTypes = api.DataTypes, RequestParameters = new List<object> { incomingRequest }, ParamTypes = new List<Type> { typeof(SelectRequest) }, GetOptions = options };
+                        var buildResponse = BuildRequest(incomingRequest, apiRequest);
 
-                        if (response1.Status == ResponseStatus.Fail)
+                        if (buildResponse.Status == ResponseStatus.Fail)
                         {
-                            response = SelectResponse.CreateErrorResponse("417", "Invalid Parameters");
-                            return response;
+                            return SelectResponse.CreateErrorResponse("417", "Invalid Parameters");
                         }
 
-                        var requestData = response1.Result;
+                        var requestData = buildResponse.Result;
 
-                        resultx = option.Constructor.GetType().GetMethod(option.MethodFullName, requestData.ParamTypes.ToArray()).Invoke(option.Constructor, requestData.RequestParameters.ToArray());
-                        option.ParamTypes = requestData.ParamTypes;
-                        option.RequestParameters = requestData.RequestParameters;
-                        option.GetOptions = options;
+                        result = api.Constructor.GetType().GetMethod(api.MethodFullName, requestData.ParamTypes.ToArray()).Invoke(api.Constructor, requestData.RequestParameters.ToArray());
+                        api.ParamTypes = requestData.ParamTypes;
+                        api.RequestParameters = requestData.RequestParameters;
+                        api.GetOptions = options;
                     }
                     else
                     {
-                        option.RequestParameters[0] = incomingRequest; 
-                        option.ParamTypes[0] = typeof(SelectRequest);
-                        resultx = option.Constructor.GetType().GetMethod(option.MethodFullName, option.ParamTypes.ToArray()).Invoke(option.Constructor, option.RequestParameters.ToArray());
+                        api.RequestParameters[0] = incomingRequest; 
+                        api.ParamTypes[0] = typeof(SelectRequest);
+                        result = api.Constructor.GetType().GetMethod(api.MethodFullName, api.ParamTypes.ToArray()).Invoke(api.Constructor, api.RequestParameters.ToArray());
                     }
 
                 }
@@ -128,78 +127,76 @@ namespace Ellano.Platform.DataSources.Managers
 
                     if (dataApi.Result == null)
                     {
-                        response = SelectResponse.CreateErrorResponse(GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, dataApi.Message), "DataApi Not Found");
-                        return response;
+                        return SelectResponse.CreateErrorResponse(GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, dataApi.Message), "DataApi Not Found");
                     }
 
-                    if (dataApi.Result.EnableLog) { oLogEnabledx = true; }
-                    oDataApiLogRequest.DataApiId = dataApi.Result.DataApiId;
-                    oDataApiLogRequest.RequestTypeId = dataApi.Result.RequestTypeId;
-                    oDataApiLogRequest.ApiName = dataApi.Result.ApiName;
-                    oDataApiLogRequest.TenantName = request.Identity.Name;
-                    oDataApiLogRequest.StatusCode = 0;
-                    oDataApiLogRequest.ApiTypeId = dataApi.Result.ApiTypeId;
-                    oDataApiLogRequest.RequestTypeId = options.RequestTypeId;
+                    if (dataApi.Result.EnableLog) { logEnabled = true; }
+                    dataApiLog.DataApiId = dataApi.Result.DataApiId;
+                    dataApiLog.RequestTypeId = dataApi.Result.RequestTypeId;
+                    dataApiLog.ApiName = dataApi.Result.ApiName;
+                    dataApiLog.TenantName = request.Identity.Name;
+                    dataApiLog.StatusCode = (int)ResponseStatus.Success;
+                    dataApiLog.ApiTypeId = dataApi.Result.ApiTypeId;
+                    dataApiLog.RequestTypeId = options.RequestTypeId;
 
 
-                    if (dataApi.Result.ApiTypeId == 2 && !options.IsIntegration)
+                    if (dataApi.Result.ApiTypeId == (int)ApiType.Integration && !options.IsIntegration)
                     {
-                        var oIntegratorManager = DependencyConfig.Resolve<IIntegratorManager>();
-                        var oExecuteService = new ExecuteService { GetOptions = options, DataApiInfo = dataApi.Result, RequestUrl = options.RequestUrl };
+                        var integratorManager = DependencyConfig.Resolve<IIntegratorManager>();
+                        var executeService = new ExecuteService { GetOptions = options, DataApiInfo = dataApi.Result, RequestUrl = options.RequestUrl };
 
-                        resultx = oIntegratorManager.ExecuteIntegratorService(request1, oExecuteService);
+                        result = integratorManager.ExecuteIntegratorService(actionRequest, executeService);
 
                         var integrationResponse = new SelectResponse
                         {
-                            Code = string.IsNullOrEmpty(resultx.Code) ? "0" : resultx.Code,
-                            Message = resultx.Message,
-                            Result = resultx.Result == null ? "" : resultx.Result.ToString(),
-                            Errors = resultx.Errors,
-                            Status = resultx.Status,
-                            TotalRecords = resultx.TotalRecords
+                            Code = string.IsNullOrEmpty(result.Code) ? "0" : result.Code,
+                            Message = result.Message,
+                            Result = result.Result == null ? "" : result.Result.ToString(),
+                            Errors = result.Errors,
+                            Status = result.Status,
+                            TotalRecords = result.TotalRecords
                         };
 
                         return integrationResponse;
                     }
 
-                    Dictionary<string, object> aliasNames = string.IsNullOrEmpty(dataApi.Result.MappingJson) ? null as Dictionary<string, object> : JsonSerializer.Deserialize(dataApi.Result.MappingJson, typeof(Dictionary<string, object>)) as Dictionary<string, object>;
+                    Dictionary<string, object> aliasNames = string.IsNullOrEmpty(dataApi.Result.MappingJson) ? null :
+JsonSerializer.Deserialize(dataApi.Result.MappingJson, typeof(Dictionary<string, object>)) as Dictionary<string, object>;
 
-                    if (dataApi.Result.ExecutionTypeId == 1)
+                    if (dataApi.Result.ExecutionTypeId == (int)ExecutionType.Method)
                     {
-                        Type type1 = Type.GetType(dataApi.Result.SystemName);
-                        object instance = Activator.CreateInstance(type1);
+                        Type managerType = Type.GetType(dataApi.Result.SystemName);
+                        object instance = Activator.CreateInstance(managerType);
                         List<object> requestParameters = new List<object> { incomingRequest };
                         List<Type> paramTypes = new List<Type> { typeof(SelectRequest) };
-                        var x = JsonSerializer.Deserialize(dataApi.Result.ParamTypes, typeof(Dictionary<string, string>));
-                        var dataTypes = x as Dictionary<string, string>;
+                        var dataTypes = JsonSerializer.Deserialize(dataApi.Result.ParamTypes, typeof(Dictionary<string, string>)) as Dictionary<string, string>;
                         var requestData = new Requests.DataApiOptions { AliasNames = aliasNames, DataTypes = dataTypes, RequestParameters = requestParameters, GetOptions = options, ParamTypes = paramTypes };
 
                         var responseData = BuildRequest(incomingRequest, requestData);
 
                         if (responseData.Status == ResponseStatus.Fail)
                         {
-                            response = SelectResponse.CreateErrorResponse("417", "Invalid Parameters");
-                            return response;
+                            return SelectResponse.CreateErrorResponse("417", "Invalid Parameters");
                         }
 
-                        Infos.DataApiOptions requestData1 = responseData.Result;
+                        Infos.DataApiOptions apiOptions = responseData.Result;
 
-                        resultx = instance.GetType().GetMethod(dataApi.Result.MethodFullName, requestData1.ParamTypes.ToArray()).Invoke(instance, requestData1.RequestParameters.ToArray());
-                        requestData1.MethodFullName = dataApi.Result.MethodFullName;
-                        requestData1.RequestTypeId = options.RequestTypeId;
-                        requestData1.TenantId = request.Identity.TenantId;
-                        requestData1.ApiName = dataApi.Result.ApiName;
-                        requestData1.EnableLog = dataApi.Result.EnableLog;
-                        requestData1.ApiTypeId = dataApi.Result.ApiTypeId;
-                        requestData1.DataApiId = dataApi.Result.DataApiId;
-                        requestData1.AliasNames = aliasNames;
-                        requestData1.DataTypes = dataTypes;
-                        requestData1.ParamTypes = paramTypes;
-                        requestData1.Constructor = instance;
+                        result = instance.GetType().GetMethod(dataApi.Result.MethodFullName, apiOptions.ParamTypes.ToArray()).Invoke(instance, apiOptions.RequestParameters.ToArray());
+                        apiOptions.MethodFullName = dataApi.Result.MethodFullName;
+                        apiOptions.RequestTypeId = options.RequestTypeId;
+                        apiOptions.TenantId = request.Identity.TenantId;
+                        apiOptions.ApiName = dataApi.Result.ApiName;
+                        apiOptions.EnableLog = dataApi.Result.EnableLog;
+                        apiOptions.ApiTypeId = dataApi.Result.ApiTypeId;
+                        apiOptions.DataApiId = dataApi.Result.DataApiId;
+                        apiOptions.AliasNames = aliasNames;
+                        apiOptions.DataTypes = dataTypes;
+                        apiOptions.ParamTypes = paramTypes;
+                        apiOptions.Constructor = instance;
 
-                        if (!options.IsIntegration) { DataApiList.Add(requestData1); }
+                        if (!options.IsIntegration) { DataApiList.Add(apiOptions); }
                     }
-                    else if (dataApi.Result.ExecutionTypeId == 2)
+                    else if (dataApi.Result.ExecutionTypeId == (int)ExecutionType.Report)
                     {
                         string staticFilter = string.Empty;
                         List<Parameter> filterParameters = new List<Parameter>();
@@ -222,42 +219,42 @@ namespace Ellano.Platform.DataSources.Managers
                                 }
                             }
                         }
-                        var oReportManager = DependencyConfig.Resolve<IReportManager>();
+                        var reportManager = DependencyConfig.Resolve<IReportManager>();
 
                         var reportViewer = new ReportViewer { ReportId = Convert.ToInt64(dataApi.Result.IdValue), StaticFilter = staticFilter, Parameters = filterParameters };
                         if (string.IsNullOrEmpty(options.ReturnType)) options.ReturnType = "JSONarray";
-                        var incomingReports = oReportManager.GetReport(incomingRequest, reportViewer.ReportId);
+                        var incomingReports = reportManager.GetReport(incomingRequest, reportViewer.ReportId);
 
                         if(incomingReports.Result.DataSourceId == 2)
                         {
-                            resultx = oReportManager.GetTableData(request1, reportViewer);
+                            result = reportManager.GetTableData(actionRequest, reportViewer);
                             var tableResponse = new SelectResponse
                             {
-                                Code = string.IsNullOrEmpty(resultx.Code) ? "0" : resultx.Code,
-                                Message = resultx.Message,
-                                Result = resultx.Result == null ? "" : resultx.Result.Data.ToString(),
-                                Errors = resultx.Errors,
-                                Status = resultx.Status,
-                                TotalRecords = resultx.TotalRecords
+                                Code = string.IsNullOrEmpty(result.Code) ? "0" : result.Code,
+                                Message = result.Message,
+                                Result = result.Result == null ? "" : result.Result.Data.ToString(),
+                                Errors = result.Errors,
+                                Status = result.Status,
+                                TotalRecords = result.TotalRecords
                             };
 
                             if (tableResponse.Status == ResponseStatus.Fail)
                             {
-                                oDataApiLogRequest.StatusCode = 2;
+                                dataApiLog.StatusCode = (int)ResponseStatus.Error;
                             }
 
-                            if (oLogEnabledx)
+                            if (logEnabled)
                             {
-                                oDataApiLogRequest.ResponseObject = tableResponse.Result;
+                                dataApiLog.ResponseObject = tableResponse.Result;
                             }
 
                             return tableResponse;
                         }
                         else
                         {
-                            var resultJson = oReportManager.GetReportjson(incomingRequest, reportViewer.ReportId, reportViewer.StaticFilter, options.ReturnType, reportViewer.Parameters);
+                            var resultJson = reportManager.GetReportjson(incomingRequest, reportViewer.ReportId, reportViewer.StaticFilter, options.ReturnType, reportViewer.Parameters);
 
-                            resultx = resultJson;
+                            result = resultJson;
                         }       
                     }
                 }
@@ -265,43 +262,41 @@ namespace Ellano.Platform.DataSources.Managers
 
                 var selectResponse = new SelectResponse
                 {
-                    Code = string.IsNullOrEmpty(resultx.Code) ? "0" : resultx.Code,
-                    Message = resultx.Message,
-                    Result = resultx.Result == null ? "" : _GetSerializedData(resultx.Result),
-                    Errors = resultx.Errors,
-                    Status = resultx.Status,
-                    TotalRecords = resultx.TotalRecords
+                    Code = string.IsNullOrEmpty(result.Code) ? "0" : result.Code,
+                    Message = result.Message,
+                    Result = result.Result == null ? "" : _GetSerializedData(result.Result),
+                    Errors = result.Errors,
+                    Status = result.Status,
+                    TotalRecords = result.TotalRecords
                 };
 
                 if (selectResponse.Status == ResponseStatus.Fail)
                 {
-                    oDataApiLogRequest.StatusCode = 2;
+                    dataApiLog.StatusCode = (int)ResponseStatus.Error;
                 }
 
-                if (oLogEnabledx)
+                if (logEnabled)
                 {
-                    oDataApiLogRequest.ResponseObject = selectResponse.Result;
+                    dataApiLog.ResponseObject = selectResponse.Result;
                 }
 
                 return selectResponse;
             }
             catch (Exception exception)
             {
-                if (bIsIntegration) { throw; }
-                oLogEnabledx = true;
+                if (isIntegration) { throw; }
+                logEnabled = true;
                 var exceptionMessage = exception.InnerException == null ? exception.Message : exception.InnerException.Message;
-                oDataApiLogRequest.ExceptionMessage = exceptionMessage;
-                oDataApiLogRequest.StackTrace = exception.InnerException == null ? exception.StackTrace : exception.InnerException.StackTrace;
-                oDataApiLogRequest.InnerException = exception.InnerException == null ? "" : exception.InnerException.Message;
-                oDataApiLogRequest.ErrorCode = GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, exception.Message);
-                oDataApiLogRequest.StatusCode = 2;
-                response = SelectResponse.CreateErrorResponse(GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, exceptionMessage), exceptionMessage);
-                return response;
+                dataApiLog.ExceptionMessage = exceptionMessage;
+                dataApiLog.StackTrace = exception.InnerException == null ? exception.StackTrace : exception.InnerException.StackTrace;
+                dataApiLog.InnerException = exception.InnerException == null ? "" : exception.InnerException.Message;
+                dataApiLog.ErrorCode = GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, exception.Message);
+                dataApiLog.StatusCode = (int)ResponseStatus.Error;
+                return SelectResponse.CreateErrorResponse(GetErrorCode(this.GetType().Name, MethodBase.GetCurrentMethod().Name, exceptionMessage), exceptionMessage);
             }
             finally
             {
-                ActionResponse oActionResponse = new ActionResponse(); 
-                if (oLogEnabledx) { oActionResponse = SaveDataApiLog(request1, oDataApiLogRequest);}
+                if (logEnabled) { SaveDataApiLog(actionRequest, dataApiLog);}
             }
         }
 

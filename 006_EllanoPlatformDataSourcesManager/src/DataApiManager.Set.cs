@@ -10,6 +10,7 @@ using Ellano.Platform.DataSources.Requests;
 using Ellano.Platform.Replication.Requests;
 using Ellano.Platform.Replication.Managers;
 using Ellano.Dependency;
+using Ellano.Platform.DataSources.Enums;
 using Ellano.Platform.DataSources.Infos;
 using Ellano.Platform.Types;
 using Ellano.Platform.Replication.Infos;
@@ -45,7 +46,7 @@ namespace Ellano.Platform.DataSources.Managers
                     RequestUrl = options.RequestUrl,
                     RequestObject = options.Data != null ? System.Text.Json.JsonSerializer.Serialize(options.Data) : (options.ListData != null ? System.Text.Json.JsonSerializer.Serialize(options.ListData) : null),
                     IdValue = options.IdValue,
-                    Parameters = options.Parameters == null ? "" : System.Text.Json.JsonSerializer.Serialize((IDictionary<string, object>)options.Parameters),
+                    Parameters = options.Parameters == null ? "" : System.Text.Json.JsonSerializer.Serialize(options.Parameters),
                     RefId = options.RefId,
                     DataApiLogId = options.DataApiLogId,
                     RemotePkId = options.RemotePkId
@@ -91,7 +92,7 @@ namespace Ellano.Platform.DataSources.Managers
                         }
 
                     }
-                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.DataApiId == options.DataApiId) && (a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (((IDictionary<string, object>)a.SetOptions.Parameters)?.Keys.SequenceEqual(((IDictionary<string, object>)options.Parameters).Keys) == true) : ((IDictionary<string, object>)a.SetOptions.Parameters == (IDictionary<string, object>)options.Parameters)))))).FirstOrDefault();
+                    var api = DataApiList.Where(a => a.SetOptions != null && a.RequestTypeId == options.RequestTypeId && a.TenantId == request.Identity.TenantId).ToList().Where(a => ((a.SetOptions == null) ? (a.SetOptions == options) : (((a.SetOptions.DataApiId == options.DataApiId) && (a.SetOptions.PackageName == options.PackageName) && (a.SetOptions.AppName == options.AppName) && (a.SetOptions.ModuleName == options.ModuleName) && (a.SetOptions.MethodName == options.MethodName) && ((options.Parameters != null) ? (a.SetOptions.Parameters?.Keys.SequenceEqual(options.Parameters.Keys) == true) : (a.SetOptions.Parameters == options.Parameters)))))).FirstOrDefault();
                     //Check data api options are not null.
                     if (api != null)
                     {
@@ -100,13 +101,13 @@ namespace Ellano.Platform.DataSources.Managers
 
                         dataApiLog.DataApiId = api.DataApiId;
                         dataApiLog.ApiName = api.ApiName;
-                        dataApiLog.StatusCode = 0;
-                        dataApiLog.RequestUrl = (options.RequestUrl);
-                        dataApiLog.ApiTypeId = (api.ApiTypeId);
+                        dataApiLog.StatusCode = (int)ResponseStatus.Success;
+                        dataApiLog.RequestUrl = options.RequestUrl;
+                        dataApiLog.ApiTypeId = api.ApiTypeId;
                         dataApiLog.RequestTypeId = options.RequestTypeId;
 
                         //Call methods
-                        var secreq = new Requests.DataApiOptions
+                        var apiRequest = new Requests.DataApiOptions
                         {
                             RequestParameters = new List<object>() { request },
                             ParamTypes = new List<Type>() { typeof(ActionRequest) },
@@ -116,7 +117,7 @@ namespace Ellano.Platform.DataSources.Managers
                         };
 
                         //*********Code for Update Request at same Request********
-                        var compiledApiParameters = BuildRequest(sreq, secreq);
+                        var compiledApiParameters = BuildRequest(sreq, apiRequest);
                         if (compiledApiParameters.Status == ResponseStatus.Error)
                         {
                             return ActionResponse.CreateErrorResponse("417", "Invalid Parameters");
@@ -142,14 +143,14 @@ namespace Ellano.Platform.DataSources.Managers
                             return ActionResponse.CreateErrorResponse(GetErrorCode(GetType().Name, MethodInfo.GetCurrentMethod().Name, dataApiResponse.Message), "DataApi Not Found");
                         }
                         if (dataApiResponse.Result.EnableLog) logEnabled = true;
-                        dataApiLog.DataApiId = (dataApiResponse.Result.DataApiId);
-                        dataApiLog.ApiName = (dataApiResponse.Result.ApiName);
-                        dataApiLog.StatusCode = 0;
+                        dataApiLog.DataApiId = dataApiResponse.Result.DataApiId;
+                        dataApiLog.ApiName = dataApiResponse.Result.ApiName;
+                        dataApiLog.StatusCode = (int)ResponseStatus.Success;
                         dataApiLog.RequestObject = options.Data != null ? System.Text.Json.JsonSerializer.Serialize(options.Data) : (options.ListData != null ? System.Text.Json.JsonSerializer.Serialize(options.ListData) : null);
-                        dataApiLog.ApiTypeId = (dataApiResponse.Result.ApiTypeId);
+                        dataApiLog.ApiTypeId = dataApiResponse.Result.ApiTypeId;
                         dataApiLog.RequestTypeId = options.RequestTypeId;
 
-                        if (dataApiResponse.Result.ApiTypeId == 2 && !options.IsIntegration)//Integration Api
+                        if (dataApiResponse.Result.ApiTypeId == (int)ApiType.Integration && !options.IsIntegration)//Integration Api
                         {
                             var integrator = DependencyConfig.Resolve<IIntegratorManager>();
                             var parameter = new ExecuteService
@@ -165,47 +166,46 @@ namespace Ellano.Platform.DataSources.Managers
 
                         var fromUrl = dataApiResponse.Result.FromUrl;
                         var aliasNames = string.IsNullOrEmpty(dataApiResponse.Result.MappingJson) ? null : System.Text.Json.JsonSerializer.Deserialize(dataApiResponse.Result.MappingJson, typeof(Dictionary<string, object>)) as Dictionary<string, object>;
-                        if (dataApiResponse.Result.ExecutionTypeId == 1) //Call Back
+                        if (dataApiResponse.Result.ExecutionTypeId == (int)ExecutionType.Method) //Call Back
                         {
                             //****Code For Update Request *********//
-                            Type t = Type.GetType(dataApiResponse.Result.SystemName);
-                            object testObj = Activator.CreateInstance(t);
+                            Type managerType = Type.GetType(dataApiResponse.Result.SystemName);
+                            object manager = Activator.CreateInstance(managerType);
                             var reqParams = new List<object>() { request };
                             var paramTypes = new List<Type>() { typeof(ActionRequest) };
-                            var ss = dataApiResponse.Result.ParamTypes;
-                            var datypes = System.Text.Json.JsonSerializer.Deserialize(ss, typeof(Dictionary<string, string>));
+                            var dataTypes = System.Text.Json.JsonSerializer.Deserialize(dataApiResponse.Result.ParamTypes, typeof(Dictionary<string, string>));
 
-                            var secreq1 = new Requests.DataApiOptions
+                            var apiRequest = new Requests.DataApiOptions
                             {
                                 AliasNames = aliasNames,
-                                DataTypes = datypes,
+                                DataTypes = dataTypes,
                                 RequestParameters = reqParams,
                                 SetOptions = options,
                                 ParamTypes = paramTypes
                             };
-                            var compiledApiParameters = BuildRequest(sreq, secreq1);
+                            var compiledApiParameters = BuildRequest(sreq, apiRequest);
                             if (compiledApiParameters.Status == ResponseStatus.Error)
                             {
                                 return ActionResponse.CreateErrorResponse("417", "Invalid Parameters");
                             }
                             //*********End Here*******
 
-                            var compiledApiOptions1 = compiledApiParameters.Result;
-                            restApiResponse = testObj.GetType().GetMethod(dataApiResponse.Result.MethodFullName, compiledApiOptions1.ParamTypes.ToArray()).Invoke(testObj, compiledApiOptions1.RequestParameters.ToArray());
-                            compiledApiOptions1.MethodFullName = dataApiResponse.Result.MethodFullName;
-                            compiledApiOptions1.RequestTypeId = options.RequestTypeId;
-                            compiledApiOptions1.TenantId = request.Identity.TenantId;
-                            compiledApiOptions1.ApiName = dataApiResponse.Result.ApiName;
-                            compiledApiOptions1.EnableLog = dataApiResponse.Result.EnableLog;
-                            compiledApiOptions1.ApiTypeId = dataApiResponse.Result.ApiTypeId;
-                            compiledApiOptions1.DataApiId = dataApiResponse.Result.DataApiId;
-                            compiledApiOptions1.AliasNames = aliasNames;
-                            compiledApiOptions1.DataTypes = datypes;
-                            compiledApiOptions1.ParamTypes = paramTypes;
-                            compiledApiOptions1.Constructor = testObj;
-                            if (!options.IsIntegration) DataApiList.Add(compiledApiOptions1);
+                            var newApiOptions = compiledApiParameters.Result;
+                            restApiResponse = manager.GetType().GetMethod(dataApiResponse.Result.MethodFullName, newApiOptions.ParamTypes.ToArray()).Invoke(manager, newApiOptions.RequestParameters.ToArray());
+                            newApiOptions.MethodFullName = dataApiResponse.Result.MethodFullName;
+                            newApiOptions.RequestTypeId = options.RequestTypeId;
+                            newApiOptions.TenantId = request.Identity.TenantId;
+                            newApiOptions.ApiName = dataApiResponse.Result.ApiName;
+                            newApiOptions.EnableLog = dataApiResponse.Result.EnableLog;
+                            newApiOptions.ApiTypeId = dataApiResponse.Result.ApiTypeId;
+                            newApiOptions.DataApiId = dataApiResponse.Result.DataApiId;
+                            newApiOptions.AliasNames = aliasNames;
+                            newApiOptions.DataTypes = dataTypes;
+                            newApiOptions.ParamTypes = paramTypes;
+                            newApiOptions.Constructor = manager;
+                            if (!options.IsIntegration) DataApiList.Add(newApiOptions);
                         }
-                        else if (dataApiResponse.Result.ExecutionTypeId == 2) //Live URL
+                        else if (dataApiResponse.Result.ExecutionTypeId == (int)ExecutionType.Report) //Live URL
                         {
                             var staticFilter = string.Empty;
                             var filterParameters = new List<Parameter>();
@@ -219,20 +219,20 @@ namespace Ellano.Platform.DataSources.Managers
                                 staticFilter = dataApiResponse.Result.StaticFilter;
                                 if (options.Data != null && staticFilter != null)
                                 {
-                                    foreach (var d in options.Data)
+                                    foreach (var field in options.Data)
                                     {
                                         var name = "p" + filterParameters.Count;
-                                        staticFilter = staticFilter.Replace("'[" + d.Key + "]'", "@" + name).Replace("[" + d.Key + "]", "@" + name);
-                                        filterParameters.Add(new Parameter(name, d.Value.ToString()) { Untyped = true });
+                                        staticFilter = staticFilter.Replace("'[" + field.Key + "]'", "@" + name).Replace("[" + field.Key + "]", "@" + name);
+                                        filterParameters.Add(new Parameter(name, field.Value.ToString()) { Untyped = true });
                                     }
                                 }
                                 if (options.Parameters != null && staticFilter != null)
                                 {
-                                    foreach (var p in (IDictionary<string, object>)options.Parameters)
+                                    foreach (var parameter in options.Parameters)
                                     {
                                         var name = "p" + filterParameters.Count;
-                                        staticFilter = staticFilter.Replace("'{" + p.Key + "}'", "@" + name).Replace("{" + p.Key + "}", "@" + name);
-                                        filterParameters.Add(new Parameter(name, p.Value.ToString()) { Untyped = true });
+                                        staticFilter = staticFilter.Replace("'{" + parameter.Key + "}'", "@" + name).Replace("{" + parameter.Key + "}", "@" + name);
+                                        filterParameters.Add(new Parameter(name, parameter.Value.ToString()) { Untyped = true });
                                     }
                                 }
 
@@ -243,12 +243,11 @@ namespace Ellano.Platform.DataSources.Managers
 
                             if (string.IsNullOrEmpty(options.ReturnType)) options.ReturnType = "JSONarray";
 
-                            var reportData = reportManager.GetReportjson(sreq, reportviewer.ReportId, reportviewer.StaticFilter, options.ReturnType, reportviewer.Parameters);
-                            restApiResponse = reportData;
+                            restApiResponse = reportManager.GetReportjson(sreq, reportviewer.ReportId, reportviewer.StaticFilter, options.ReturnType, reportviewer.Parameters);
 
                             return new ActionResponse { Code = string.IsNullOrEmpty(restApiResponse.Code) ? "0" : restApiResponse.Code, Message = restApiResponse.Message, Result = restApiResponse.Result, Errors = restApiResponse.Errors, Status = restApiResponse.Status };
                         }
-                        else if (dataApiResponse.Result.ExecutionTypeId == 3) //ORM
+                        else if (dataApiResponse.Result.ExecutionTypeId == (int)ExecutionType.Form) //ORM
                         {
                             dynamic formInfoData = options.Data ?? new ExpandoObject();
                             var formId = Convert.ToInt64(dataApiResponse.Result.IdValue);
@@ -263,7 +262,7 @@ namespace Ellano.Platform.DataSources.Managers
                                 else
                                 {
                                     dataApiLog.ResponseObject = System.Text.Json.JsonSerializer.Serialize(formInfo);
-                                    dataApiLog.StatusCode = 2;
+                                    dataApiLog.StatusCode = (int)ResponseStatus.Error;
                                     dataApiLog.ExceptionMessage = formInfo.Message;
                                     return formInfo;
                                 }
@@ -285,7 +284,7 @@ namespace Ellano.Platform.DataSources.Managers
                         TotalRecords = restApiResponse.TotalRecords
                     };
 
-                    if (response.Status == ResponseStatus.Error) dataApiLog.StatusCode = 2;
+                    if (response.Status == ResponseStatus.Error) dataApiLog.StatusCode = (int)ResponseStatus.Error;
                     if (logEnabled)
                     {
                         dataApiLog.ResponseObject = JsonSerializer.Serialize(response);
@@ -305,15 +304,14 @@ namespace Ellano.Platform.DataSources.Managers
                     dataApiLog.StackTrace = e.InnerException == null ? e.StackTrace : e.InnerException.StackTrace;
                     dataApiLog.InnerException = e.InnerException == null ? "" : e.InnerException.Message;
                     dataApiLog.ErrorCode = GetErrorCode(GetType().Name, MethodInfo.GetCurrentMethod().Name, e.Message);
-                    dataApiLog.StatusCode = 2;
+                    dataApiLog.StatusCode = (int)ResponseStatus.Error;
                     return ActionResponse.CreateErrorResponse(GetErrorCode(GetType().Name, MethodInfo.GetCurrentMethod().Name, errorMessage), errorMessage);
                 }
                 finally
                 {
 
-                    var response = new ActionResponse();
                     if (logEnabled)
-                        response = SaveDataApiLog(request, dataApiLog);
+                        SaveDataApiLog(request, dataApiLog);
                 }
             
         }
