@@ -40,62 +40,62 @@ namespace Ellano.Platform.DataSources.Managers
         #region "Data Apis"
         public ActionResponse<DataApi> Import(ActionRequest request, bool IsDuplicate, Providers.DataApi obj)
         {
-            IAppManager _AppManager = DependencyConfig.Resolve<IAppManager>();
-            IReportManager _ReportManager = DependencyConfig.Resolve<IReportManager>();
-            IFormManager _FormManager = DependencyConfig.Resolve<IFormManager>();
+            IAppManager appManager = DependencyConfig.Resolve<IAppManager>();
+            IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
+            IFormManager formManager = DependencyConfig.Resolve<IFormManager>();
 
             using (var trn = request.BeginTransaction())
             {
                 SelectRequest sreq = SelectRequest.FromRequest(request);
                 List<string> errors = new List<string>();
-                long InstalledAppId = 0;
+                long installedAppId = 0;
                 if (obj.InstalledAppUniqueId != null)
                 {
-                    var Installedapp = _AppManager.GetInstalledApp(sreq, obj.InstalledAppUniqueId).Result;
-                    InstalledAppId = Installedapp.InstalledAppId;
+                    var installedApp = appManager.GetInstalledApp(sreq, obj.InstalledAppUniqueId).Result;
+                    installedAppId = installedApp.InstalledAppId;
                 }
 
 
-                long MethodProviderId = 0;
-                string IdValue = "";
+                long methodProviderId = 0;
+                string idValue = "";
                 if (obj.ExecutionType == ExecutionType.Report)
                 {
-                    var report = _ReportManager.GetReport(sreq, obj.Report.UniqueId) as SelectResponse<Ellano.Platform.Analytics.Infos.Report>;
-                    var resp = _ReportManager.ImportReport(request, obj.Report, false);
+                    var report = reportManager.GetReport(sreq, obj.Report.UniqueId) as SelectResponse<Ellano.Platform.Analytics.Infos.Report>;
+                    var importResponse = reportManager.ImportReport(request, obj.Report, false);
 
                     // Uses the existing report's id when one is already stored, otherwise the id
                     // of the report just imported.
-                    IdValue = report.Result == null ? resp.Result.ReportId.ToString() : report.Result.ReportId.ToString();
+                    idValue = report.Result == null ? importResponse.Result.ReportId.ToString() : report.Result.ReportId.ToString();
                 }
                 else if (obj.ExecutionType == ExecutionType.Form)
                 {
-                    var form = _FormManager.GetForm(sreq, obj.FormUniqueId.ToString()).Result;
+                    var form = formManager.GetForm(sreq, obj.FormUniqueId.ToString()).Result;
                     if (form == null)
                     {
-                        var resp = _FormManager.ImportForm(request, obj.Form, false, false);
-                        if (resp.Status == ResponseStatus.Success) IdValue = resp.Result.FormId.ToString();
+                        var importResponse = formManager.ImportForm(request, obj.Form, false, false);
+                        if (importResponse.Status == ResponseStatus.Success) idValue = importResponse.Result.FormId.ToString();
                         else
                         {
                             // Commits before returning, so work already done in this transaction
                             // is kept even though the form import failed.
                             trn.CommitIfStartedLocal();
-                            return ActionResponse<DataApi>.CreateErrorResponse("417", resp.Errors);
+                            return ActionResponse<DataApi>.CreateErrorResponse("417", importResponse.Errors);
                         }
                     }
                     else
                     {
-                        IdValue = form.FormId.ToString();
+                        idValue = form.FormId.ToString();
                     }
                 }
                 else if (obj.ExecutionType == ExecutionType.Method)
                 {
                     // Only the method provider id is recorded for this type; IdValue stays empty.
-                    var MethodProv = GetMethodProvider(SelectRequest.FromRequest(request), obj.MethodProviderUniqueId.ToString()).Result;
-                    MethodProviderId = MethodProv.MethodProviderId;
+                    var methodProvider = GetMethodProvider(SelectRequest.FromRequest(request), obj.MethodProviderUniqueId.ToString()).Result;
+                    methodProviderId = methodProvider.MethodProviderId;
                 }
 
 
-                Requests.DataApi objReq = new Requests.DataApi()
+                Requests.DataApi dataApiRequest = new Requests.DataApi()
                 {
                     DataApiId = 0,
                     ApiName = obj.ApiName,
@@ -104,11 +104,11 @@ namespace Ellano.Platform.DataSources.Managers
                     ModuleName = obj.ModuleName,
                     MethodName = obj.MethodName,
                     UniqueId = IsDuplicate ? obj.DataApiUniqueId + "_duplicate" : obj.DataApiUniqueId.ToString(),
-                    InstalledAppId = InstalledAppId,
+                    InstalledAppId = installedAppId,
                     ExecutionTypeId = (int)obj.ExecutionType,
                     RequestTypeId = (int)obj.RequestType,
-                    MethodProviderId = MethodProviderId,
-                    IdValue = IdValue,
+                    MethodProviderId = methodProviderId,
+                    IdValue = idValue,
                     Description = obj.Description,
                     MappingJson = obj.MappingJson,
                     ParamName1 = obj.ParamName1 == null ? "" : obj.ParamName1,
@@ -126,26 +126,25 @@ namespace Ellano.Platform.DataSources.Managers
 
                 // Looks up by the unique id to be saved ("_duplicate" for a copy). A match turns the
                 // save into an update of that existing row.
-                var dataApiresp = GetDataApi(SelectRequest.FromRequest(request), objReq.UniqueId);
-                if (dataApiresp.Result != null)
+                var existingDataApi = GetDataApi(SelectRequest.FromRequest(request), dataApiRequest.UniqueId);
+                if (existingDataApi.Result != null)
                 {
-                    objReq.DataApiId = dataApiresp.Result.DataApiId;
+                    dataApiRequest.DataApiId = existingDataApi.Result.DataApiId;
                 }
 
-                ActionResponse<DataApi> resInner = new ActionResponse<DataApi>();
-                // ExecutionTypeId is compared as a raw number here. Id 1 is saved only when a
-                // method provider was resolved, ids 2 and 3 only when an IdValue was found, and
-                // ids 0 and 5 are always saved. Any other id skips the save and returns an empty
-                // response.
-                if ((objReq.ExecutionTypeId == 1 && objReq.MethodProviderId != 0) || (objReq.ExecutionTypeId == 2 && objReq.IdValue != "") || (objReq.ExecutionTypeId == 3 && objReq.IdValue != "") || objReq.ExecutionTypeId == 0 || objReq.ExecutionTypeId == 5)
+                ActionResponse<DataApi> saveResponse = new ActionResponse<DataApi>();
+                // Id 1 (Method) is saved only when a method provider was resolved, ids 2 and 3
+                // (Report, Form) only when an IdValue was found, and ids 0 and 5 are always saved.
+                // Any other id skips the save and returns an empty response.
+                if ((dataApiRequest.ExecutionTypeId == (int)ExecutionType.Method && dataApiRequest.MethodProviderId != 0) || (dataApiRequest.ExecutionTypeId == (int)ExecutionType.Report && dataApiRequest.IdValue != "") || (dataApiRequest.ExecutionTypeId == (int)ExecutionType.Form && dataApiRequest.IdValue != "") || dataApiRequest.ExecutionTypeId == 0 || dataApiRequest.ExecutionTypeId == 5)
                 {
-                    resInner = SaveDataApi(request, objReq);
+                    saveResponse = SaveDataApi(request, dataApiRequest);
                 }
                 trn.CommitIfStartedLocal();
 
-                resInner.Errors ??= errors;
+                saveResponse.Errors ??= errors;
 
-                return resInner;
+                return saveResponse;
             }
         }
         #endregion
@@ -155,43 +154,43 @@ namespace Ellano.Platform.DataSources.Managers
         public ActionResponse SaveApiQueue(ActionRequest request, Requests.ApiQueue obj)
         {
             var sreq = SelectRequest.FromRequest(request);
-            var _Obj = new ApiQueueEntity();
+            var entity = new ApiQueueEntity();
             // An empty ApiQueueId means insert; otherwise the row with that id is overwritten.
             if (string.IsNullOrEmpty(obj.ApiQueueId))
-                _Obj.__IsNewEntity = true;
+                entity.__IsNewEntity = true;
             else
             {
-                _Obj.__Id = obj.ApiQueueId;
-                _Obj.__IsNewEntity = false;
+                entity.__Id = obj.ApiQueueId;
+                entity.__IsNewEntity = false;
             }
-            _Obj.TenantName = request.Identity.Name;
-            _Obj.RequestObject = obj.RequestObject;
+            entity.TenantName = request.Identity.Name;
+            entity.RequestObject = obj.RequestObject;
             // The identity is stored encrypted. The execute methods later turn it back into an
             // identity with IdentityRegistry.GetIdentityByAuthToken.
-            _Obj.Identity = request.Identity.Encrypt();
-            _Obj.ApiStatusId = obj.ApiStatusId;
+            entity.Identity = request.Identity.Encrypt();
+            entity.ApiStatusId = obj.ApiStatusId;
             // Stores the enum name alongside the id; an id with no matching ApiStatus member gives
             // a null name.
-            _Obj.ApiStatus = Enum.GetName(typeof(ApiStatus), obj.ApiStatusId);
-            _Obj.Headers = obj.Headers;
-            _Obj.ResponseStatus = obj.ResponseStatus;
-            _Obj.MethodName = obj.MethodName;
-            _Obj.RequestUrl = obj.RequestUrl;
-            _Obj.RemotePkId = obj.RemotePkId;
-            _Obj.RefId = obj.RefId;
-            _Obj.RefColumnName1 = obj.RefColumnName1;
-            _Obj.RefColumnName2 = obj.RefColumnName2;
-            _Obj.RefColumnName3 = obj.RefColumnName3;
-            _Obj.RefColumnName4 = obj.RefColumnName4;
-            _Obj.RefColumnValue1 = obj.RefColumnValue1;
-            _Obj.RefColumnValue2 = obj.RefColumnValue2;
-            _Obj.RefColumnValue3 = obj.RefColumnValue3;
-            _Obj.RefColumnValue4 = obj.RefColumnValue4;
+            entity.ApiStatus = Enum.GetName(typeof(ApiStatus), obj.ApiStatusId);
+            entity.Headers = obj.Headers;
+            entity.ResponseStatus = obj.ResponseStatus;
+            entity.MethodName = obj.MethodName;
+            entity.RequestUrl = obj.RequestUrl;
+            entity.RemotePkId = obj.RemotePkId;
+            entity.RefId = obj.RefId;
+            entity.RefColumnName1 = obj.RefColumnName1;
+            entity.RefColumnName2 = obj.RefColumnName2;
+            entity.RefColumnName3 = obj.RefColumnName3;
+            entity.RefColumnName4 = obj.RefColumnName4;
+            entity.RefColumnValue1 = obj.RefColumnValue1;
+            entity.RefColumnValue2 = obj.RefColumnValue2;
+            entity.RefColumnValue3 = obj.RefColumnValue3;
+            entity.RefColumnValue4 = obj.RefColumnValue4;
 
-            var res = _nsRepository.Save(request, _Obj);
-            if (res.Status == ResponseStatus.Success)
+            var saveResponse = _nsRepository.Save(request, entity);
+            if (saveResponse.Status == ResponseStatus.Success)
             {
-                _Obj = res.Result;
+                entity = saveResponse.Result;
                 return ActionResponse.CreateSuccessResponse("Api Queue saved Successfuly");
             }
             else
@@ -211,34 +210,34 @@ namespace Ellano.Platform.DataSources.Managers
             // The filter and the id both select the same single queue row.
             sreq.Filter(Exp.Eq(nameof(ApiQueue.ApiQueueId), apiQueueId));
             // When no row matches, the method returns null rather than an error response.
-            var _Obj = _nsRepository.Get<ApiQueueEntity>(sreq, apiQueueId);
-            if (_Obj != null)
+            var entity = _nsRepository.Get<ApiQueueEntity>(sreq, apiQueueId);
+            if (entity != null)
             {
-                var id = IdentityRegistry.GetIdentityByAuthToken(_Obj.Identity);
-                request.Identity = id;
+                var identity = IdentityRegistry.GetIdentityByAuthToken(entity.Identity);
+                request.Identity = identity;
                 // The stored RequestObject must be JSON for SetApiOptions; otherwise Deserialize
                 // throws.
-                var e = JsonSerializer.Deserialize<SetApiOptions>(_Obj.RequestObject);
-                var r = Set(request, e);
-                if (r.Status == ResponseStatus.Success)
+                var options = JsonSerializer.Deserialize<SetApiOptions>(entity.RequestObject);
+                var response = Set(request, options);
+                if (response.Status == ResponseStatus.Success)
                 {
-                    _Obj.ApiStatus = ApiStatus.Completed.ToString();
-                    _Obj.ApiStatusId = (int)ApiStatus.Completed;
+                    entity.ApiStatus = ApiStatus.Completed.ToString();
+                    entity.ApiStatusId = (int)ApiStatus.Completed;
                 }
                 else
                 {
-                    _Obj.ApiStatus = ApiStatus.Failed.ToString();
-                    _Obj.ApiStatusId = (int)ApiStatus.Failed;
+                    entity.ApiStatus = ApiStatus.Failed.ToString();
+                    entity.ApiStatusId = (int)ApiStatus.Failed;
                 }
-                _Obj.ResponseStatus = r.Message;
-                var res = _nsRepository.Save(request, _Obj);
+                entity.ResponseStatus = response.Message;
+                _nsRepository.Save(request, entity);
                 // Only an Error status becomes the generic 417 response. Any other status returns
                 // Set's own response, after the outcome has been saved on the row.
-                if (r.Status == ResponseStatus.Error)
+                if (response.Status == ResponseStatus.Error)
                 {
                     return ActionResponse.CreateErrorResponse("417", "Failed");
                 }
-                else return r;
+                else return response;
             }
             else return null;
         }
@@ -269,57 +268,57 @@ namespace Ellano.Platform.DataSources.Managers
                     return;
 
                 var sreq = SelectRequest.FromRequest(request);
-                var sr = GetApiQueueItems(sreq);
-                if (sr.Result.Count != 0)
+                var queueItems = GetApiQueueItems(sreq);
+                if (queueItems.Result.Count != 0)
                 {
-                    Parallel.ForEach(sr.Result, (item) =>
+                    Parallel.ForEach(queueItems.Result, (item) =>
                     {
                         // Each item gets its own request, so the parallel bodies do not share a
                         // request; Set runs it as the identity the item was queued with.
-                        var areq = new ActionRequest() { Identity = request.Identity };
-                        var sReq = SelectRequest.FromRequest(areq);
+                        var itemRequest = new ActionRequest() { Identity = request.Identity };
+                        var itemSelectRequest = SelectRequest.FromRequest(itemRequest);
                         // Starts with the listed item's key and columns so the catch block marks that
                         // item Failed even when Get throws (its other columns are then left empty).
-                        ApiQueueEntity _Obj = new ApiQueueEntity { __Id = item.ApiQueueId, MethodName = item.MethodName, Identity = item.Identity, RequestObject = item.RequestObject };
+                        ApiQueueEntity entity = new ApiQueueEntity { __Id = item.ApiQueueId, MethodName = item.MethodName, Identity = item.Identity, RequestObject = item.RequestObject };
                         try
                         {
-                            _Obj = _nsRepository.Get<ApiQueueEntity>(sReq, item.ApiQueueId);
+                            entity = _nsRepository.Get<ApiQueueEntity>(itemSelectRequest, item.ApiQueueId);
                             // Marking the item Executing and saving it first keeps it out of the
                             // next GetApiQueueItems call, which fetches only Submitted items.
-                            _Obj.ApiStatus = ApiStatus.Executing.ToString();
-                            _Obj.ApiStatusId = (int)ApiStatus.Executing;
+                            entity.ApiStatus = ApiStatus.Executing.ToString();
+                            entity.ApiStatusId = (int)ApiStatus.Executing;
 
-                            var res = _nsRepository.Save(areq, _Obj);
-                            if (res.Status == ResponseStatus.Success)
+                            var saveResponse = _nsRepository.Save(itemRequest, entity);
+                            if (saveResponse.Status == ResponseStatus.Success)
                             {
-                                var id = IdentityRegistry.GetIdentityByAuthToken(item.Identity);
-                                areq.Identity = id;
-                                var e = JsonSerializer.Deserialize<SetApiOptions>(item.RequestObject);
+                                var identity = IdentityRegistry.GetIdentityByAuthToken(item.Identity);
+                                itemRequest.Identity = identity;
+                                var options = JsonSerializer.Deserialize<SetApiOptions>(item.RequestObject);
                                 // Tells Set that the call is coming from the queue.
-                                e.IsQueue = true;
-                                var r = Set(areq, e);
-                                if (r.Status == ResponseStatus.Success)
+                                options.IsQueue = true;
+                                var response = Set(itemRequest, options);
+                                if (response.Status == ResponseStatus.Success)
                                 {
-                                    _Obj.ApiStatus = ApiStatus.Completed.ToString();
-                                    _Obj.ApiStatusId = (int)ApiStatus.Completed;
+                                    entity.ApiStatus = ApiStatus.Completed.ToString();
+                                    entity.ApiStatusId = (int)ApiStatus.Completed;
                                 }
                                 else
                                 {
-                                    _Obj.ApiStatus = ApiStatus.Failed.ToString();
-                                    _Obj.ApiStatusId = (int)ApiStatus.Failed;
+                                    entity.ApiStatus = ApiStatus.Failed.ToString();
+                                    entity.ApiStatusId = (int)ApiStatus.Failed;
                                 }
-                                _Obj.ResponseStatus = r.Message;
-                                var res2 = _nsRepository.Save(areq, _Obj);
+                                entity.ResponseStatus = response.Message;
+                                _nsRepository.Save(itemRequest, entity);
                             }
                         }
                         catch (Exception ex)
                         {
-                            _Obj.ApiStatus = ApiStatus.Failed.ToString();
-                            _Obj.ApiStatusId = (int)ApiStatus.Failed;
+                            entity.ApiStatus = ApiStatus.Failed.ToString();
+                            entity.ApiStatusId = (int)ApiStatus.Failed;
                             // Prefers the inner exception's message, since wrapping exceptions
                             // often hide the real cause.
-                            _Obj.ResponseStatus = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
-                            var res2 = _nsRepository.Save(areq, _Obj);
+                            entity.ResponseStatus = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
+                            _nsRepository.Save(itemRequest, entity);
                         }
                     });
                     // The flag is cleared before the recursive call so that call can pass the
@@ -371,15 +370,15 @@ namespace Ellano.Platform.DataSources.Managers
             columns.Add(nameof(ApiQueue.RequestObject));
 
             GetOptions getOptions = new GetOptions() { TableName = info.__TableName, Columns = columns };
-            var res = _nsRepository.GetList(request, getOptions);
+            var listResponse = _nsRepository.GetList(request, getOptions);
             // Only the listed columns are read, so the other ApiQueue properties stay at their
             // defaults in the returned list.
-            var list = JsonSerializer.Deserialize(res.Data, typeof(List<ApiQueue>)) as List<ApiQueue>;
-            var sr = new SelectResponse<List<ApiQueue>>();
+            var list = JsonSerializer.Deserialize(listResponse.Data, typeof(List<ApiQueue>)) as List<ApiQueue>;
+            var response = new SelectResponse<List<ApiQueue>>();
 
-            sr.Result = list;
-            sr.TotalRecords = res.Count;
-            return sr;
+            response.Result = list;
+            response.TotalRecords = listResponse.Count;
+            return response;
         }
 
         [ActionMethodAttribute(ApiName = "Delete ApiQueue",
@@ -389,16 +388,16 @@ namespace Ellano.Platform.DataSources.Managers
         public ActionResponse DeleteApiQueue(ActionRequest request)
         {
             using var trn = request.BeginTransaction();
-            var req = SelectRequest.FromRequest(request);
+            var selectRequest = SelectRequest.FromRequest(request);
             // Only Completed items are removed, one delete per row, all inside a single
             // transaction.
-            req.Filter(Exp.Eq(nameof(ApiQueue.ApiStatusId), (int)ApiStatus.Completed));
-            var sr = _nsRepository.GetList<ApiQueueEntity>(req);
-            if (sr.Count > 0)
+            selectRequest.Filter(Exp.Eq(nameof(ApiQueue.ApiStatusId), (int)ApiStatus.Completed));
+            var completedItems = _nsRepository.GetList<ApiQueueEntity>(selectRequest);
+            if (completedItems.Count > 0)
             {
-                foreach (var f in sr)
+                foreach (var item in completedItems)
                 {
-                    _nsRepository.Delete<ApiQueueEntity>(request, f.ApiQueueId);
+                    _nsRepository.Delete<ApiQueueEntity>(request, item.ApiQueueId);
                 }
             }
             trn.CommitIfStartedLocal();
@@ -433,14 +432,14 @@ namespace Ellano.Platform.DataSources.Managers
             var info = new ApiQueue();
             // The tenant id selects the database, and the caller's transaction is reused when
             // there is one.
-            var s = new ConnectionInfo() { DatabaseId = request.Identity.TenantId.ToString(), Transaction = request.Transaction };
+            var connection = new ConnectionInfo() { DatabaseId = request.Identity.TenantId.ToString(), Transaction = request.Transaction };
             // With no filter, Exp.True counts every row in the table.
             if (exp == null)
                 exp = Exp.True;
-            var _res = _nsdbContext.Count(s, info.__TableName, exp);
-            var res = new SelectResponse();
-            res.TotalRecords = _res;
-            return res;
+            var count = _nsdbContext.Count(connection, info.__TableName, exp);
+            var response = new SelectResponse();
+            response.TotalRecords = count;
+            return response;
         }
         #endregion
 
@@ -457,7 +456,7 @@ namespace Ellano.Platform.DataSources.Managers
         public string checkInfos()
         {
             IReflectionHelper reflectionHelper = DependencyConfig.Resolve<IReflectionHelper>();
-            IEnumerable<Type> list = reflectionHelper.FindClassesOfType(typeof(IInfo), false);
+            IEnumerable<Type> infoTypes = reflectionHelper.FindClassesOfType(typeof(IInfo), false);
 
             var request = new SelectRequest(null);
             // A fixed test identity with tenant 2 is used, so the queries run against that
@@ -465,7 +464,7 @@ namespace Ellano.Platform.DataSources.Managers
             request.Identity = new Ellano.Security.Principal.AppIdentity("testuser", 1);
             request.Identity.TenantId = 2;
 
-            foreach (var type in list)
+            foreach (var type in infoTypes)
             {
                 // Each IInfo type needs a public parameterless constructor, or CreateInstance
                 // throws outside the try block and ends the whole check.
@@ -483,8 +482,8 @@ namespace Ellano.Platform.DataSources.Managers
                         // most one record.
                         request.SetPaging(0, 1);
                         query = query.SetMaxResults(1);
-                        var dtres = GetDataTable(request, query);
-                        if (dtres == null)
+                        var dataTable = GetDataTable(request, query);
+                        if (dataTable == null)
                             return obj.GetType().AssemblyQualifiedName + "query : " + query.ToString();
                     }
                 }

@@ -155,12 +155,11 @@ namespace Ellano.Platform.DataSources.Managers
             var response = _nsRepository.GetList(request, options);
 
           
-            var response1 =  new SelectResponse<string>
+            return new SelectResponse<string>
             {
                 Result = response.Data,
                 TotalRecords = response.Count,
             };
-            return response1;
         }
         #endregion
 
@@ -206,13 +205,12 @@ namespace Ellano.Platform.DataSources.Managers
                 Transaction = request.Transaction
             };
 
-            var response1 = _nsdbContext.Count(connection, apiLog.__TableName, filter);
+            var count = _nsdbContext.Count(connection, apiLog.__TableName, filter);
 
-            var response =  new SelectResponse
+            return new SelectResponse
             {
-                TotalRecords = response1
+                TotalRecords = count
             };
-            return response;
         }
         #endregion 
         #region GetDataApiLog
@@ -271,8 +269,7 @@ namespace Ellano.Platform.DataSources.Managers
             else
             {
                 entity.__IsNewEntity = true;
-                Int64 unqueid = Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmssf"));
-                entity.UniqueId = unqueid;
+                entity.UniqueId = Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmssf"));
                 entity.TenantName = obj.TenantName;
                 entity.RequestObject = obj.RequestObject;
                 entity.RequestUrl = obj.RequestUrl;
@@ -314,8 +311,8 @@ namespace Ellano.Platform.DataSources.Managers
                 obj.DataApiLogUniqueId = entity.UniqueId;
                 if(!obj.IsNew)
                 {
-                    var response1 = SaveApiLogItem(request, obj);
-                    if (response1.Status == ResponseStatus.Success)
+                    var logItemResponse = SaveApiLogItem(request, obj);
+                    if (logItemResponse.Status == ResponseStatus.Success)
                         return ActionResponse.CreateSuccessResponse("DataApi Log saved Successfuly", entity.__Id);
                     else
                         return ActionResponse.CreateErrorResponse("417", "ApiLogItem Save failed");
@@ -356,8 +353,7 @@ namespace Ellano.Platform.DataSources.Managers
             if (String.IsNullOrEmpty(obj.ApiLogItemId))
             {
                 entity.__IsNewEntity = true;
-                Int64 unqueid = Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmssf"));
-                entity.UniqueId = unqueid;
+                entity.UniqueId = Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmssf"));
                 entity.RefColumnName1 = obj.RefColumnName1;
                 entity.RefColumnName2 = obj.RefColumnName2;
                 entity.RefColumnName3 = obj.RefColumnName3;
@@ -428,16 +424,16 @@ namespace Ellano.Platform.DataSources.Managers
                     var identity = IdentityRegistry.GetIdentityByAuthToken(apiLog.Identity);
                     request.Identity = identity;
                    
-                    ExpandoObject expando = String.IsNullOrEmpty(apiLog.RequestObject) ? null : JsonSerializer.Deserialize<ExpandoObject>(apiLog.RequestObject);
-                    var options = String.IsNullOrEmpty(apiLog.Parameters) ? null : JsonSerializer.Deserialize<IDictionary<string, object>>(apiLog.Parameters);
-                    if ((apiLog.RequestTypeId == 3) ||(apiLog.RequestTypeId == 4) || (apiLog.RequestTypeId == 5))
+                    ExpandoObject data = String.IsNullOrEmpty(apiLog.RequestObject) ? null : JsonSerializer.Deserialize<ExpandoObject>(apiLog.RequestObject);
+                    var parameters = String.IsNullOrEmpty(apiLog.Parameters) ? null : JsonSerializer.Deserialize<IDictionary<string, object>>(apiLog.Parameters);
+                    if ((apiLog.RequestTypeId == (int)RequestType.Action) ||(apiLog.RequestTypeId == (int)RequestType.Update) || (apiLog.RequestTypeId == (int)RequestType.Delete))
                     {
                         SetApiOptions setOptions = new SetApiOptions
                         {
                             DataApiId = apiLog.DataApiId,
-                            Data = expando,
+                            Data = data,
                             IdValue = apiLog.IdValue,
-                            Parameters = options,
+                            Parameters = parameters,
                             RefId = apiLog.RefId
                         };
                         var response = Set(request, setOptions);
@@ -473,18 +469,18 @@ namespace Ellano.Platform.DataSources.Managers
                    )]
         public SelectResponse Export(SelectRequest srequest, Int64 DataApiId)
         {
-            var res = ExportDataApi(srequest, DataApiId);
-            string strFilePath = "";
-            using (StringWriter sw = new StringWriter())
+            var dataApi = ExportDataApi(srequest, DataApiId);
+            string xml = "";
+            using (StringWriter writer = new StringWriter())
             {
-                XmlSerializer xs = new XmlSerializer(typeof(Providers.DataApi));
-                xs.Serialize(sw, res);
-                strFilePath = sw.ToString();
+                XmlSerializer serializer = new XmlSerializer(typeof(Providers.DataApi));
+                serializer.Serialize(writer, dataApi);
+                xml = writer.ToString();
             }
 
-            strFilePath = strFilePath.Replace(" encoding=\"utf-16\"", "");
+            xml = xml.Replace(" encoding=\"utf-16\"", "");
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.LoadXml(strFilePath);
+            xmlDoc.LoadXml(xml);
 
             var response = new SelectResponse
             {
@@ -508,37 +504,37 @@ namespace Ellano.Platform.DataSources.Managers
                 AppName = dataApi.AppName,
                 ModuleName = dataApi.ModuleName,
                 MethodName = dataApi.MethodName,
-                InstalledAppUniqueId = (installedApp == null) ? (String)null : installedApp.UniqueId,
-                ExecutionType = ((APIEnums.ExecutionType)(dataApi.ExecutionTypeId)),
-                RequestType = ((RequestType)(dataApi.RequestTypeId)),
+                InstalledAppUniqueId = (installedApp == null) ? null : installedApp.UniqueId,
+                ExecutionType = (APIEnums.ExecutionType)dataApi.ExecutionTypeId,
+                RequestType = (RequestType)dataApi.RequestTypeId,
                 MethodProviderUniqueId = new UniqueKey(dataApi.MethodProviderUniqueId),
                 SystemName = dataApi.SystemName,
                 Description = dataApi.Description,
                 MappingJson = dataApi.MappingJson,
-                ParamName1 = (dataApi.ParamName1 == "") ? (String)null : dataApi.ParamName1,
-                ParamName2 = (dataApi.ParamName2 == "") ? (String)null : dataApi.ParamName2,
-                ParamName3 = (dataApi.ParamName3 == "") ? (String)null : dataApi.ParamName3,
-                ParamName4 = (dataApi.ParamName4 == "") ? (String)null : dataApi.ParamName4,
-                ParamName5 = (dataApi.ParamName5 == "") ? (String)null : dataApi.ParamName5,
-                ParamName6 = (dataApi.ParamName6 == "") ? (String)null : dataApi.ParamName6,
-                ParamName7 = (dataApi.ParamName7 == "") ? (String)null : dataApi.ParamName7,
-                ParamName8 = (dataApi.ParamName8 == "") ? (String)null : dataApi.ParamName8,
+                ParamName1 = (dataApi.ParamName1 == "") ? null : dataApi.ParamName1,
+                ParamName2 = (dataApi.ParamName2 == "") ? null : dataApi.ParamName2,
+                ParamName3 = (dataApi.ParamName3 == "") ? null : dataApi.ParamName3,
+                ParamName4 = (dataApi.ParamName4 == "") ? null : dataApi.ParamName4,
+                ParamName5 = (dataApi.ParamName5 == "") ? null : dataApi.ParamName5,
+                ParamName6 = (dataApi.ParamName6 == "") ? null : dataApi.ParamName6,
+                ParamName7 = (dataApi.ParamName7 == "") ? null : dataApi.ParamName7,
+                ParamName8 = (dataApi.ParamName8 == "") ? null : dataApi.ParamName8,
                 StaticFilter = dataApi.StaticFilter,
-                ApiType = ((APIEnums.ApiType)(dataApi.ApiTypeId)),
+                ApiType = (APIEnums.ApiType)dataApi.ApiTypeId,
                 HasIdValue = dataApi.HasIdValue
             };
             if (string.IsNullOrEmpty(dataApi.IdValue))
                 dataApi.IdValue = "0";
             var report = new Analytics.Providers.Report();
             var form = new Forms.Providers.FormExport();
-            if (dataApi.ExecutionTypeId == 2)
+            if (dataApi.ExecutionTypeId == (int)APIEnums.ExecutionType.Report)
             {
                 var response = reportManager.GetReport(srequest, Convert.ToInt64(dataApi.IdValue)).Result;
-                var installedApp1 = appManager.GetInstalledApp(srequest, response.InstalledAppId).Result;
-                report = reportManager.ExportReport(srequest, Convert.ToInt64(dataApi.IdValue), installedApp1 == null ? "" : (String)installedApp1.UniqueId);
+                var reportApp = appManager.GetInstalledApp(srequest, response.InstalledAppId).Result;
+                report = reportManager.ExportReport(srequest, Convert.ToInt64(dataApi.IdValue), reportApp == null ? "" : reportApp.UniqueId);
                 api.Report = report;
             }
-            else if (dataApi.ExecutionTypeId == 3)
+            else if (dataApi.ExecutionTypeId == (int)APIEnums.ExecutionType.Form)
             {
                 var response = formManager.GetForm(srequest, Convert.ToInt64(dataApi.IdValue));
                 if (response.Result != null)
@@ -570,7 +566,7 @@ namespace Ellano.Platform.DataSources.Managers
             }
 
             var response = this.Import(request, false, api);
-            var response2 = new ActionResponse
+            return new ActionResponse
             {
                 Code = response.Code,
                 Message = response.Message,
@@ -578,7 +574,6 @@ namespace Ellano.Platform.DataSources.Managers
                 Errors = response.Errors,
                 Result = response.Result
             };
-            return response2;
         }
         #endregion
 
