@@ -40,62 +40,62 @@ namespace Ellano.Platform.DataSources.Managers
         #region "Data Apis"
         public ActionResponse<DataApi> Import(ActionRequest request, bool IsDuplicate, Providers.DataApi obj)
         {
-            IAppManager appManager = DependencyConfig.Resolve<IAppManager>();
-            IReportManager reportManager = DependencyConfig.Resolve<IReportManager>();
-            IFormManager formManager = DependencyConfig.Resolve<IFormManager>();
+            IAppManager _AppManager = DependencyConfig.Resolve<IAppManager>();
+            IReportManager _ReportManager = DependencyConfig.Resolve<IReportManager>();
+            IFormManager _FormManager = DependencyConfig.Resolve<IFormManager>();
 
             using (var trn = request.BeginTransaction())
             {
                 SelectRequest sreq = SelectRequest.FromRequest(request);
                 List<string> errors = new List<string>();
-                long installedAppId = 0;
+                long InstalledAppId = 0;
                 if (obj.InstalledAppUniqueId != null)
                 {
-                    var installedApp = appManager.GetInstalledApp(sreq, obj.InstalledAppUniqueId).Result;
-                    installedAppId = installedApp.InstalledAppId;
+                    var Installedapp = _AppManager.GetInstalledApp(sreq, obj.InstalledAppUniqueId).Result;
+                    InstalledAppId = Installedapp.InstalledAppId;
                 }
 
 
-                long methodProviderId = 0;
-                string idValue = "";
+                long MethodProviderId = 0;
+                string IdValue = "";
                 if (obj.ExecutionType == ExecutionType.Report)
                 {
-                    var report = reportManager.GetReport(sreq, obj.Report.UniqueId) as SelectResponse<Ellano.Platform.Analytics.Infos.Report>;
-                    var importResponse = reportManager.ImportReport(request, obj.Report, false);
+                    var report = _ReportManager.GetReport(sreq, obj.Report.UniqueId) as SelectResponse<Ellano.Platform.Analytics.Infos.Report>;
+                    var resp = _ReportManager.ImportReport(request, obj.Report, false);
 
                     // Uses the existing report's id when one is already stored, otherwise the id
                     // of the report just imported.
-                    idValue = report.Result == null ? importResponse.Result.ReportId.ToString() : report.Result.ReportId.ToString();
+                    IdValue = report.Result == null ? resp.Result.ReportId.ToString() : report.Result.ReportId.ToString();
                 }
                 else if (obj.ExecutionType == ExecutionType.Form)
                 {
-                    var form = formManager.GetForm(sreq, obj.FormUniqueId.ToString()).Result;
+                    var form = _FormManager.GetForm(sreq, obj.FormUniqueId.ToString()).Result;
                     if (form == null)
                     {
-                        var importResponse = formManager.ImportForm(request, obj.Form, false, false);
-                        if (importResponse.Status == ResponseStatus.Success) idValue = importResponse.Result.FormId.ToString();
+                        var resp = _FormManager.ImportForm(request, obj.Form, false, false);
+                        if (resp.Status == ResponseStatus.Success) IdValue = resp.Result.FormId.ToString();
                         else
                         {
                             // Commits before returning, so work already done in this transaction
                             // is kept even though the form import failed.
                             trn.CommitIfStartedLocal();
-                            return ActionResponse<DataApi>.CreateErrorResponse("417", importResponse.Errors);
+                            return ActionResponse<DataApi>.CreateErrorResponse("417", resp.Errors);
                         }
                     }
                     else
                     {
-                        idValue = form.FormId.ToString();
+                        IdValue = form.FormId.ToString();
                     }
                 }
                 else if (obj.ExecutionType == ExecutionType.Method)
                 {
                     // Only the method provider id is recorded for this type; IdValue stays empty.
-                    var methodProvider = GetMethodProvider(SelectRequest.FromRequest(request), obj.MethodProviderUniqueId.ToString()).Result;
-                    methodProviderId = methodProvider.MethodProviderId;
+                    var MethodProv = GetMethodProvider(SelectRequest.FromRequest(request), obj.MethodProviderUniqueId.ToString()).Result;
+                    MethodProviderId = MethodProv.MethodProviderId;
                 }
 
 
-                Requests.DataApi dataApiRequest = new Requests.DataApi()
+                Requests.DataApi objReq = new Requests.DataApi()
                 {
                     DataApiId = 0,
                     ApiName = obj.ApiName,
@@ -104,11 +104,11 @@ namespace Ellano.Platform.DataSources.Managers
                     ModuleName = obj.ModuleName,
                     MethodName = obj.MethodName,
                     UniqueId = IsDuplicate ? obj.DataApiUniqueId + "_duplicate" : obj.DataApiUniqueId.ToString(),
-                    InstalledAppId = installedAppId,
+                    InstalledAppId = InstalledAppId,
                     ExecutionTypeId = (int)obj.ExecutionType,
                     RequestTypeId = (int)obj.RequestType,
-                    MethodProviderId = methodProviderId,
-                    IdValue = idValue,
+                    MethodProviderId = MethodProviderId,
+                    IdValue = IdValue,
                     Description = obj.Description,
                     MappingJson = obj.MappingJson,
                     ParamName1 = obj.ParamName1 == null ? "" : obj.ParamName1,
@@ -126,19 +126,19 @@ namespace Ellano.Platform.DataSources.Managers
 
                 // Looks up by the unique id to be saved ("_duplicate" for a copy). A match turns the
                 // save into an update of that existing row.
-                var existingDataApi = GetDataApi(SelectRequest.FromRequest(request), dataApiRequest.UniqueId);
-                if (existingDataApi.Result != null)
+                var dataApiresp = GetDataApi(SelectRequest.FromRequest(request), objReq.UniqueId);
+                if (dataApiresp.Result != null)
                 {
-                    dataApiRequest.DataApiId = existingDataApi.Result.DataApiId;
+                    objReq.DataApiId = dataApiresp.Result.DataApiId;
                 }
 
                 ActionResponse<DataApi> saveResponse = new ActionResponse<DataApi>();
                 // Id 1 (Method) is saved only when a method provider was resolved, ids 2 and 3
                 // (Report, Form) only when an IdValue was found, and ids 0 and 5 are always saved.
                 // Any other id skips the save and returns an empty response.
-                if ((dataApiRequest.ExecutionTypeId == (int)ExecutionType.Method && dataApiRequest.MethodProviderId != 0) || (dataApiRequest.ExecutionTypeId == (int)ExecutionType.Report && dataApiRequest.IdValue != "") || (dataApiRequest.ExecutionTypeId == (int)ExecutionType.Form && dataApiRequest.IdValue != "") || dataApiRequest.ExecutionTypeId == 0 || dataApiRequest.ExecutionTypeId == 5)
+                if ((objReq.ExecutionTypeId == (int)ExecutionType.Method && objReq.MethodProviderId != 0) || (objReq.ExecutionTypeId == (int)ExecutionType.Report && objReq.IdValue != "") || (objReq.ExecutionTypeId == (int)ExecutionType.Form && objReq.IdValue != "") || objReq.ExecutionTypeId == 0 || objReq.ExecutionTypeId == 5)
                 {
-                    saveResponse = SaveDataApi(request, dataApiRequest);
+                    saveResponse = SaveDataApi(request, objReq);
                 }
                 trn.CommitIfStartedLocal();
 
